@@ -105,7 +105,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
         LobbyState lobbyState = (LobbyState)Singleton<GameStateManager>.Instance.getState(GameStateType.Lobby);
         switch (msg.messageType)
         {
-            case MsgType.MATCH_REQUEST:
+            case ChatMessageType.invite:
                 //接收到对战请求时,将两个pin保存进本地,之后匹配结束后调用,获取双方信息
                 string pin1;
                 string pin2;
@@ -136,7 +136,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                 //切换至对战中状态
                 chatClient.SetOnlineStatus(ExitGames.Client.Photon.Chat.ChatUserStatus.Playing);
                 break;
-            case MsgType.MATCH_REQUEST_CANCEL:
+            case ChatMessageType.invite_cancle:
                 //接收到对战取消时
                 if (sender == PlayerInfo.UserInfo.pin)
                 {
@@ -148,17 +148,17 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                 }
                 chatClient.SetOnlineStatus(ExitGames.Client.Photon.Chat.ChatUserStatus.Online);
                 break;
-            case MsgType.MATCH_REQUEST_OK:
+            case ChatMessageType.invite_ok:
                 lobbyState.matchConfirmForFriendOK();
                 break;
             // Requests echoed back from the local player are ignored.
-            case MsgType.FRIEND_APPLY://申请好友
+            case ChatMessageType.add_friend://申请好友
                 if (sender != PlayerInfo.UserInfo.pin)
                 {
                     FriendRankInfo.addNewApplyFriend(sender);
                 }
                 break;
-            case MsgType.FRIEND_CANCEL_ADD:
+            case ChatMessageType.del_friend:
                 if (sender != PlayerInfo.UserInfo.pin)
                 {
                     FriendRankInfo.removeFriend(sender);
@@ -166,7 +166,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                     chatClient.RemoveFriends(strs);
                 }
                 break;
-            case MsgType.BECAME_FRIEND:
+            case ChatMessageType.agree_friend:
                 if (sender != PlayerInfo.UserInfo.pin)
                 {
                     //http请求对方的资料
@@ -181,7 +181,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                     });
                 }
                 break;
-            case MsgType.INTEGRAL_CHANGE:
+            case ChatMessageType.update_integral:
                 dict = msg.messageContent;
                 string integralText;
                 int integral;
@@ -193,7 +193,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                 }
                 FriendRankInfo.integralChange(sender, integral);
                 break;
-            case MsgType.HEAD_CHANGE:
+            case ChatMessageType.update_head:
                 dict = msg.messageContent;
                 string headText;
                 int head;

@@ -3,12 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 
-public enum FightSkillPos
-{
-    First,
-    Second,
-    Third
-}
 public class FightSkillPop : MonoBehaviour, IPointerClickHandler
 {
     public bool isPop;

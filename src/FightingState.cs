@@ -29,7 +29,7 @@ public class FightingState : IGameState
         // since no prefab is made for any other value.
         GameObject gameModel = null;
 
-        if (this.gameModel == EGameModel.Practice || this.gameModel == EGameModel.RankingPractice || this.gameModel == EGameModel.RankingFriend||
+        if (this.gameModel == EGameModel.Ranking || this.gameModel == EGameModel.RankingPractice || this.gameModel == EGameModel.RankingFriend||
             this.gameModel == EGameModel.RankingTutorial)
         {
 

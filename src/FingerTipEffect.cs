@@ -12,7 +12,7 @@ public class FingerTipEffect : MonoBehaviour
     void Start()
     {
         // The offset is from the position at Start. Changing dir afterwards has no effect.
-        if(dir == FingerDir.Up){
+        if(dir == FingerDir.Top){
             transform.DOLocalMoveY(transform.localPosition.y + 20, 0.2f).SetEase(Ease.OutQuad).SetLoops(-1,LoopType.Yoyo);
         }else if(dir == FingerDir.Bottom){
             transform.DOLocalMoveY(transform.localPosition.y - 20, 0.2f).SetEase(Ease.OutQuad).SetLoops(-1,LoopType.Yoyo);            

@@ -883,7 +883,7 @@ public static class FriendRankInfo
 
 			FriendValue friendValue=friendIntegralDic[item.Key];
 
-			if(friendValue.OnlineStatus==(int)FriendStatus.Online && item.Value!=null){
+			if(friendValue.OnlineStatus==(int)FriendStatus.ONLINE && item.Value!=null){
 				item.Value.Find("Invite").gameObject.SetActive(show);
 			}
 
@@ -899,7 +899,7 @@ public static class FriendRankInfo
 
 			FriendValue friendValue = friendOnlineDic[item.Key];
 
-			if (friendValue.OnlineStatus == (int)FriendStatus.Online && item.Value != null)
+			if (friendValue.OnlineStatus == (int)FriendStatus.ONLINE && item.Value != null)
 			{
 				item.Value.Find("Invite").gameObject.SetActive(show);
 			}
@@ -920,20 +920,20 @@ public static class FriendRankInfo
 	public static void refreshUserInfo(Transform inst, string pin, FriendValue value, int rank)
 	{
 		string headImg = value.HeadImg + string.Empty;
-		if (value.OnlineStatus == (int)FriendStatus.Offline)
+		if (value.OnlineStatus == (int)FriendStatus.OFFLINE)
 		{
 			inst.Find("StatusBg").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/bg_offline");
 			inst.Find("Status").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/status_offline");
 			inst.Find("Invite").gameObject.SetActive(false);
 			headImg += "_offline";
 		}
-		else if (value.OnlineStatus == (int)FriendStatus.Fighting)
+		else if (value.OnlineStatus == (int)FriendStatus.BUSY)
 		{
 			inst.Find("StatusBg").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/bg_online");
 			inst.Find("Status").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/status_fighting");
 			inst.Find("Invite").gameObject.SetActive(false);
 		}
-		else if (value.OnlineStatus == (int)FriendStatus.Online)
+		else if (value.OnlineStatus == (int)FriendStatus.ONLINE)
 		{
 			inst.Find("StatusBg").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/bg_online");
 			inst.Find("Status").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Friend/status_online");

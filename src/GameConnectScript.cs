@@ -3,6 +3,8 @@ using UnityEngine;
 
 //游戏连接服务器失败处理
 public class GameConnectScript : MonoBehaviour {
+    // Panel types for show/isShow: 1 = connection lost (context1), 2 = the room is gone (context2).
+    public enum EStatus { networkError = 1, gameRevisionError = 2 }
 
 
 	// Use this for initialization

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Experimental.PlayerLoop;
 using LitJson;
-using Gaming.BestHttp;
 using BestHTTP;
 using System;
 using System.Collections.Generic;

@@ -415,7 +415,7 @@ public class GamePropsScript : GameScript
         if (returnCode == 32758)
         {
             Transform connectTransform = GameMethod.CanvasGame.parent.Find("Connect");
-            connectTransform.GetComponent<GameConnectScript>().show(GameConnectScript.EStatus.gameRevisionError);
+            connectTransform.GetComponent<GameConnectScript>().show((int)GameConnectScript.EStatus.gameRevisionError);
         }
     }
 

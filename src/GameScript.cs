@@ -111,7 +111,7 @@ using UnityEngine.UI;
 
 
 
-        public Transform playSkinEffet(string poolName,Transform parent,bool play) {
+        public Transform playSkinEffet(string poolName,Transform parent,bool play = true) {
 
 			Transform effect = ObjectPoolManager.Instance.Get (poolName).transform;
 			// The pooled object keeps the pool name as its own name because destoryEffet returns
@@ -132,7 +132,7 @@ using UnityEngine.UI;
 
         }
 
-       public Transform playPropsEffet(string poolName, Transform parent, bool play) {
+       public Transform playPropsEffet(string poolName, Transform parent, bool play = true) {
 
            Transform effect = ObjectPoolManager.Instance.Get(poolName).transform;
 

@@ -780,7 +780,7 @@ public class LobbyState:IGameState
     {
 
 
-        AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.match, AudioManagerSingleton.AudioType.MUSIC, false, 1f);
+        MainScript.matchBackgRoundSoundId = AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.match, AudioManagerSingleton.AudioType.MUSIC, false, 1f);
 
         GameMethod.getChatServerScript.chatClient.SetOnlineStatus(ChatUserStatus.LFG);
 

@@ -192,6 +192,7 @@ public class LoginState : IGameState
                     Umeng.GA.ProfileSignIn(loginInfo.userInfo.pin, "JIDOU");
                     PI.UserInfo = loginInfo.userInfo;
                     PI.UserBagList = loginInfo.bagList;
+                    UnitySingleton<MainScript>.Instance.startCor(PayReceiptPersisUtil.CheckReceipt());
                     if (loginPanel != null)
                     {
                         loginPanel.transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.InQuad);

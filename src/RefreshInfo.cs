@@ -112,7 +112,7 @@ public static class RefreshInfo
                     foreach (string person in pins)
                     {
                         ChatMessage message = new ChatMessage();
-                        message.messageType = (int)MMessageType.PingRequest;
+                        message.messageType = (int)ChatMessageType.update_integral;
                         Dictionary<string, object> dict = new Dictionary<string, object>();
                         dict.Add("integral", PlayerInfo.UserInfo.integral);
                         message.messageContent = dict;

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
+using Assets.FangKuai.Scripts.game.Extensions;
 
 /// <summary>
-/// Lazily created singleton that maps MSkillEffect values to name strings. The constructor fills
+/// Lazily created singleton that maps EPropsCode values to name strings. The constructor fills
 /// the table.
 /// </summary>
 public class SkillInfoUtil
@@ -42,20 +43,20 @@ public class SkillInfoUtil
     private void Init()
     {
         skillIdNameDict = new Dictionary<int, string>();
-        skillIdNameDict.Add((int)MSkillEffect.smoke, "smoke");
-        skillIdNameDict.Add((int)MSkillEffect.shield, "shield");
-        skillIdNameDict.Add((int)MSkillEffect.clock_reset, "clock_reset");
-        skillIdNameDict.Add((int)MSkillEffect.clock_invalid, "clock_invalid");
-        skillIdNameDict.Add((int)MSkillEffect.critical_strike, "critical_strike");
-        skillIdNameDict.Add((int)MSkillEffect.aggregation, "aggregation");
-        skillIdNameDict.Add((int)MSkillEffect.chaos_orientation, "chaos_orientation");
-        skillIdNameDict.Add((int)MSkillEffect.chaos_fangkuai_self, "chaos_fangkuai_self");
-        skillIdNameDict.Add((int)MSkillEffect.chaos_fangkuai_other, "chaos_fangkuai_other");
-        skillIdNameDict.Add((int)MSkillEffect.passive_attack, "passive_attack");
-        skillIdNameDict.Add((int)MSkillEffect.passive_shied, "passive_shied");
-        skillIdNameDict.Add((int)MSkillEffect.passive_disturb, "passive_disturb");
-        skillIdNameDict.Add((int)MSkillEffect.passive_remove, "passive_remove");
-        skillIdNameDict.Add((int)MSkillEffect.passive_resurgence, "passive_resurgence");
+        skillIdNameDict.Add((int)EPropsCode.smoke, "smoke");
+        skillIdNameDict.Add((int)EPropsCode.shield, "shield");
+        skillIdNameDict.Add((int)EPropsCode.clock_reset, "clock_reset");
+        skillIdNameDict.Add((int)EPropsCode.clock_invalid, "clock_invalid");
+        skillIdNameDict.Add((int)EPropsCode.critical_strike, "critical_strike");
+        skillIdNameDict.Add((int)EPropsCode.aggregation, "aggregation");
+        skillIdNameDict.Add((int)EPropsCode.chaos_orientation, "chaos_orientation");
+        skillIdNameDict.Add((int)EPropsCode.chaos_fangkuai_self, "chaos_fangkuai_self");
+        skillIdNameDict.Add((int)EPropsCode.chaos_fangkuai_other, "chaos_fangkuai_other");
+        skillIdNameDict.Add((int)EPropsCode.passive_attack, "passive_attack");
+        skillIdNameDict.Add((int)EPropsCode.passive_shied, "passive_shied");
+        skillIdNameDict.Add((int)EPropsCode.passive_disturb, "passive_disturb");
+        skillIdNameDict.Add((int)EPropsCode.passive_remove, "passive_remove");
+        skillIdNameDict.Add((int)EPropsCode.passive_resurgence, "passive_resurgence");
     }
 
 }

@@ -1,0 +1,47 @@
+// Plays the part of the Unity player: makes the scene's root objects, then runs frames and takes commands from standard input.
+using System;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public static int Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        Debug.Log("GAME_SERVER=" + Environment.GetEnvironmentVariable("GAME_SERVER") + " PHOTON_SERVER=" + Environment.GetEnvironmentVariable("PHOTON_SERVER")
+            + " GAME_DATA=" + EngineHost.DataFolder);
+        BuildScene();
+        return EngineHost.RunPlayer(Console.In, Console.Out);
+    }
+
+    /// <summary>The scene's root objects: the UI canvas, the "Main" object with the game's root scripts, and the debug overlay.</summary>
+    public static void BuildScene()
+    {
+        var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)) { tag = "MainCanvas" };
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
+        var main = Child(canvas, "Main");
+        ((RectTransform)main.transform).sizeDelta = new Vector2(720, 1280);
+        Child(main, "UpdateTipText").AddComponent<Text>();
+        Child(main, "FillBg").AddComponent<Image>();
+        var fill = Child(main.transform.Find("FillBg").gameObject, "Fill").AddComponent<Image>();
+        fill.type = Image.Type.Filled;
+        fill.fillAmount = 0;
+        Child(main, "ShopPanel").SetActive(false);
+
+        var root = new GameObject("Main");
+        root.AddComponent<MainScript>();
+        root.AddComponent<ChatServerScript>();
+        root.AddComponent<PhotonServerScript>();
+        root.AddComponent<ShareScript>();
+
+        new GameObject("DebugManager").AddComponent<DebugManager>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+}

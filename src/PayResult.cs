@@ -1,0 +1,6 @@
+/// <summary>
+/// Reply of pay/verify.
+/// </summary>
+public class PayResult {
+    public bool success;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Reply of an ad reward claim.
+/// </summary>
+public class RewardResult {
+    public bool result;
+}

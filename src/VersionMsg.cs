@@ -1,0 +1,6 @@
+/// <summary>
+/// The update server's version.json.
+/// </summary>
+public class VersionMsg {
+    public string version;
+}
