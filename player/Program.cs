@@ -18,6 +18,8 @@ public static class Player
     /// <summary>The scene's root objects: the UI canvas, the "Main" object with the game's root scripts, and the debug overlay.</summary>
     public static void BuildScene()
     {
+        // First, so that its log window holds the lines from the start on.
+        new GameObject("DebugManager").AddComponent<DebugManager>();
         var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)) { tag = "MainCanvas" };
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
         var main = Child(canvas, "Main");
@@ -35,7 +37,6 @@ public static class Player
         root.AddComponent<PhotonServerScript>();
         root.AddComponent<ShareScript>();
 
-        new GameObject("DebugManager").AddComponent<DebugManager>();
     }
 
     static GameObject Child(GameObject parent, string name)

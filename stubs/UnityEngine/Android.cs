@@ -36,15 +36,4 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
         public override string ToString() => className;
     }
-
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() => Debug.Log("[device] vibrate");
-    }
 }

@@ -97,7 +97,7 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>Copies the serialized fields of src into dst; used by Instantiate and the prefab loader.</summary>
+        /// <summary>Copies the serialized fields of src into dst (engine components: all their fields).</summary>
         internal static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             if (src == null) return;

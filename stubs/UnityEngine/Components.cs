@@ -231,14 +231,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p) => p;
         public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
         public Vector3 ViewportToWorldPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(p, Vector3.forward);
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) => origin + direction * d;
     }
 
     public class Renderer : Component
@@ -263,8 +255,6 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
     }
 
-    public sealed class MeshRenderer : Renderer { }
-    public sealed class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get => mesh; set => mesh = value; } }
 
     public sealed class LineRenderer : Renderer
     {
@@ -280,14 +270,6 @@ namespace UnityEngine
         public int GetPositions(Vector3[] positions) { Array.Copy(points, positions, Math.Min(points.Length, positions.Length)); return points.Length; }
         public void SetVertexCount(int count) => positionCount = count;
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-    }
-
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time = 5f;
-        public float startWidth = 1, endWidth = 1;
-        public bool emitting = true;
-        public void Clear() { }
     }
 
     /// <summary>No particles: it only knows whether it was told to play and for how long (duration, 1 s by default).</summary>
@@ -372,8 +354,6 @@ namespace UnityEngine
     }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-
-    public sealed class ParticleSystemRenderer : Renderer { }
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
@@ -523,40 +503,5 @@ namespace UnityEngine
                 else if (Engine.FindMethod(t, e.functionName, 0) != null) Engine.Call(c, e.functionName);
             }
         }
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
-        string playing;
-        float startedAt;
-        public bool isPlaying => playing != null && Time.time - startedAt < 1f;
-        public bool Play() { playing = clip?.name ?? ""; startedAt = Time.time; return true; }
-        public bool Play(string name) { playing = name; startedAt = Time.time; return true; }
-        public void Stop() { playing = null; }
-        public bool IsPlaying(string name) => isPlaying && playing == name;
-    }
-
-    public class Collider : Component { public bool enabled = true; public bool isTrigger; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
-    public class Collider2D : Behaviour { public bool isTrigger; }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
-
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity;
-        public bool isKinematic;
-        public bool useGravity = true;
-        public void AddForce(Vector3 f) { }
-    }
-
-    public class Rigidbody2D : Component
-    {
-        public Vector2 velocity;
-        public bool isKinematic;
-        public float gravityScale = 1;
-        public void AddForce(Vector2 f) { }
     }
 }

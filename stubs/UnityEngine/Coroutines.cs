@@ -65,12 +65,14 @@ namespace UnityEngine
         internal object wait;
         internal float resumeAt;
         internal int yieldFrame;
+        internal bool yieldedAtEnd;
         internal bool done;
     }
 
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
+        static bool inEndOfFrame;
 
         internal static void Clear() => running.Clear();
 
@@ -79,7 +81,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!owner.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             var co = new Coroutine { owner = owner, root = routine };
@@ -91,6 +93,7 @@ namespace UnityEngine
 
         internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine, string method)
         {
+            if (co == null && routine == null && method == null) return;
             foreach (var c in running.ToList())
             {
                 if (c.owner != owner) continue;
@@ -144,6 +147,7 @@ namespace UnityEngine
                 }
                 co.wait = cur;
                 co.yieldFrame = Time.frameCount;
+                co.yieldedAtEnd = inEndOfFrame;
                 if (cur is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
                 return;
             }
@@ -156,18 +160,24 @@ namespace UnityEngine
             {
                 if (co.done) continue;
                 if (!Object.IsAlive(co.owner) || !co.owner.go.activeInHierarchy) { Finish(co); continue; }
+                // A wait never ends in the frame (phase) it began, except waiting for another coroutine.
+                bool later = co.yieldFrame < Time.frameCount;
+                bool normal = !endOfFrame && !fixedStep;
                 bool ready;
                 switch (co.wait)
                 {
-                    case WaitForEndOfFrame _: ready = endOfFrame; break;
-                    case WaitForFixedUpdate _: ready = fixedStep; break;
-                    case WaitForSeconds _: ready = !endOfFrame && !fixedStep && Time.time >= co.resumeAt; break;
-                    case CustomYieldInstruction c: ready = !endOfFrame && !fixedStep && !c.keepWaiting; break;
-                    case AsyncOperation a: ready = !endOfFrame && !fixedStep && a.isDone; break;
-                    case Coroutine other: ready = !endOfFrame && !fixedStep && other.done; break;
-                    default: ready = !endOfFrame && !fixedStep && co.yieldFrame < Time.frameCount; break;
+                    case WaitForEndOfFrame _: ready = endOfFrame && (later || !co.yieldedAtEnd); break;
+                    case WaitForFixedUpdate _: ready = fixedStep && later; break;
+                    case WaitForSeconds _: ready = normal && later && Time.time >= co.resumeAt; break;
+                    case CustomYieldInstruction c: ready = normal && later && !c.keepWaiting; break;
+                    case AsyncOperation a: ready = normal && later && a.isDone; break;
+                    case Coroutine other: ready = normal && other.done; break;
+                    default: ready = normal && later; break;
                 }
-                if (ready) Advance(co);
+                if (!ready) continue;
+                inEndOfFrame = endOfFrame;
+                Advance(co);
+                inEndOfFrame = false;
             }
         }
     }

@@ -103,15 +103,12 @@ namespace UnityEngine
         public static string productName => "Game";
         public static string companyName => "Company";
         public static string unityVersion => "2018.4.0f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Quit() { EngineHost.quitRequested = true; }
         public static void Quit(int exitCode) => Quit();
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
-
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
     public static class PlayerPrefs
     {
@@ -193,44 +190,7 @@ namespace UnityEngine
         public static float dpi => 160f;
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
-    }
-
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
-        public int tapCount;
-    }
-
-    /// <summary>No real input device: keys and touches are never down (input comes from the player's commands).</summary>
-    public static class Input
-    {
-        public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static bool multiTouchEnabled { get; set; }
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static Touch GetTouch(int index) => default;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyDown(string key) => false;
-        public static float GetAxis(string axis) => 0f;
     }
 
     /// <summary>JSON of public (and [SerializeField]) fields, as Unity's JsonUtility does.</summary>

@@ -144,7 +144,8 @@ namespace UnityEngine
                 if (c is MonoBehaviour) Call(c, "Awake");
                 if (c.destroyed || !c.go.activeInHierarchy) return;
             }
-            if (c is Behaviour b && b.enabled && !c.enabledState)
+            bool enabled = !(c is Behaviour b) || b.enabled;
+            if (enabled && !c.enabledState)
             {
                 c.enabledState = true;
                 if (c is MonoBehaviour) Call(c, "OnEnable");

@@ -18,6 +18,7 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 30f;
         internal static volatile bool quitRequested;
+        static bool quitSent;
         internal static readonly List<string> errors = new List<string>();
         static float fixedAccumulator;
         static int mainThreadId;
@@ -107,13 +108,17 @@ namespace UnityEngine
             if (path.StartsWith("GUI/")) { GUI.pendingClicks.Add(path.Substring(4)); return null; }
             var go = Find(path);
             if (go == null) return NotFound(path);
+            // As Unity's input module: the press goes to the first down handler up the tree (else the click
+            // handler); the click is sent only when that same object is the click handler.
             var data = NewPointer(go);
-            var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            data.pointerPress = down;
-            ExecuteEvents.ExecuteHierarchy(down ?? go, data, ExecuteEvents.pointerUpHandler);
+            var press = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
+                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            data.pointerPress = press;
+            if (press == null) return "nothing at " + path + " takes a click";
+            ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
             var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            if (clickTarget != null) ExecuteEvents.Execute(clickTarget, data, ExecuteEvents.pointerClickHandler);
-            if (down == null && clickTarget == null) return "nothing at " + path + " takes a click";
+            if (press == clickTarget) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+            else if (clickTarget != null) return "the press at " + path + " went to " + press.name + ", not to the click handler " + clickTarget.name;
             return null;
         }
 
@@ -128,7 +133,7 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Begin drag, drag by (dx, dy), end drag on the object at path.</summary>
+        /// <summary>Begin drag, drag by (dx, dy), end drag on the object at path (all sent to the first drag handler up the tree, as Unity does).</summary>
         public static string Drag(string path, float dx, float dy)
         {
             var go = Find(path);
@@ -137,21 +142,21 @@ namespace UnityEngine
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             var target = ExecuteEvents.GetEventHandler<IDragHandler>(go);
             data.pointerDrag = target;
-            if (target != null)
+            if (target == null)
             {
-                ExecuteEvents.Execute<IInitializePotentialDragHandler>(target, data, (h, e) => h.OnInitializePotentialDrag((PointerEventData)e));
+                if (data.pointerPress != null) ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                return "nothing at " + path + " takes a drag";
             }
-            var begin = ExecuteEvents.GetEventHandler<IBeginDragHandler>(go);
+            ExecuteEvents.Execute<IInitializePotentialDragHandler>(target, data, (h, e) => h.OnInitializePotentialDrag((PointerEventData)e));
+            data.eligibleForClick = false;
             data.dragging = true;
-            if (begin != null) ExecuteEvents.Execute(begin, data, ExecuteEvents.beginDragHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
             data.delta = new Vector2(dx, dy);
             data.position += data.delta;
-            if (target != null) ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);
-            ExecuteEvents.ExecuteHierarchy(data.pointerPress ?? go, data, ExecuteEvents.pointerUpHandler);
-            var end = ExecuteEvents.GetEventHandler<IEndDragHandler>(go);
-            if (end != null) ExecuteEvents.Execute(end, data, ExecuteEvents.endDragHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);
+            if (data.pointerPress != null) ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.endDragHandler);
             data.dragging = false;
-            if (target == null && begin == null && end == null) return "nothing at " + path + " takes a drag";
             return null;
         }
 
@@ -176,9 +181,11 @@ namespace UnityEngine
             Application.RaiseFocus(!paused);
         }
 
-        /// <summary>OnApplicationQuit to every script; the player then ends.</summary>
+        /// <summary>OnApplicationQuit to every script (once); the player then ends.</summary>
         public static void Quit()
         {
+            if (quitSent) return;
+            quitSent = true;
             Engine.Broadcast("OnApplicationQuit");
             Application.RaiseQuitting();
             quitRequested = true;
@@ -199,6 +206,7 @@ namespace UnityEngine
             EventSystem.current = null;
             lock (errors) errors.Clear();
             quitRequested = false;
+            quitSent = false;
             mainThreadId = 0;
             fixedAccumulator = 0;
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
@@ -272,8 +280,6 @@ namespace UnityEngine
                     if (i.color.a <= 0f) parts.Add("clear");
                     return parts.Count == 0 ? null : "<" + string.Join(" ", parts) + ">";
                 }
-                case RawImage r:
-                    return r.texture != null ? "<" + r.texture.name + ">" : null;
                 case InputField f:
                     return "input=" + Quote(f.text) + (f.IsInteractable() ? "" : " (off)");
                 case Toggle t:
@@ -358,6 +364,23 @@ namespace UnityEngine
             string cmd = sp < 0 ? line : line.Substring(0, sp);
             string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
             string error = null;
+            try
+            {
+                error = Command(cmd, rest, output, out var wait);
+                if (wait > 0) return wait;
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+            }
+            if (error != null) output.WriteLine("! " + error);
+            return 0;
+        }
+
+        static string Command(string cmd, string rest, TextWriter output, out float wait)
+        {
+            string error = null;
+            wait = 0;
             switch (cmd)
             {
                 case "click":
@@ -379,8 +402,7 @@ namespace UnityEngine
                     break;
                 }
                 case "wait":
-                    if (float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var secs)) return secs;
-                    error = "usage: wait SECONDS";
+                    if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out wait)) error = "usage: wait SECONDS";
                     break;
                 case "pause":
                     Pause(true);
@@ -398,8 +420,7 @@ namespace UnityEngine
                     error = "unknown command: " + cmd;
                     break;
             }
-            if (error != null) output.WriteLine("! " + error);
-            return 0;
+            return error;
         }
     }
 }

@@ -142,15 +142,4 @@ namespace UnityEngine
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.Window(id, screenRect, func, text);
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Window(id, screenRect, func, text);
     }
-
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
-
-    public class Event
-    {
-        public static Event current { get; internal set; } = new Event();
-        public EventType type = EventType.Repaint;
-        public Vector2 mousePosition;
-        public KeyCode keyCode;
-        public void Use() { }
-    }
 }

@@ -70,13 +70,6 @@ namespace UnityEngine.UI
         public override Texture mainTexture => sprite?.texture;
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture => texture;
-    }
-
     public class Text : MaskableGraphic, ILayoutElement
     {
         [SerializeField] string m_Text = "";
@@ -203,7 +196,7 @@ namespace UnityEngine.UI
             if (m_Group != null && m_Group.isActiveAndEnabled && m_IsOn && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this)) return;
             m_IsOn = value;
             if (value) m_Group?.NotifyToggleOn(this);
-            if (graphic != null) graphic.enabled = value || toggleTransition == ToggleTransition.None ? graphic.enabled || value : graphic.enabled;
+            if (graphic != null) graphic.CrossFadeAlpha(value ? 1f : 0f, 0f, true);
             if (notify) onValueChanged.Invoke(value);
         }
         protected override void OnEnable() { base.OnEnable(); m_Group?.Register(this); }
@@ -404,25 +397,12 @@ namespace UnityEngine.UI
         public Graphic graphic => GetComponent<Graphic>();
     }
 
-    public class RectMask2D : UIBehaviour { }
-
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
     {
         protected Graphic graphic => GetComponent<Graphic>();
         public abstract void ModifyMesh(VertexHelper vh);
         public virtual void ModifyMesh(Mesh mesh) { }
     }
-
-    public class Shadow : BaseMeshEffect
-    {
-        public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
-        public bool useGraphicAlpha = true;
-        public override void ModifyMesh(VertexHelper vh) { }
-    }
-
-    public class Outline : Shadow { }
-    public class PositionAsUV1 : BaseMeshEffect { public override void ModifyMesh(VertexHelper vh) { } }
 
     /// <summary>Holds vertices and triangle indices; with no renderer it usually stays empty.</summary>
     public class VertexHelper : IDisposable
@@ -488,8 +468,6 @@ namespace UnityEngine.UI
         public virtual void SetLayoutVertical() { }
     }
 
-    public class AspectRatioFitter : UIBehaviour { public float aspectRatio = 1; }
-
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
         public bool ignoreLayout;
@@ -501,12 +479,6 @@ namespace UnityEngine.UI
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
         public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
-
-    public static class LayoutUtility
-    {
-        public static float GetPreferredWidth(RectTransform rect) => rect.sizeDelta.x;
-        public static float GetPreferredHeight(RectTransform rect) => rect.sizeDelta.y;
     }
 
     public class CanvasScaler : UIBehaviour

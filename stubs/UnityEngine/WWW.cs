@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>Sends requests to this machine: GAME_SERVER replaces the scheme, host and port, the original host goes in the Host header.</summary>
-    public static class GameServer
+    internal static class ServerRoute
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = TimeSpan.FromSeconds(60) };
 
@@ -89,7 +89,7 @@ namespace UnityEngine
                     lock (gate) { data = b; received = total = b.Length; }
                     return;
                 }
-                var (uri, host) = GameServer.Route(url);
+                var (uri, host) = ServerRoute.Route(url);
                 var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
                 req.Headers.Host = host;
                 if (postData != null) req.Content = new ByteArrayContent(postData);
@@ -100,7 +100,7 @@ namespace UnityEngine
                             req.Content.Headers.Remove(h.Key);
                             req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                         }
-                using var resp = await GameServer.Client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token);
+                using var resp = await ServerRoute.Client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token);
                 foreach (var h in resp.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                 lock (gate) total = resp.Content.Headers.ContentLength ?? 0;
                 using var stream = await resp.Content.ReadAsStreamAsync();
@@ -199,7 +199,7 @@ namespace UnityEngine.Networking
             {
                 try
                 {
-                    var (uri, host) = GameServer.Route(url);
+                    var (uri, host) = ServerRoute.Route(url);
                     var req = new HttpRequestMessage(new HttpMethod(method), uri);
                     req.Headers.Host = host;
                     if (uploadHandler?.payload != null)
@@ -213,7 +213,7 @@ namespace UnityEngine.Networking
                             req.Content.Headers.Remove(h.Key);
                             req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                         }
-                    using var resp = await GameServer.Client.SendAsync(req);
+                    using var resp = await ServerRoute.Client.SendAsync(req);
                     responseCode = (long)resp.StatusCode;
                     downloadHandler.buffer = await resp.Content.ReadAsByteArrayAsync();
                     if (!resp.IsSuccessStatusCode) error = "HTTP/1.1 " + responseCode + " " + resp.ReasonPhrase;

@@ -1,0 +1,27 @@
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void WithoutServerTheVersionCheckScreenStays()
+    {
+        using var player = new PlayerProc((ServerProc)null);
+        var screen = player.WaitShow("Canvas", 20, "LogoPanel", "检查版本...");
+        player.Send("wait 1");
+        Assert.Contains("检查版本...", player.Show("Canvas/Main/UpdateTipText"));
+        player.Quit();
+        Assert.Contains("> quit", player.Output);
+    }
+
+    [Fact]
+    public void DebugOverlayShowsAndClearsTheLog()
+    {
+        using var player = new PlayerProc((ServerProc)null);
+        player.WaitShow(null, 20, "GUI:");
+        player.Send("click GUI/show");
+        var screen = player.WaitShow(null, 5, "checkVersionstate");
+        player.Send("click GUI/clear");
+        screen = player.WaitShow(null, 5, "GUI:");
+        Assert.DoesNotContain("checkVersionstate", screen);
+    }
+}
