@@ -29,7 +29,7 @@ public static class Player
         var fill = Child(main.transform.Find("FillBg").gameObject, "Fill").AddComponent<Image>();
         fill.type = Image.Type.Filled;
         fill.fillAmount = 0;
-        Child(main, "ShopPanel").SetActive(false);
+        Child(main, "ShopPanel").transform.localScale = Vector3.zero;
 
         var root = new GameObject("Main");
         root.AddComponent<MainScript>();

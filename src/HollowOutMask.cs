@@ -19,6 +19,20 @@ public class HollowOutMask : MonoBehaviour {
         refreshHole();
     }
 
+    /// <summary>
+    /// The highlighted object's path from the scene root, e.g. "hole=Canvas/Main/JidouPanel/Bg/MatchBtn".
+    /// </summary>
+    public override string ToString() {
+        if (target == null) {
+            return "hole=none";
+        }
+        string path = target.name;
+        for (Transform t = target.parent; t != null; t = t.parent) {
+            path = t.name + "/" + path;
+        }
+        return "hole=" + path;
+    }
+
     void LateUpdate() {
         refreshHole();
     }

@@ -528,8 +528,14 @@ public class SkillUtil
             UnitySingleton<MainScript>.Instance.startCor(topToBottom(takeSkillImg, item));
         }
 
+        // Locked items keep their place after the owned ones.
+        foreach (var noneSkill in PlayerInfo.UserSkillInfo.NoneSkillDict.Keys)
+        {
+            if (grid.Find(noneSkill + string.Empty) != null) grid.Find(noneSkill + string.Empty).SetAsLastSibling();
+        }
+
         // Every grid child except ItemTemp and the Temp spacers is named after its skill id, so
-        // int.Parse relies on that naming. Items no longer in HaveSkillDict are removed, and the
+        // int.Parse relies on that naming. Items no longer owned or locked are removed, and the
         // old spacers go too. Destroy only takes effect at the end of the frame, so childCount and
         // the indices stay stable during this loop.
         for (int i = 0; i < grid.childCount; i++)
@@ -538,7 +544,7 @@ public class SkillUtil
             if (!child.name.Equals("ItemTemp") && !child.name.Equals("Temp"))
             {
                 int index = int.Parse(child.name);
-                if (!PlayerInfo.UserSkillInfo.HaveSkillDict.ContainsKey(index))
+                if (!PlayerInfo.UserSkillInfo.HaveSkillDict.ContainsKey(index) && !PlayerInfo.UserSkillInfo.NoneSkillDict.ContainsKey(index))
                 {
                     Object.Destroy(child.gameObject);
                 }

@@ -42,7 +42,7 @@ namespace GameServer
             // Update server and fir.im (reached through the GAME_SERVER redirect).
             app.MapGet("/version.json", () => Json(new { version = GameVersion() }));
             app.MapGet("/apps/{id}/download_token", (string id) => Json(new { download_token = Guid.NewGuid().ToString("N") }));
-            app.MapGet("/apps/{id}/install", (string id) => Results.Bytes(UpdateFile(), "application/vnd.android.package-archive"));
+            app.MapGet("/apps/{id}/install", (HttpContext ctx) => SendUpdate(ctx));
 
             Api(app, "/notice/get", f => Results.Text(Notices(), "application/json; charset=utf-8"));
             Api(app, "/tip/tips", f => new
@@ -84,6 +84,8 @@ namespace GameServer
             Api(app, "/tutorial/updateProcess", UpdateTutorial);
 
             Api(app, "/pay/verify", f => new { success = Store.PayVerifyAnswer });
+            // For tests only (the game never calls it): records a match as a fight plugin does at game over.
+            Api(app, "/test/recordMatch", f => { Store.RecordMatch(f.Get("winnerPin"), f.Get("loserPin")); return new { result = true }; });
         }
 
         // ---- plumbing ----
@@ -216,6 +218,21 @@ namespace GameServer
                 data[i] = (byte)(i % 251);
             }
             return data;
+        }
+
+        // The update goes out in pieces over about a second and a half, as a download takes time, so the game's progress text shows.
+        private static async System.Threading.Tasks.Task SendUpdate(HttpContext ctx)
+        {
+            byte[] data = UpdateFile();
+            int piece = Math.Max(1, data.Length / 16);
+            ctx.Response.ContentType = "application/vnd.android.package-archive";
+            ctx.Response.ContentLength = data.Length;
+            for (int i = 0; i < data.Length; i += piece)
+            {
+                await ctx.Response.Body.WriteAsync(data, i, Math.Min(piece, data.Length - i));
+                await ctx.Response.Body.FlushAsync();
+                await System.Threading.Tasks.Task.Delay(100);
+            }
         }
 
         // ---- users ----

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 public static class Program
@@ -44,8 +45,11 @@ public static class Program
         GameServer.HttpApi.UseRequestLog(app);
         GameServer.HttpApi.Map(app);
 
+        GameServer.RoomPlugins.Register("RankingFightPlugin", () => new GameServer.RankingFightPlugin());
+        GameServer.RoomPlugins.Register("PropsFightPlugin", () => new GameServer.PropsFightPlugin());
         GameServer.PhotonServer.Start(photonPort);
+        app.Start();
         Console.WriteLine("[Server] HTTP on http://127.0.0.1:" + httpPort + ", Photon on 127.0.0.1:" + photonPort);
-        app.Run();
+        app.WaitForShutdown();
     }
 }

@@ -113,6 +113,10 @@ namespace UnityEngine
             }
             if (src is Behaviour sb) ((Behaviour)dst).isEnabled = sb.isEnabled;
             foreach (var f in Fields(src.GetType(), false)) f.SetValue(dst, Remap(f.GetValue(src), map));
+            for (var t = src.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(src) is Events.UnityEventBase se && se.persistent.Count > 0 && f.GetValue(dst) is Events.UnityEventBase de)
+                        foreach (var (target, method) in se.persistent) de.persistent.Add(((Object)Remap(target, map), method));
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)

@@ -427,6 +427,24 @@ namespace UnityEngine
         public bool applyRootMotion;
         public AnimatorCullingMode cullingMode;
         public AnimatorUpdateMode updateMode;
+        /// <summary>Stand-in only, for prefab files: the clips' animation events, "state@time=function; ...".</summary>
+        public string clipEvents
+        {
+            set
+            {
+                runtimeAnimatorController = new RuntimeAnimatorController();
+                foreach (var spec in value.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    int at = spec.IndexOf('@'), eq = spec.IndexOf('=');
+                    string clipName = spec.Substring(0, at);
+                    float time = float.Parse(spec.Substring(at + 1, eq - at - 1), System.Globalization.CultureInfo.InvariantCulture);
+                    var clip = runtimeAnimatorController.clips.FirstOrDefault(x => x.name == clipName);
+                    if (clip == null) runtimeAnimatorController.clips.Add(clip = new AnimationClip { name = clipName, length = 0f });
+                    clip.length = Math.Max(clip.length, time);
+                    clip.AddEvent(new AnimationEvent { functionName = spec.Substring(eq + 1), time = time });
+                }
+            }
+        }
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         internal string state;
         internal float stateTime;

@@ -244,6 +244,8 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            // Panels the code hides by scaling to zero stay active; mark them.
+            if (go.tr.localScale == Vector3.zero) sb.Append(" (scale 0)");
             foreach (var c in go.components)
             {
                 var s = Describe(c);
@@ -278,6 +280,7 @@ namespace UnityEngine
                     if (i.sprite != null) parts.Add(AssetName(i.sprite));
                     if (i.type == Image.Type.Filled || i.fillAmount < 1f) parts.Add("fill=" + F(i.fillAmount));
                     if (i.color.a <= 0f) parts.Add("clear");
+                    else if (i.color.r < 1f && i.color.r == i.color.g && i.color.g == i.color.b) parts.Add("grey");
                     return parts.Count == 0 ? null : "<" + string.Join(" ", parts) + ">";
                 }
                 case InputField f:
@@ -297,10 +300,13 @@ namespace UnityEngine
                     var parts = new List<string>();
                     if (a.isPlaying) parts.Add(AssetName(a.clip) + (a.loop ? " loop" : ""));
                     if (a.OneShotPlaying) parts.Add(AssetName(a.lastOneShot));
-                    return parts.Count == 0 ? null : "♪" + string.Join(",", parts);
+                    return parts.Count == 0 ? null : "♪" + string.Join(",", parts) + (a.volume <= 0f ? " (muted)" : "");
                 }
                 case SpriteRenderer sp:
                     return sp.sprite != null ? "<" + AssetName(sp.sprite) + ">" : null;
+                case MonoBehaviour mb when mb.GetType().GetMethod("ToString", System.Type.EmptyTypes).DeclaringType.Assembly != typeof(Object).Assembly:
+                    // A game script that describes itself (overrides ToString) shows that text.
+                    return mb.ToString();
                 default:
                     return null;
             }

@@ -101,6 +101,7 @@ namespace UnityEngine
     /// <summary>
     /// Reads the plain prefab files: one object a line, children indented under their parent, a leading '-'
     /// for an inactive object, components in brackets with field values: <c>Name [Script(a=1, b=@Child/Sub)] [Text(text=hi)]</c>.
+    /// A trailing '!' on a name (<c>Grid!</c>) stops that object growing missing children and components.
     /// </summary>
     internal static class Prefab
     {
@@ -136,7 +137,9 @@ namespace UnityEngine
                 if (inactive) trimmed = trimmed.Substring(1).TrimStart();
                 int br = IndexOutsideQuotes(trimmed, '[');
                 string name = (br < 0 ? trimmed : trimmed.Substring(0, br)).Trim();
-                var go = new GameObject(name, false, true);
+                // "Name!": only the children listed (Find of a missing child gives null, for code that tests it).
+                bool closed = name.EndsWith("!");
+                var go = new GameObject(name.TrimEnd('!'), false, !closed);
                 go.selfActive = !inactive;
                 while (stack.Count > 0 && stack[^1].indent >= indent) stack.RemoveAt(stack.Count - 1);
                 if (stack.Count == 0)
@@ -258,6 +261,17 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null; t = t.BaseType)
             {
                 var f = t.GetField(key, flags | BindingFlags.DeclaredOnly);
+                if (f != null && f.GetValue(c) is Events.UnityEventBase ev)
+                {
+                    // @path.Method: a persistent call to Method of the object at path (or of its component that has it).
+                    int dot = value.LastIndexOf('.');
+                    var go = Resolve(root, value.Substring(1, dot - 1));
+                    string name = value.Substring(dot + 1);
+                    Object target = go?.GetType().GetMethod(name) != null ? go : go?.components.FirstOrDefault(x => x.GetType().GetMethod(name) != null);
+                    if (target == null) Debug.LogError("Prefab " + prefabName + ": no method " + value);
+                    else ev.persistent.Add((target, name));
+                    return;
+                }
                 if (f != null) { f.SetValue(c, Convert(root, value, f.FieldType, prefabName)); return; }
                 var p = t.GetProperty(key, flags | BindingFlags.DeclaredOnly);
                 if (p != null && p.CanWrite) { p.SetValue(c, Convert(root, value, p.PropertyType, prefabName)); return; }

@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+// Issue 8: the ranked match between two players, each job through the game's own screens. Both users have finished
+// the tutorial (seeded in the server's data), so the lobby's Match button goes to ranked matchmaking.
+public class RankedMatchTests : IDisposable
+{
+    const string Board3D = "Canvas/Game/Game/3D";
+    readonly ServerProc server;
+    readonly PlayerProc alice;
+    readonly PlayerProc bob;
+
+    public RankedMatchTests()
+    {
+        string data = Paths.NewFolder("server");
+        File.WriteAllText(Path.Combine(data, "users.json"), "[" + User("a1", "Alice", 2) + "," + User("b2", "Bob", 3) + "]");
+        server = new ServerProc(data);
+        alice = Login("a1");
+        bob = Login("b2");
+    }
+
+    public void Dispose()
+    {
+        alice.Dispose();
+        bob.Dispose();
+        server.Dispose();
+    }
+
+    static string User(string id, string name, int head)
+    {
+        return "{\"pin\":\"pin" + id + "\",\"userId\":\"10000" + head + "\",\"nickName\":\"" + name + "\",\"headImg\":" + head
+            + ",\"skinCode\":1,\"skins\":[1],\"deviceId\":\"device-" + id + "\",\"tutorialsStep\":\"6-2\",\"tutorialsStatus\":\"init-prop\"}";
+    }
+
+    PlayerProc Login(string id)
+    {
+        string dir = Paths.NewFolder("player");
+        File.WriteAllText(Path.Combine(dir, "device-id.txt"), "device-" + id);
+        var player = new PlayerProc(server, dir);
+        player.WaitShow("Canvas/Main", 30, "touristLoginBtn");
+        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
+        Flows.WaitLobby(player);
+        return player;
+    }
+
+    static void ClickMatch(PlayerProc player)
+    {
+        player.Send("click Canvas/Main/LobbyInfoPanel/ModelSelect/rank/rank_btn");
+        player.WaitShow("Canvas/Main", 5, "JidouPanel");
+        player.Send("click Canvas/Main/JidouPanel/Bg/MatchBtn");
+    }
+
+    /// <summary>Alice opens the room, Bob joins it; returns when both see the boards (the intro is over).</summary>
+    void StartMatch()
+    {
+        ClickMatch(alice);
+        server.WaitForLine("created room");
+        ClickMatch(bob);
+        foreach (var p in new[] { alice, bob })
+        {
+            p.WaitShow(Board3D, 20, "Pack1", "Pack2", "play1_", "play2_");
+            WaitGone(p, "Canvas", "Ready(Clone)", 15);
+        }
+    }
+
+    static void WaitGone(PlayerProc player, string path, string text, double seconds)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        while (player.Show(path).Contains(text))
+        {
+            Assert.True(DateTime.Now < until, text + " is still shown");
+            Thread.Sleep(200);
+        }
+    }
+
+    static void Tap(PlayerProc player, string board, string seat)
+    {
+        player.Send("click " + Board3D + "/" + board + "/" + seat + "/BaseSeat(Clone)/BaseSeat");
+    }
+
+    /// <summary>What each taken seat of the board shows (the first thing in it, e.g. play1_fangkuai_red or play2_clock_blue).</summary>
+    static Dictionary<string, string> Seats(PlayerProc player, string board)
+    {
+        var seats = new Dictionary<string, string>();
+        string seat = null;
+        int depth = 0;
+        foreach (string line in player.Show(Board3D + "/" + board).Split('\n'))
+        {
+            int indent = line.Length - line.TrimStart().Length;
+            var m = Regex.Match(line, @"^\s*play[12]-([A-F][1-8])$");
+            if (m.Success)
+            {
+                seat = m.Groups[1].Value;
+                depth = indent;
+            }
+            else if (seat != null && indent == depth + 2 && !seats.ContainsKey(seat))
+            {
+                seats[seat] = line.Trim().Split(' ')[0];
+            }
+            else if (indent <= depth)
+            {
+                seat = null;
+            }
+        }
+        return seats;
+    }
+
+    static IEnumerable<string> AllSeats()
+    {
+        return "ABCDEF".SelectMany(r => Enumerable.Range(1, 8).Select(c => r + c.ToString()));
+    }
+
+    [Fact]
+    public void MatchmakingShowsTheVersusIntroThenTheBoards()
+    {
+        ClickMatch(alice);
+        alice.WaitShow("Canvas/Main/LobbyInfoPanel", 10, "cancelBtn");
+        ClickMatch(bob);
+        foreach (var p in new[] { alice, bob })
+        {
+            p.WaitShow("Canvas/Ready(Clone)", 20, "vs_blue <UI/Main/Head/2>", "text \"Alice\"", "vs_red <UI/Main/Head/3>", "text \"Bob\"", "text \"0\"");
+            p.WaitShow(Board3D, 20, "Pack1", "play1_", "play2_");
+            WaitGone(p, "Canvas", "Ready(Clone)", 15);
+        }
+        Assert.Contains("joined random room", server.Output);
+    }
+
+    [Fact]
+    public void ATapShootsThePackedPieceAndTheRivalSeesIt()
+    {
+        StartMatch();
+        Tap(alice, "play1", "A1");
+        bob.WaitShow(Board3D + "/play1/A1", 5, "play1-A1", "play1_");
+        server.WaitForLine("shot play1 A1");
+        Tap(alice, "play1", "A1");
+        alice.Send("wait 0.5");
+        Assert.Single(server.Lines, l => l.Contains("shot play1 A1"));
+    }
+
+    [Fact]
+    public void ClearsShowACombAndSendClocksThatTurnIntoBlocks()
+    {
+        StartMatch();
+        foreach (string seat in AllSeats().Take(24))
+        {
+            Tap(alice, "play1", seat);
+            alice.Send("wait 1.1");
+        }
+        alice.WaitShow("Canvas/Game/Game/2D/Combo", 30, "Num \"");
+        Assert.DoesNotContain("Num \"\"", alice.Show("Canvas/Game/Game/2D/Combo"));
+        server.WaitForLine("attack on play2", 30);
+        var clock = bob.WaitShow(Board3D + "/play2", 5, "play2_clock_");
+        string seatWithClock = Seats(bob, "play2").First(s => s.Value.Contains("_clock_")).Key;
+        Thread.Sleep(7500);
+        Assert.Contains("play2_fangkuai_", Seats(bob, "play2")[seatWithClock]);
+    }
+
+    [Fact]
+    public void APlayerWhoDoesNotShootGetsAnAutoShot()
+    {
+        StartMatch();
+        server.WaitForLine("auto shot play2", 10);
+        var seat = Regex.Match(server.Lines.First(l => l.Contains("auto shot play2")), @"play2 ([A-F][1-8])").Groups[1].Value;
+        alice.WaitShow(Board3D + "/play2/" + seat, 5, "play2_");
+        Assert.Contains("play2_", bob.Show(Board3D + "/play2/" + seat));
+    }
+
+    [Fact]
+    public void AFullBoardEndsTheMatchWithWinAndLosePanelsAndTheNewIntegral()
+    {
+        StartMatch();
+        // Bob fills his board, each piece away from its colour so that nothing clears.
+        var until = DateTime.Now.AddSeconds(150);
+        while (!bob.Show("Canvas/Game").Contains("GameOver"))
+        {
+            Assert.True(DateTime.Now < until, "no game over");
+            var seats = Seats(bob, "play2");
+            string pack = bob.Show(Board3D + "/Pack2/Pack");
+            string color = new[] { "red", "yellow", "blue", "green" }.FirstOrDefault(c => pack.Contains("_" + c)) ?? "none";
+            string free = AllSeats().Where(s => !seats.ContainsKey(s))
+                .OrderBy(s => Neighbours(s).Count(n => seats.TryGetValue(n, out var v) && v.EndsWith("_" + color))).FirstOrDefault();
+            if (free != null)
+            {
+                Tap(bob, "play2", free);
+            }
+            bob.Send("wait 1.1");
+            Thread.Sleep(1100);
+        }
+        server.WaitForLine("won by pina1");
+        var win = alice.WaitShow("Canvas/Game/GameOver", 10, "win", "liansheng", "Star 01");
+        Assert.DoesNotContain("lose", win);
+        bob.WaitShow("Canvas/Game/GameOver", 10, "lose");
+        var offer = alice.WaitShow("Canvas/Game/GameOver", 10, "_additional");
+        alice.Send(offer.Contains("yes_additional") ? "click Canvas/Game/GameOver/yes_additional/adBtn" : "click Canvas/Game/GameOver/no_additional/leaveBtn");
+        bob.Send(bob.WaitShow("Canvas/Game/GameOver", 10, "_additional").Contains("yes_additional")
+            ? "click Canvas/Game/GameOver/yes_additional/leaveBtn" : "click Canvas/Game/GameOver/no_additional/leaveBtn");
+        alice.WaitShow("Canvas/Main/LobbyInfoPanel/headImg", 15, "integral \"10\"");
+        bob.WaitShow("Canvas/Main/LobbyInfoPanel/headImg", 15, "integral \"0\"");
+    }
+
+    static IEnumerable<string> Neighbours(string seat)
+    {
+        char row = seat[0];
+        int column = seat[1] - '0';
+        return new[] { (char)(row - 1) + column.ToString(), (char)(row + 1) + column.ToString(), row + (column - 1).ToString(), row + (column + 1).ToString() };
+    }
+
+    [Fact]
+    public void CancelAloneLeavesTheRoomAndNobodyIsMatchedIntoIt()
+    {
+        ClickMatch(alice);
+        alice.WaitShow("Canvas/Main/LobbyInfoPanel", 10, "cancelBtn");
+        alice.Send("click Canvas/Main/LobbyInfoPanel/cancelBtn/cancelBtn");
+        var lobby = alice.WaitShow("Canvas/Main/LobbyInfoPanel", 10, "ModelSelect", "BtnPanel");
+        Assert.DoesNotContain("cancelBtn", lobby);
+        server.WaitForLine("pina1 went inactive");
+        ClickMatch(bob);
+        server.WaitForLine("pinb2 found no random room");
+        server.WaitForLine("pinb2 created room");
+    }
+
+    [Fact]
+    public void PauseAndResumeRedrawBothBoardsFromThePlugin()
+    {
+        StartMatch();
+        Tap(alice, "play1", "A1");
+        Tap(bob, "play2", "F8");
+        server.WaitForLine("shot play2 F8");
+        alice.Send("pause");
+        alice.Send("wait 2");
+        alice.Send("resume");
+        server.WaitForLine("refresh for pina1");
+        alice.Send("wait 0.5");
+        Assert.Contains("play1_", Seats(alice, "play1")["A1"]);
+        Assert.Contains("play2_", Seats(alice, "play2")["F8"]);
+        Assert.Equal(Seats(bob, "play2").Keys.OrderBy(k => k), Seats(alice, "play2").Keys.OrderBy(k => k));
+    }
+
+    [Fact]
+    public void ConnectionLostInAMatchShowsTheConnectPanelAndBackGoesToTheLobby()
+    {
+        StartMatch();
+        server.Dispose();
+        alice.WaitShow("Canvas/Game/Connect", 20, "context1");
+        using var again = new ServerProc(server.DataDir, null, server.HttpPort, server.PhotonPort);
+        alice.WaitShow("Canvas/Game/Connect", 30, "context2");
+        alice.Send("click Canvas/Game/Connect/back");
+        Flows.WaitLobby(alice);
+    }
+}
