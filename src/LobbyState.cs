@@ -1641,8 +1641,7 @@ public class LobbyState:IGameState
                 fail.gameObject.SetActive(true);
                 EventTriggerListener.Get(fail.Find("Confirm").gameObject).onClick = delegate (GameObject go)
                 {
-                    // Closing the panel here does not kill matchConfirmCountDown. If it is still
-                    // running, its OnComplete also leaves the room and resets the status.
+                    matchConfirmCountDown.Kill();
                     UnityEngine.Object.Destroy(matchConfirm.gameObject);
                     if (PhotonNetwork.inRoom)
                     {
@@ -1653,6 +1652,7 @@ public class LobbyState:IGameState
             }
             else
             {
+                matchConfirmCountDown.Kill();
                 UnityEngine.Object.Destroy(matchConfirm.gameObject);
             }
         }

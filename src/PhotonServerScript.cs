@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using ExitGames.Client.Photon;
+using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -43,6 +45,18 @@ public class PhotonServerScript : MonoBehaviour {
         options.CustomRoomProperties = roomProperties;
         options.CustomRoomPropertiesForLobby = new string[] { "modle", "roomLevel" };
         PhotonNetwork.CreateRoom(null, options, null);
+    }
+
+    public void OnCreatedRoom() {
+        // A friend's invite room ("<inviter>-InviteRoom-<invitee>"): ask the invitee by chat (type 1). The chat echoes
+        // it to the inviter too, which opens both confirm panels (ChatServerScript.OnPrivateMessage).
+        object invitee = PhotonNetwork.room.CustomProperties["invitePin"];
+        if (invitee != null) {
+            ChatMessage invite = new ChatMessage();
+            invite.messageType = ChatMessageType.invite;
+            invite.messageContent = new Dictionary<string, object> { { "pin1", PlayerInfo.UserInfo.pin }, { "pin2", invitee } };
+            GameMethod.getChatServerScript.chatClient.SendPrivateMessage((string)invitee, JsonMapper.ToJson(invite), false);
+        }
     }
 
     public void OnJoinedRoom() {

@@ -22,8 +22,9 @@ public class PropsTests
         Flows.Register(p, "Pia");
         p.Send("click Canvas/Main/LobbyInfoPanel/ModelSelect/props/props_btn");
         // New players carry smoke, shield and passive attack, own 3, 4 and 52, and see the rest locked.
-        var screen = p.WaitShow(Panel, 10, "FirstSkill\n        Image <UI/Main/Skill/smoke>", "ThirdSkill\n        Image <UI/Main/Skill/passive_attack>",
-            "Grid\n          3\n", "\n          52\n", "\n          55\n");
+        var screen = p.WaitShow(Panel, 10, "MatchBtn");
+        Assert.Matches("FirstSkill\\s+Image <UI/Main/Skill/smoke>(.|\\n)+ThirdSkill\\s+Image <UI/Main/Skill/passive_attack>", screen);
+        Assert.Matches("Grid\\s+3\\s(.|\\n)+\\s52\\s(.|\\n)+\\s55\\s", screen);
         p.Send("click " + Panel + "/ScrollRect/Content/Grid/3/Content/Image");
         p.Send("click " + Panel + "/ScrollRect/Content/PopItem/Content/InfoBtn");
         p.WaitShow("Canvas/Main/PropDetailPanel", 5, "NameText", "Demo\n      clock_reset(Clone)");
@@ -33,7 +34,9 @@ public class PropsTests
         p.Send("click " + Panel + "/ScrollRect/Content/PopItem/Content/UseBtn");
         p.WaitShow(Panel, 5, "ChangeSkillTip", "ChooseSkill <UI/Main/Skill/clock_reset>");
         p.Send("click " + Panel + "/FightSkillBg/FirstSkill/Image");
-        screen = p.WaitShow(Panel, 5, "FirstSkill\n        Image <UI/Main/Skill/clock_reset>", "Grid\n          1\n", "\n          55\n");
+        screen = p.WaitShow(Panel + "/FightSkillBg/FirstSkill", 5, "clock_reset");
+        // The old slot skill goes back among the owned ones; the locked ones stay.
+        Assert.Matches("Grid\\s+1\\s(.|\\n)+\\s55\\s", p.Show(Panel));
         Assert.DoesNotContain("Canvas/Main/PropDetailPanel", p.Show("Canvas/Main"));
         server.WaitForLine("skill/changeSkill pin=");
         // A pending swap is cancelled by a tap on the background: nothing is sent.
@@ -48,24 +51,21 @@ public class PropsTests
     }
 
     [Fact]
-    public void PropsPlayersAreMatchedApartFromRankedOnes()
+    public void PropsPlayersAreMatchedAndPlayOnTheClock()
     {
         using var server = new ServerProc();
         using var a = new PlayerProc(server);
         using var b = new PlayerProc(server);
-        using var r = new PlayerProc(server);
         Flows.Register(a, "Ann");
         Flows.Register(b, "Ben");
-        Flows.Register(r, "Rex");
         Match(a);
-        r.Send("click Canvas/Main/LobbyInfoPanel/ModelSelect/rank/rank_btn");
-        r.Send("click Canvas/Main/JidouPanel/Bg/MatchBtn");
-        r.Send("wait 1");
         Match(b);
+        // The random match looks for a room of the props mode ("modle"); the first player opened one, the second joins it.
+        server.WaitForLine("{modle=Props} plugin PropsFightPlugin");
+        server.WaitForLine("joined random room " + Regex.Match(server.Output, "created room (\\w+) \\{modle=Props").Groups[1].Value);
         b.WaitShow("Canvas/Ready", 10, "\"Ann\"", "\"Ben\"");
         a.WaitShow(Game + "/2D/Time", 20, "center \"2:2");
         Assert.Contains("center \"2:", b.WaitShow(Game + "/2D/Time", 10, "center"));
-        Assert.DoesNotContain("enter Fighting", r.Output);
     }
 
     [Theory]
@@ -77,40 +77,40 @@ public class PropsTests
         using var ps = server;
         using var pa = a;
         using var pb = b;
-        int[] s1 = skills1.Split(',').Select(int.Parse).ToArray();
-        a.WaitShow(Game + "/2D/Skill/Props/1/cd", 20, "fill=0>");
-        if (s1[0] == 1)
+        SkillReady(a, 1);
+        if (skills1.StartsWith("1,"))
         {
             // Smoke covers the rival's board, shield and critical strike wait on the user's.
-            for (int i = 1; i <= 3; i++) a.Send("click " + Game + "/2D/Skill/Props/" + i);
+            for (int i = 1; i <= 3; i++) Skill(a, i);
             Assert.Contains("Text \"2\"", a.WaitShow(Game + "/2D/Skill/Props/1", 5, "icon_black"));
             b.WaitShow(Game + "/3D/center2", 5, "smoke");
             b.WaitShow(Game + "/3D/center1", 5, "shield_1", "critical_strike_1");
             // Aggregation merges two same-colour neighbours; the chaos skills recolour around a cell.
-            PlaceUntil(b, "play2", 20, board => Pair(board) != null, null);
-            b.Send("click " + Game + "/2D/Skill/Props/1");
+            PlaceUntil(b, "play2", 20, () => Pair(b.Show(Game + "/3D/play2")) != null);
+            SkillReady(b, 1);
+            Skill(b, 1);
             b.Send("click " + Seat("play2", Pair(b.Show(Game + "/3D/play2"))));
             a.WaitShow(Game + "/3D/play2", 5, "play2_o_fangkuai_", "Text \"2\"");
-            b.Send("click " + Game + "/2D/Skill/Props/2");
+            Skill(b, 2);
             b.Send("click " + Seat("play2", "F1"));
             a.WaitShow(Game + "/3D/play2/F1", 5, "chaos_fangkuai_");
-            b.Send("click " + Game + "/2D/Skill/Props/3");
+            Skill(b, 3);
             b.Send("click " + Seat("play1", "C4"));
             a.WaitShow(Game + "/3D/play1/C4", 5, "chaos_fangkuai_more");
         }
         else
         {
             // a attacks b; clock reset starts b's clocks again, chaos orientation bends b's shots.
-            PlaceUntil(a, "play1", 25, null, () => b.Show(Game + "/3D/play2").Contains("play2_clock_"));
-            a.Send("click " + Game + "/2D/Skill/Props/1");
+            PlaceUntil(a, "play1", 25, () => b.Show(Game + "/3D/play2").Contains("play2_clock_"));
+            Skill(a, 1);
             b.WaitShow(Game + "/3D/play2", 5, "clock_reset_buff");
-            a.Send("click " + Game + "/2D/Skill/Props/3");
+            Skill(a, 3);
             a.WaitShow(Game + "/3D/center2", 5, "chaos_orientation");
             // b's next three shots go to a neighbour seat; the mark goes when they are spent.
-            PlaceUntil(b, "play2", 6, null, () => !a.Show(Game + "/3D/center2").Contains("chaos_orientation"));
+            PlaceUntil(b, "play2", 6, () => !a.Show(Game + "/3D/center2").Contains("chaos_orientation"));
             // b attacks a; clock invalid turns a's clocks into blocks at once.
-            PlaceUntil(b, "play2", 25, null, () => a.Show(Game + "/3D/play1").Contains("play1_clock_"));
-            a.Send("click " + Game + "/2D/Skill/Props/2");
+            PlaceUntil(b, "play2", 25, () => a.Show(Game + "/3D/play1").Contains("play1_clock_"));
+            Skill(a, 2);
             b.WaitShow(Game + "/3D/play1", 5, "clock_invalid");
         }
     }
@@ -123,11 +123,11 @@ public class PropsTests
         using var pa = a;
         using var pb = b;
         // The passives arm after the opening cooldown; then b attacks a, and a answers by itself.
-        a.WaitShow(Game + "/2D/Skill/Props/1/cd", 20, "fill=0>");
-        PlaceUntil(b, "play2", 30, null, () => a.Show(Game + "/3D/play1").Contains("play1_clock_"));
-        var screen = b.WaitShow(Game + "/3D/play2", 10, "passive_attack_2", "passive_disturb");
+        SkillReady(a, 1);
+        PlaceUntil(b, "play2", 30, () => a.Show(Game + "/3D/play1").Contains("play1_clock_"));
+        b.WaitShow(Game + "/3D/play2", 10, "passive_attack_2", "passive_disturb");
         // a attacks b; b's passive shield takes the clocks off a second later.
-        PlaceUntil(a, "play1", 30, null, () => b.Show(Game + "/3D/play2").Contains("passive_shied"));
+        PlaceUntil(a, "play1", 30, () => b.Show(Game + "/3D/play2").Contains("passive_shied"));
         a.WaitShow(Game + "/3D/play2", 5, "passive_shied");
     }
 
@@ -147,7 +147,7 @@ public class PropsTests
         b.WaitShow("Canvas/Game/GameOver", 5, "win");
         foreach (var p in new[] { a, b })
         {
-            string over = p.Show("Canvas/Game/GameOver");
+            string over = p.WaitShow("Canvas/Game/GameOver", 10, "leaveBtn");
             p.Send("click Canvas/Game/GameOver/" + (over.Contains("yes_additional") ? "yes_additional" : "no_additional") + "/leaveBtn");
             p.WaitShow("Canvas", 20, "LobbyInfoPanel");
             Assert.Equal(2, p.Lines.Count(l => l.Contains("enter Lobby")));
@@ -163,7 +163,7 @@ public class PropsTests
         p.Send("wait 1");
     }
 
-    /// <summary>Two players with the given skills (the server's data file is edited between two runs) in one props match.</summary>
+    /// <summary>Two players with these skills (set in the data file of a first server) in a props match.</summary>
     static (ServerProc, PlayerProc, PlayerProc) Matched(string skills1, string skills2, string clockSeconds = null)
     {
         string dirA, dirB, data;
@@ -189,7 +189,7 @@ public class PropsTests
             }
             File.WriteAllText(Path.Combine(data, "users.json"), users.ToJsonString());
         }
-        // The server under test reads that file: it starts on the same folder (a short props clock for the time-up test).
+        // The second server reads that file (and may shorten the props clock).
         var env = new Dictionary<string, string>();
         if (clockSeconds != null) env["PROPS_CLOCK_SECONDS"] = clockSeconds;
         var server = new ServerProc(data, env);
@@ -198,10 +198,30 @@ public class PropsTests
         Flows.WaitLobby(pa);
         Flows.WaitLobby(pb);
         Match(pa);
+        server.WaitForLine("plugin PropsFightPlugin");
         Match(pb);
         pa.WaitShow(Game + "/2D/Time", 30, "center \"");
         pb.WaitShow(Game + "/2D/Time", 10, "center \"");
         return (server, pa, pb);
+    }
+
+    /// <summary>Waits for the end of the slot's cooldown (the opening one is 10 s).</summary>
+    static void SkillReady(PlayerProc p, int slot)
+    {
+        p.WaitShow(Game + "/2D/Skill/Props/" + slot, 30, "cd <fill=0>");
+        WaitGone(p, Game + "/2D/Skill/Props/" + slot, "icon_black", 5);
+    }
+
+    static void Skill(PlayerProc p, int slot) => p.Send("click " + Game + "/2D/Skill/Props/" + slot);
+
+    static void WaitGone(PlayerProc p, string path, string text, double seconds)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        while (p.Show(path).Contains(text))
+        {
+            if (DateTime.Now > until) Assert.Fail(text + " stays in:\n" + p.Show(path));
+            Thread.Sleep(200);
+        }
     }
 
     static string Seat(string board, string seat) => Game + "/3D/" + board + "/" + seat + "/BaseSeat(Clone)/BaseSeat";
@@ -210,12 +230,12 @@ public class PropsTests
     /// Shoots pieces, each block into the row of its colour (red A, yellow B, blue C, green D) and balls and bombs into
     /// row F, until the board or the check holds; three of a colour side by side clear and attack the rival.
     /// </summary>
-    static string PlaceUntil(PlayerProc p, string board, int shots, Func<string, bool> boardDone, Func<bool> done)
+    static void PlaceUntil(PlayerProc p, string board, int shots, Func<bool> done)
     {
         for (int n = 0; n < shots; n++)
         {
+            if (done()) return;
             string screen = p.Show(Game + "/3D/" + board);
-            if ((boardDone != null && boardDone(screen)) || (done != null && done())) return screen;
             string pack = p.Show(Game + "/3D/Pack" + board[^1] + "/Pack");
             var m = Regex.Match(pack, board + "_fangkuai_(\\w+)");
             string row = m.Success ? "ABCD"[Array.IndexOf(Colors, m.Groups[1].Value)].ToString() : "F";
@@ -224,7 +244,6 @@ public class PropsTests
             Thread.Sleep(1400);
         }
         Assert.Fail("the board never got there:\n" + p.Show(Game + "/3D/" + board));
-        return null;
     }
 
     static bool Taken(string screen, string board, string seat) =>

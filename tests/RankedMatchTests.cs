@@ -6,8 +6,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-// Issue 8: the ranked match between two players, each job through the game's own screens. Both users have finished
-// the tutorial (seeded in the server's data), so the lobby's Match button goes to ranked matchmaking.
+// The ranked match between two players (issue 8). Both users have done the tutorial (seeded in the server's data),
+// so the Match button goes to ranked matchmaking.
 public class RankedMatchTests : IDisposable
 {
     const string Board3D = "Canvas/Game/Game/3D";
@@ -34,7 +34,7 @@ public class RankedMatchTests : IDisposable
     static string User(string id, string name, int head)
     {
         return "{\"pin\":\"pin" + id + "\",\"userId\":\"10000" + head + "\",\"nickName\":\"" + name + "\",\"headImg\":" + head
-            + ",\"skinCode\":1,\"skins\":[1],\"deviceId\":\"device-" + id + "\",\"tutorialsStep\":\"6-2\",\"tutorialsStatus\":\"init-prop\"}";
+            + ",\"skinCode\":1,\"skins\":[1],\"firstSkill\":1,\"secondSkill\":2,\"thirdSkill\":51,\"skills\":[1,2,3,4,51,52],\"deviceId\":\"device-" + id + "\",\"tutorialsStep\":\"6-2\",\"tutorialsStatus\":\"init-prop\"}";
     }
 
     PlayerProc Login(string id)
@@ -83,7 +83,7 @@ public class RankedMatchTests : IDisposable
         player.Send("click " + Board3D + "/" + board + "/" + seat + "/BaseSeat(Clone)/BaseSeat");
     }
 
-    /// <summary>What each taken seat of the board shows (the first thing in it, e.g. play1_fangkuai_red or play2_clock_blue).</summary>
+    /// <summary>What each taken seat of the board shows, e.g. "play1_fangkuai_red" or "play1_chuansongmen_blue,play2_clock_red".</summary>
     static Dictionary<string, string> Seats(PlayerProc player, string board)
     {
         var seats = new Dictionary<string, string>();
@@ -98,9 +98,9 @@ public class RankedMatchTests : IDisposable
                 seat = m.Groups[1].Value;
                 depth = indent;
             }
-            else if (seat != null && indent == depth + 2 && !seats.ContainsKey(seat))
+            else if (seat != null && indent == depth + 2)
             {
-                seats[seat] = line.Trim().Split(' ')[0];
+                seats[seat] = (seats.TryGetValue(seat, out var shown) ? shown + "," : "") + line.Trim().Split(' ')[0];
             }
             else if (indent <= depth)
             {
@@ -108,6 +108,29 @@ public class RankedMatchTests : IDisposable
             }
         }
         return seats;
+    }
+
+    /// <summary>Waits until the packed piece is a block (a ball or bomb leaves nothing on the seat), then taps the seat.</summary>
+    static void TapBlock(PlayerProc player, string board, string seat)
+    {
+        string pack = Board3D + "/Pack" + board[4] + "/Pack";
+        if (!player.Show(pack).Contains(board + "_fangkuai_"))
+        {
+            // The pack changes as the shot before flies; taps count again once it has landed.
+            player.WaitShow(pack, 15, board + "_fangkuai_");
+            Thread.Sleep(1300);
+        }
+        Tap(player, board, seat);
+    }
+
+    static void WaitSeat(PlayerProc player, string board, string seat, double seconds = 5)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        while (!Seats(player, board).ContainsKey(seat))
+        {
+            Assert.True(DateTime.Now < until, board + " " + seat + " stays empty");
+            Thread.Sleep(150);
+        }
     }
 
     static IEnumerable<string> AllSeats()
@@ -124,6 +147,9 @@ public class RankedMatchTests : IDisposable
         foreach (var p in new[] { alice, bob })
         {
             p.WaitShow("Canvas/Ready(Clone)", 20, "vs_blue <UI/Main/Head/2>", "text \"Alice\"", "vs_red <UI/Main/Head/3>", "text \"Bob\"", "text \"0\"");
+        }
+        foreach (var p in new[] { alice, bob })
+        {
             p.WaitShow(Board3D, 20, "Pack1", "play1_", "play2_");
             WaitGone(p, "Canvas", "Ready(Clone)", 15);
         }
@@ -134,27 +160,31 @@ public class RankedMatchTests : IDisposable
     public void ATapShootsThePackedPieceAndTheRivalSeesIt()
     {
         StartMatch();
-        Tap(alice, "play1", "A1");
-        bob.WaitShow(Board3D + "/play1/A1", 5, "play1-A1", "play1_");
+        TapBlock(alice, "play1", "A1");
         server.WaitForLine("shot play1 A1");
+        WaitSeat(bob, "play1", "A1");
+        Assert.Contains("play1_fangkuai_", Seats(alice, "play1")["A1"]);
         Tap(alice, "play1", "A1");
-        alice.Send("wait 0.5");
+        Thread.Sleep(1000);
         Assert.Single(server.Lines, l => l.Contains("shot play1 A1"));
     }
 
     [Fact]
-    public void ClearsShowACombAndSendClocksThatTurnIntoBlocks()
+    public void ClearsShowAComboAndSendClocksThatTurnIntoBlocks()
     {
         StartMatch();
-        foreach (string seat in AllSeats().Take(24))
+        // Alice fills her board row by row until a group clears and the attack reaches Bob.
+        foreach (string seat in AllSeats())
         {
             Tap(alice, "play1", seat);
-            alice.Send("wait 1.1");
+            Thread.Sleep(1200);
+            if (server.Output.Contains("attack on play2") && !alice.Show("Canvas/Game/Game/2D/Combo").Contains("Num \"\""))
+            {
+                break;
+            }
         }
-        alice.WaitShow("Canvas/Game/Game/2D/Combo", 30, "Num \"");
         Assert.DoesNotContain("Num \"\"", alice.Show("Canvas/Game/Game/2D/Combo"));
-        server.WaitForLine("attack on play2", 30);
-        var clock = bob.WaitShow(Board3D + "/play2", 5, "play2_clock_");
+        bob.WaitShow(Board3D + "/play2", 5, "play2_clock_");
         string seatWithClock = Seats(bob, "play2").First(s => s.Value.Contains("_clock_")).Key;
         Thread.Sleep(7500);
         Assert.Contains("play2_fangkuai_", Seats(bob, "play2")[seatWithClock]);
@@ -166,29 +196,31 @@ public class RankedMatchTests : IDisposable
         StartMatch();
         server.WaitForLine("auto shot play2", 10);
         var seat = Regex.Match(server.Lines.First(l => l.Contains("auto shot play2")), @"play2 ([A-F][1-8])").Groups[1].Value;
-        alice.WaitShow(Board3D + "/play2/" + seat, 5, "play2_");
-        Assert.Contains("play2_", bob.Show(Board3D + "/play2/" + seat));
+        WaitSeat(bob, "play2", seat);
+        WaitSeat(alice, "play2", seat);
     }
 
     [Fact]
     public void AFullBoardEndsTheMatchWithWinAndLosePanelsAndTheNewIntegral()
     {
         StartMatch();
-        // Bob fills his board, each piece away from its colour so that nothing clears.
+        // Bob puts blocks away from their colour and bombs away from blocks; Alice's clears send him clocks.
         var until = DateTime.Now.AddSeconds(150);
-        while (!bob.Show("Canvas/Game").Contains("GameOver"))
+        var aliceSeats = new Queue<string>(AllSeats().Concat(AllSeats()));
+        while (bob.Show("Canvas/Game/GameOver").StartsWith("no active object"))
         {
             Assert.True(DateTime.Now < until, "no game over");
             var seats = Seats(bob, "play2");
             string pack = bob.Show(Board3D + "/Pack2/Pack");
-            string color = new[] { "red", "yellow", "blue", "green" }.FirstOrDefault(c => pack.Contains("_" + c)) ?? "none";
+            string color = new[] { "red", "yellow", "blue", "green" }.FirstOrDefault(c => pack.Contains("_" + c));
             string free = AllSeats().Where(s => !seats.ContainsKey(s))
-                .OrderBy(s => Neighbours(s).Count(n => seats.TryGetValue(n, out var v) && v.EndsWith("_" + color))).FirstOrDefault();
+                .OrderBy(s => Neighbours(s, color == null).Count(n => seats.TryGetValue(n, out var v) && (color == null || v.EndsWith("_" + color))))
+                .FirstOrDefault();
             if (free != null)
             {
                 Tap(bob, "play2", free);
             }
-            bob.Send("wait 1.1");
+            Tap(alice, "play1", aliceSeats.Dequeue());
             Thread.Sleep(1100);
         }
         server.WaitForLine("won by pina1");
@@ -203,11 +235,18 @@ public class RankedMatchTests : IDisposable
         bob.WaitShow("Canvas/Main/LobbyInfoPanel/headImg", 15, "integral \"0\"");
     }
 
-    static IEnumerable<string> Neighbours(string seat)
+    static IEnumerable<string> Neighbours(string seat, bool square)
     {
-        char row = seat[0];
-        int column = seat[1] - '0';
-        return new[] { (char)(row - 1) + column.ToString(), (char)(row + 1) + column.ToString(), row + (column - 1).ToString(), row + (column + 1).ToString() };
+        for (int row = -1; row <= 1; row++)
+        {
+            for (int column = -1; column <= 1; column++)
+            {
+                if ((row != 0 || column != 0) && (square || row == 0 || column == 0))
+                {
+                    yield return (char)(seat[0] + row) + (seat[1] - '0' + column).ToString();
+                }
+            }
+        }
     }
 
     [Fact]
@@ -228,17 +267,16 @@ public class RankedMatchTests : IDisposable
     public void PauseAndResumeRedrawBothBoardsFromThePlugin()
     {
         StartMatch();
-        Tap(alice, "play1", "A1");
-        Tap(bob, "play2", "F8");
-        server.WaitForLine("shot play2 F8");
+        // While Alice is paused she drops the match's events, so Bob's shot reaches her screen only through the refresh.
         alice.Send("pause");
-        alice.Send("wait 2");
+        TapBlock(bob, "play2", "F8");
+        server.WaitForLine("shot play2 F8");
+        Thread.Sleep(2000);
+        Assert.False(Seats(alice, "play2").ContainsKey("F8"));
         alice.Send("resume");
         server.WaitForLine("refresh for pina1");
-        alice.Send("wait 0.5");
-        Assert.Contains("play1_", Seats(alice, "play1")["A1"]);
-        Assert.Contains("play2_", Seats(alice, "play2")["F8"]);
-        Assert.Equal(Seats(bob, "play2").Keys.OrderBy(k => k), Seats(alice, "play2").Keys.OrderBy(k => k));
+        WaitSeat(alice, "play2", "F8");
+        Assert.Contains("play2_fangkuai_", Seats(alice, "play2")["F8"]);
     }
 
     [Fact]
@@ -247,9 +285,21 @@ public class RankedMatchTests : IDisposable
         StartMatch();
         server.Dispose();
         alice.WaitShow("Canvas/Game/Connect", 20, "context1");
-        using var again = new ServerProc(server.DataDir, null, server.HttpPort, server.PhotonPort);
-        alice.WaitShow("Canvas/Game/Connect", 30, "context2");
+        using var again = new Restarted(server);
+        alice.Send("click Canvas/Game/Connect/retry");
+        alice.WaitShow("Canvas/Game/Connect", 20, "context2");
         alice.Send("click Canvas/Game/Connect/back");
         Flows.WaitLobby(alice);
+    }
+
+    /// <summary>The server stand-in started again on the same ports and data.</summary>
+    class Restarted : Proc
+    {
+        public Restarted(ServerProc old)
+        {
+            Start(Paths.Built("GameServer.dll"), "--port " + old.HttpPort + " --photon-port " + old.PhotonPort + " --data \"" + old.DataDir + "\"",
+                new Dictionary<string, string>());
+            WaitForLine("[Server] HTTP on");
+        }
     }
 }

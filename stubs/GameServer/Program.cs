@@ -47,6 +47,7 @@ public static class Program
 
         GameServer.RoomPlugins.Register("RankingFightPlugin", () => new GameServer.RankingFightPlugin());
         GameServer.RoomPlugins.Register("PropsFightPlugin", () => new GameServer.PropsFightPlugin());
+        GameServer.RoomPlugins.Register("FriendFightPlugin", () => new GameServer.FriendFightPlugin());
         GameServer.PhotonServer.Start(photonPort);
         app.Start();
         Console.WriteLine("[Server] HTTP on http://127.0.0.1:" + httpPort + ", Photon on 127.0.0.1:" + photonPort);

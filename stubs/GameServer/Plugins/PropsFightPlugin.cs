@@ -76,6 +76,12 @@ namespace GameServer
         public void OnCreate(PhotonRoom room)
         {
             this.room = room;
+            if (true.Equals(room.Properties["isFriend"]))
+            {
+                // Two invited friends, as in RankingFightPlugin.OnCreate.
+                room.IsVisible = false;
+                room.SetProperties(new Hashtable { ["modle"] = "Props" });
+            }
         }
 
         public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
@@ -358,6 +364,7 @@ namespace GameServer
             int code = request[0].GetInt32();
             string data = request.GetArrayLength() > 1 ? request[1].GetString() : "";
             int uses;
+            PhotonServer.Log("props room " + room.Name + ": " + seat.Index + " uses skill " + code + " " + data);
             if (!seat.Uses.TryGetValue(code, out uses) || uses <= 0)
             {
                 return;
@@ -565,7 +572,7 @@ namespace GameServer
             object[] result = winner == null ? new object[] { 0, "" } : new object[] { 1, winner.Pin };
             room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner == null ? "" : winner.Pin, ["data"] = Json(result) });
             PhotonServer.Log("props match in room " + room.Name + (winner == null ? " drawn" : " won by " + winner.Pin));
-            if (winner != null)
+            if (winner != null && !true.Equals(room.Properties["isFriend"]))
             {
                 Store.RecordMatch(winner.Pin, loser.Pin);
             }
@@ -588,6 +595,7 @@ namespace GameServer
         /// <summary>Tells both players a skill's result: data [code, result JSON], sent as the seat that used it.</summary>
         void SendSkill(Seat seat, int code, object result)
         {
+            PhotonServer.Log("props room " + room.Name + ": skill " + code + " of " + seat.Index + " done");
             Send(Skill, seat, new object[] { code, result is string s ? s : Json(result) });
         }
 

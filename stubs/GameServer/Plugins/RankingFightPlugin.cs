@@ -50,6 +50,13 @@ namespace GameServer
         public void OnCreate(PhotonRoom room)
         {
             Room = room;
+            if (IsFriendRoom())
+            {
+                // Two invited friends: the invitee joins by name and random matching never finds the room; "modle" tells the
+                // invitee's client which fight to build.
+                room.IsVisible = false;
+                room.SetProperties(new Hashtable { ["modle"] = "Ranking" });
+            }
         }
 
         public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
@@ -147,6 +154,12 @@ namespace GameServer
                     break;
             }
             return false;
+        }
+
+        /// <summary>A match between two friends from the friend list's invite: it does not count for the rank.</summary>
+        protected virtual bool IsFriendRoom()
+        {
+            return true.Equals(Room.Properties["isFriend"]);
         }
 
         protected bool IsOnePlayerRoom()
@@ -298,7 +311,10 @@ namespace GameServer
             }
             Room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner.Pin, ["data"] = Json(new object[] { 1, winner.Pin }) });
             PhotonServer.Log("match in room " + Room.Name + " won by " + winner.Pin);
-            Store.RecordMatch(winner.Pin, loser.Pin);
+            if (!IsFriendRoom())
+            {
+                Store.RecordMatch(winner.Pin, loser.Pin);
+            }
         }
 
         /// <summary>Sends an event about the seat's board to both players.</summary>
