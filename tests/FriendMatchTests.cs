@@ -21,12 +21,12 @@ public class FriendMatchTests : IDisposable
     public FriendMatchTests()
     {
         string data = Paths.NewFolder("server");
-        File.WriteAllText(Path.Combine(data, "users.json"), "[" + User("a1", "Alice", 4) + "," + User("b2", "Bob", 5) + "]");
+        File.WriteAllText(Path.Combine(data, "users.json"), "[" + Flows.User("a1", "Alice", 4) + "," + Flows.User("b2", "Bob", 5) + "]");
         server = new ServerProc(data);
-        Post("friend/apply", "pin=pina1&applyFriendPin=pinb2");
-        Assert.Contains("\"success\":true", Post("friend/approve", "pin=pinb2&applyFriendPin=pina1&approve=1"));
-        alice = Login("a1");
-        bob = Login("b2");
+        server.Post("friend/apply", "pin", "pina1", "applyFriendPin", "pinb2");
+        Assert.Contains("\"success\":true", server.Post("friend/approve", "pin", "pinb2", "applyFriendPin", "pina1", "approve", "1"));
+        alice = Flows.Login(server, "a1");
+        bob = Flows.Login(server, "b2");
     }
 
     public void Dispose()
@@ -34,30 +34,6 @@ public class FriendMatchTests : IDisposable
         alice.Dispose();
         bob.Dispose();
         server.Dispose();
-    }
-
-    static string User(string id, string name, int head)
-    {
-        return "{\"pin\":\"pin" + id + "\",\"userId\":\"10000" + head + "\",\"nickName\":\"" + name + "\",\"headImg\":" + head
-            + ",\"skinCode\":1,\"skins\":[1],\"deviceId\":\"device-" + id + "\",\"tutorialsStep\":\"6-2\",\"tutorialsStatus\":\"init-prop\"}";
-    }
-
-    string Post(string path, string form)
-    {
-        using var http = new HttpClient();
-        var body = new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
-        return http.PostAsync(server.GameServer + "/" + path, body).Result.Content.ReadAsStringAsync().Result;
-    }
-
-    PlayerProc Login(string id)
-    {
-        string dir = Paths.NewFolder("player");
-        File.WriteAllText(Path.Combine(dir, "device-id.txt"), "device-" + id);
-        var player = new PlayerProc(server, dir);
-        player.WaitShow("Canvas/Main", 30, "touristLoginBtn");
-        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
-        Flows.WaitLobby(player);
-        return player;
     }
 
     /// <summary>Alice: ranked mode panel, PK a friend, then Bob's Invite in the rank tab or the online tab.</summary>

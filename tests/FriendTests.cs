@@ -10,12 +10,6 @@ public class FriendTests
     const string Bg2 = "Canvas/Main/FriendPanel/Content/Bg1/Bg2";
     const string Grid = Bg2 + "/ScrollIntegralRect/Grid";
 
-    static void Post(ServerProc server, string path, Dictionary<string, string> form)
-    {
-        using var http = new HttpClient();
-        http.PostAsync(server.GameServer + "/" + path, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
-    }
-
     /// <summary>Two new players in the lobby: Alice and Bobby, with Bobby's user id (from his profile card) and both pins.</summary>
     static (PlayerProc a, PlayerProc b, string bId, string aPin, string bPin) Two(ServerProc server)
     {
@@ -74,7 +68,7 @@ public class FriendTests
     {
         using var server = new ServerProc();
         for (int i = 1; i <= 12; i++)
-            Post(server, "user/register", new Dictionary<string, string> { ["deviceId"] = "rank-dev-" + i, ["nickName"] = "User" + i, ["headImg"] = "1", ["country"] = "1" });
+            server.Post("user/register", "deviceId", "rank-dev-" + i, "nickName", "User" + i, "headImg", "1", "country", "1");
         using var a = new PlayerProc(server);
         Flows.Register(a, "Alice");
         a.Send("click Canvas/Main/LobbyInfoPanel/BtnPanel/RankBtn");
@@ -189,7 +183,7 @@ public class FriendTests
         using (a) using (b)
         {
             // Bobby has won a match before the friendship, so he ranks above Alice.
-            Post(server, "test/recordMatch", new Dictionary<string, string> { ["winnerPin"] = bPin, ["loserPin"] = aPin });
+            server.Post("test/recordMatch", "winnerPin", bPin, "loserPin", aPin);
             Befriend(a, b, bId, aPin, bPin);
             var byIntegral = a.WaitShow(Grid, 10, "bg_online");
             Assert.True(byIntegral.IndexOf("Friend-" + bPin) < byIntegral.IndexOf("Friend-" + aPin));
@@ -222,7 +216,7 @@ public class FriendTests
         {
             Befriend(a, b, bId, aPin, bPin);
             Assert.Contains("Text \"0\"", Row(a.Show(Grid), "Friend-" + bPin));
-            Post(server, "test/recordMatch", new Dictionary<string, string> { ["winnerPin"] = bPin, ["loserPin"] = aPin });
+            server.Post("test/recordMatch", "winnerPin", bPin, "loserPin", aPin);
             // Signing in refreshes Bobby's header (RefreshInfo), which tells his friends the new integral.
             b.Send("click Canvas/Main/LobbyInfoPanel/SignInBtn");
             b.WaitShow("Canvas/Main/SignInPanel", 5, "btn");

@@ -62,8 +62,8 @@ public class LobbyEntryTests
         using (var a = new PlayerProc(server)) { Flows.Register(a, "Ann"); a.Quit(); annDir = a.DataDir; }
         using (var b = new PlayerProc(server)) { Flows.Register(b, "Ben"); b.Quit(); benDir = b.DataDir; }
         string ann = Pin(server, "Ann"), ben = Pin(server, "Ben");
-        Post(server, "friend/apply", "pin", ann, "applyFriendPin", ben);
-        Assert.Contains("添加好友成功", Post(server, "friend/approve", "pin", ben, "applyFriendPin", ann, "approve", "1"));
+        server.Post("friend/apply", "pin", ann, "applyFriendPin", ben);
+        Assert.Contains("添加好友成功", server.Post("friend/approve", "pin", ben, "applyFriendPin", ann, "approve", "1"));
 
         using var ann2 = new PlayerProc(server, annDir);
         using var ben2 = new PlayerProc(server, benDir);
@@ -95,14 +95,6 @@ public class LobbyEntryTests
     {
         var users = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(server.DataDir, "users.json"))).RootElement;
         return users.EnumerateArray().First(u => u.GetProperty("nickName").GetString() == name).GetProperty("pin").GetString();
-    }
-
-    static string Post(ServerProc server, string path, params string[] fields)
-    {
-        var form = new Dictionary<string, string>();
-        for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-        using var http = new HttpClient();
-        return http.PostAsync(server.GameServer + "/" + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
     }
 
     static int Count(Proc p, string text) => p.Lines.Count(l => l.Contains(text));

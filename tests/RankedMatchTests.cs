@@ -18,10 +18,10 @@ public class RankedMatchTests : IDisposable
     public RankedMatchTests()
     {
         string data = Paths.NewFolder("server");
-        File.WriteAllText(Path.Combine(data, "users.json"), "[" + User("a1", "Alice", 2) + "," + User("b2", "Bob", 3) + "]");
+        File.WriteAllText(Path.Combine(data, "users.json"), "[" + Flows.User("a1", "Alice", 2) + "," + Flows.User("b2", "Bob", 3) + "]");
         server = new ServerProc(data);
-        alice = Login("a1");
-        bob = Login("b2");
+        alice = Flows.Login(server, "a1");
+        bob = Flows.Login(server, "b2");
     }
 
     public void Dispose()
@@ -29,23 +29,6 @@ public class RankedMatchTests : IDisposable
         alice.Dispose();
         bob.Dispose();
         server.Dispose();
-    }
-
-    static string User(string id, string name, int head)
-    {
-        return "{\"pin\":\"pin" + id + "\",\"userId\":\"10000" + head + "\",\"nickName\":\"" + name + "\",\"headImg\":" + head
-            + ",\"skinCode\":1,\"skins\":[1],\"firstSkill\":1,\"secondSkill\":2,\"thirdSkill\":51,\"skills\":[1,2,3,4,51,52],\"deviceId\":\"device-" + id + "\",\"tutorialsStep\":\"6-2\",\"tutorialsStatus\":\"init-prop\"}";
-    }
-
-    PlayerProc Login(string id)
-    {
-        string dir = Paths.NewFolder("player");
-        File.WriteAllText(Path.Combine(dir, "device-id.txt"), "device-" + id);
-        var player = new PlayerProc(server, dir);
-        player.WaitShow("Canvas/Main", 30, "touristLoginBtn");
-        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
-        Flows.WaitLobby(player);
-        return player;
     }
 
     static void ClickMatch(PlayerProc player)

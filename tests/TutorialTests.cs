@@ -7,7 +7,7 @@ public class TutorialTests
     const string RankBtn = "Canvas/Main/LobbyInfoPanel/ModelSelect/rank/rank_btn";
 
     /// <summary>A new user's tutorial from step 1 to its match, which opens the hidden tutorial room.</summary>
-    static void WalkToTutorialRoom(ServerProc server, PlayerProc player)
+    internal static void WalkToTutorialRoom(ServerProc server, PlayerProc player)
     {
         player.WaitShow(Mgr, 10, "Mask hole=" + RankBtn, "Steps\n    1");
         player.Send("click " + RankBtn);

@@ -136,21 +136,19 @@ namespace GameServer
             }
             else
             {
-                List<int> square = new List<int>();
-                for (int row = index / Columns - 1; row <= index / Columns + 1; row++)
-                {
-                    for (int column = index % Columns - 1; column <= index % Columns + 1; column++)
-                    {
-                        int i = row * Columns + column;
-                        if (row >= 0 && row < Rows && column >= 0 && column < Columns && IsBlock(i))
-                        {
-                            square.Add(i);
-                        }
-                    }
-                }
-                Clear(square, blast);
+                Clear(Square(index), blast);
             }
             return blast;
+        }
+
+        /// <summary>
+        /// The blocks the packed piece would reach from that empty seat: the same-colour blocks its group would join or
+        /// set off (a block, a ball), or the blocks of the square around it (a bomb). The robot seat shoots where this is
+        /// least, the tutorial's hint points where it is most.
+        /// </summary>
+        public int Reach(int index)
+        {
+            return Current.ObjectType == Bomb ? Square(index).Count : Group(Neighbours(index).ToList(), Current.ColorType).Count;
         }
 
         /// <summary>The clocks an attack of that many cleared seats puts on the other board: one for 3, one more for each further seat.</summary>
@@ -224,6 +222,24 @@ namespace GameServer
                 }
             }
             return group;
+        }
+
+        /// <summary>The blocks of the 3x3 square around the seat.</summary>
+        List<int> Square(int index)
+        {
+            List<int> square = new List<int>();
+            for (int row = index / Columns - 1; row <= index / Columns + 1; row++)
+            {
+                for (int column = index % Columns - 1; column <= index % Columns + 1; column++)
+                {
+                    int i = row * Columns + column;
+                    if (row >= 0 && row < Rows && column >= 0 && column < Columns && IsBlock(i))
+                    {
+                        square.Add(i);
+                    }
+                }
+            }
+            return square;
         }
 
         static IEnumerable<int> Neighbours(int index)

@@ -65,6 +65,9 @@ namespace GameServer
             public bool Critical;
             public List<Clocks> Clocks = new List<Clocks>();
             public Dictionary<int, int> Counts = new Dictionary<int, int>();
+            /// <summary>The robot's shots (BotSeat) when this is its seat, and how many of them chaos orientation still bends.</summary>
+            public IDisposable Robot;
+            public int Chaos;
         }
 
         readonly Random random = new Random();
@@ -87,15 +90,16 @@ namespace GameServer
         public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
         {
             this.room = room;
-            // Practice and tutorial rooms (one player, the plugin playing the other seat) are not done yet.
-            if (rejoin || seats.Count > 0 || room.MaxPlayers == 1 || room.Actors.Count < 2)
+            // Practice and tutorial rooms seat the player as play1 and the robot (BotSeat) as play2.
+            List<string> pins = BotSeat.Pins(room);
+            if (rejoin || seats.Count > 0 || pins.Count < 2)
             {
                 return;
             }
             Hashtable properties = new Hashtable();
             for (int n = 0; n < 2; n++)
             {
-                Seat seat = new Seat { Index = "play" + (n + 1), Pin = room.Actors[n].UserId, Board = new FightBoard(random) };
+                Seat seat = new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(random), Loaded = pins[n] == BotSeat.Pin };
                 seats.Add(seat);
                 User user = Store.Get(seat.Pin);
                 string suffix = (n + 1).ToString();
@@ -159,6 +163,18 @@ namespace GameServer
                     if (true.Equals(data))
                     {
                         seat.Armed.Add(PassiveResurgence);
+                    }
+                    Seat robot = Other(seat);
+                    if (robot.Pin == BotSeat.Pin && !robot.Started)
+                    {
+                        robot.Started = true;
+                        robot.Robot = BotSeat.Play(room, robot.Board, index =>
+                        {
+                            if (!over)
+                            {
+                                RobotShot(robot, index);
+                            }
+                        });
                     }
                     if (seats.All(s => s.Started))
                     {
@@ -238,11 +254,26 @@ namespace GameServer
             Dictionary<string, object> info = Piece(piece, seat.Board.Current);
             info["fangKuaiIndex"] = clicked;
             info["chaosOrientationIndex"] = chaos;
-            info["isNoticeFinish"] = false;
+            // The robot has no client: the player's client reports where its shot landed.
+            info["isNoticeFinish"] = seat.Pin == BotSeat.Pin;
             info["packFangKuaiId"] = seat.Board.Current.Id;
             info["nextPackObjectType"] = seat.Board.Next.ObjectType;
             info["nextPackColorType"] = seat.Board.Next.ColorType;
             Send(Shoot, seat, info);
+        }
+
+        /// <summary>The robot shoots at index; under chaos orientation the piece goes to a random empty neighbour, as on the clients.</summary>
+        void RobotShot(Seat robot, int index)
+        {
+            if (robot.Chaos <= 0)
+            {
+                ShootAt(robot, FightBoard.Key(index), "", index);
+                return;
+            }
+            robot.Chaos--;
+            List<int> free = Around(index).Where(i => i != index && robot.Board.IsEmpty(i)).DefaultIfEmpty(index).ToList();
+            int landing = free[random.Next(free.Count)];
+            ShootAt(robot, FightBoard.Key(index), FightBoard.Key(landing), landing);
         }
 
         /// <summary>The shooter's client saw the piece land: clear what it clears and attack the rival with the rest.</summary>
@@ -393,7 +424,8 @@ namespace GameServer
                     SendSkill(seat, code, "");
                     break;
                 case ChaosIndex:
-                    // The rival's client sends its next 3 shots to a random empty neighbour.
+                    // The rival's client sends its next 3 shots to a random empty neighbour (the robot's: RobotShot).
+                    rival.Chaos = 3;
                     SendSkill(seat, code, "");
                     break;
                 case ClockReset:
@@ -569,10 +601,14 @@ namespace GameServer
             {
                 doom.Dispose();
             }
+            foreach (Seat s in seats.Where(s => s.Robot != null))
+            {
+                s.Robot.Dispose();
+            }
             object[] result = winner == null ? new object[] { 0, "" } : new object[] { 1, winner.Pin };
             room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner == null ? "" : winner.Pin, ["data"] = Json(result) });
             PhotonServer.Log("props match in room " + room.Name + (winner == null ? " drawn" : " won by " + winner.Pin));
-            if (winner != null && !true.Equals(room.Properties["isFriend"]))
+            if (winner != null && !true.Equals(room.Properties["isFriend"]) && !BotSeat.IsOnePlayerRoom(room))
             {
                 Store.RecordMatch(winner.Pin, loser.Pin);
             }

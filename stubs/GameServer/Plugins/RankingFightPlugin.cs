@@ -24,6 +24,7 @@ namespace GameServer
         public const byte PauseGame = 12;
         public const byte RefreshFangKuaiInfo = 13;
         public const byte StartGame = 14;
+        public const byte HintShow = 100;
 
         /// <summary>The shot's flight on the clients (FangKuaiShootScript: one second), and a little more.</summary>
         public const int FlightMs = 1200;
@@ -40,6 +41,8 @@ namespace GameServer
             public bool Loaded;
             public IDisposable CountDown;
             public int Shots;
+            /// <summary>The robot's shots (BotSeat) when this is its seat.</summary>
+            public IDisposable Robot;
         }
 
         protected readonly Random Random = new Random();
@@ -62,24 +65,16 @@ namespace GameServer
         public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
         {
             Room = room;
-            if (rejoin || Seats.Count > 0)
-            {
-                return;
-            }
-            if (IsOnePlayerRoom())
-            {
-                // Practice and tutorial rooms: the plugin is to play the play2 seat itself (seat the player as play1, a
-                // robot as play2, and shoot for the robot). Written with the practice issue; until then nothing starts.
-                return;
-            }
-            if (room.Actors.Count < 2)
+            // Practice and tutorial rooms seat the player as play1 and the robot (BotSeat) as play2.
+            List<string> pins = BotSeat.Pins(room);
+            if (rejoin || Seats.Count > 0 || pins.Count < 2)
             {
                 return;
             }
             Hashtable properties = new Hashtable();
             for (int n = 0; n < 2; n++)
             {
-                Seat seat = new Seat { Index = "play" + (n + 1), Pin = room.Actors[n].UserId, Board = new FightBoard(Random) };
+                Seat seat = new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(Random), Loaded = pins[n] == BotSeat.Pin };
                 Seats.Add(seat);
                 User user = Store.Get(seat.Pin);
                 string suffix = (n + 1).ToString();
@@ -134,6 +129,17 @@ namespace GameServer
                     break;
                 case InitComplete:
                     StartCountDown(seat);
+                    Seat robot = Other(seat);
+                    if (robot.Pin == BotSeat.Pin && robot.Robot == null)
+                    {
+                        robot.Robot = BotSeat.Play(Room, robot.Board, index =>
+                        {
+                            if (!Over)
+                            {
+                                Shoot(robot, index, ShootFangKuai);
+                            }
+                        });
+                    }
                     break;
                 case ClickShootFangKuai:
                 {
@@ -164,7 +170,7 @@ namespace GameServer
 
         protected bool IsOnePlayerRoom()
         {
-            return Room.MaxPlayers == 1 || true.Equals(Room.Properties["isPractice"]) || true.Equals(Room.Properties["isTutorial"]);
+            return BotSeat.IsOnePlayerRoom(Room);
         }
 
         protected Seat Other(Seat seat)
@@ -264,6 +270,16 @@ namespace GameServer
             {
                 seat.CountDown.Dispose();
             }
+            if (true.Equals(Room.Properties["isTutorial"]) && seat.Pin != BotSeat.Pin)
+            {
+                // The tutorial's hand points at the seat where the player's packed piece reaches the most blocks; the
+                // client reads the data as the seat's name itself.
+                int hint = BotSeat.Aim(seat.Board, true);
+                if (hint >= 0)
+                {
+                    Room.SendEventToAll(HintShow, new Dictionary<string, object> { ["userId"] = seat.Pin, ["data"] = FightBoard.Key(hint) });
+                }
+            }
             seat.CountDown = Room.SetTimer(() =>
             {
                 seat.CountDown = null;
@@ -309,9 +325,13 @@ namespace GameServer
                 s.CountDown.Dispose();
                 s.CountDown = null;
             }
+            foreach (Seat s in Seats.Where(s => s.Robot != null))
+            {
+                s.Robot.Dispose();
+            }
             Room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner.Pin, ["data"] = Json(new object[] { 1, winner.Pin }) });
             PhotonServer.Log("match in room " + Room.Name + " won by " + winner.Pin);
-            if (!IsFriendRoom())
+            if (!IsFriendRoom() && !IsOnePlayerRoom())
             {
                 Store.RecordMatch(winner.Pin, loser.Pin);
             }
