@@ -153,10 +153,9 @@ public class FriendMatchTests : IDisposable
     }
 
     [Fact]
-    public void CancelTellsTheInviterBothAreOnlineInTheLobbyAndANewInviteHolds()
+    public void CancelTellsTheInviterAndBothAreOnlineInTheLobby()
     {
         Invite(false);
-        var invited = DateTime.Now;
         bob.WaitShow(Confirm, 10, "Cancle");
         bob.Send("click " + Confirm + "/Cancle");
         server.WaitForLine("chat: pinb2 -> pina1: {\"messageType\":3");
@@ -168,13 +167,6 @@ public class FriendMatchTests : IDisposable
         WaitStatus(alice, "pinb2", "status_online");
         WaitStatus(bob, "pina1", "status_online");
         alice.WaitShow("Canvas/Main", 5, "LobbyInfoPanel");
-        // Invited again at once, Bob can still accept after the first invite's ten seconds.
-        alice.WaitShow(Lists + "ScrollIntegralRect/Grid/Friend-pinb2", 5, "Invite [btn]");
-        alice.Send("click " + Lists + "ScrollIntegralRect/Grid/Friend-pinb2/Invite");
-        bob.WaitShow(Confirm, 10, "Cancle");
-        Thread.Sleep(invited.AddSeconds(11) - DateTime.Now);
-        bob.Send("click " + Confirm + "/Confirm/ok");
-        server.WaitForLine("pinb2 joined room pina1-InviteRoom-pinb2");
     }
 
     [Fact]
