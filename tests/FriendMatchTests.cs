@@ -20,9 +20,7 @@ public class FriendMatchTests : IDisposable
 
     public FriendMatchTests()
     {
-        string data = Paths.NewFolder("server");
-        File.WriteAllText(Path.Combine(data, "users.json"), "[" + Flows.User("a1", "Alice", 4) + "," + Flows.User("b2", "Bob", 5) + "]");
-        server = new ServerProc(data);
+        server = Flows.Server(Flows.User("a1", "Alice", 4), Flows.User("b2", "Bob", 5));
         server.Post("friend/apply", "pin", "pina1", "applyFriendPin", "pinb2");
         Assert.Contains("\"success\":true", server.Post("friend/approve", "pin", "pinb2", "applyFriendPin", "pina1", "approve", "1"));
         alice = Flows.Login(server, "a1");

@@ -17,9 +17,7 @@ public class RankedMatchTests : IDisposable
 
     public RankedMatchTests()
     {
-        string data = Paths.NewFolder("server");
-        File.WriteAllText(Path.Combine(data, "users.json"), "[" + Flows.User("a1", "Alice", 2) + "," + Flows.User("b2", "Bob", 3) + "]");
-        server = new ServerProc(data);
+        server = Flows.Server(Flows.User("a1", "Alice", 2), Flows.User("b2", "Bob", 3));
         alice = Flows.Login(server, "a1");
         bob = Flows.Login(server, "b2");
     }

@@ -96,20 +96,11 @@ namespace GameServer
             {
                 return;
             }
-            Hashtable properties = new Hashtable();
             for (int n = 0; n < 2; n++)
             {
                 Seat seat = new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(random), Loaded = pins[n] == BotSeat.Pin };
                 seats.Add(seat);
                 User user = Store.Get(seat.Pin);
-                string suffix = (n + 1).ToString();
-                properties[seat.Pin] = seat.Index;
-                properties[seat.Index] = seat.Pin;
-                properties["headImage" + suffix] = user == null ? "1" : user.headImg.ToString();
-                properties["nickName" + suffix] = user == null ? seat.Pin : user.nickName;
-                properties["integral" + suffix] = user == null ? 0 : user.integral;
-                properties["skinId" + suffix] = 10000 + (user == null ? 1 : user.skinCode);
-                properties["lianSheng" + suffix] = user == null ? 0 : user.liansheng;
                 if (user != null)
                 {
                     foreach (int id in new[] { user.firstSkill, user.secondSkill, user.thirdSkill })
@@ -120,7 +111,7 @@ namespace GameServer
             }
             room.IsOpen = false;
             room.IsVisible = false;
-            room.SetProperties(properties);
+            room.SetProperties(RankingFightPlugin.SeatProperties(pins));
         }
 
         public void OnLeave(PhotonRoom room, PhotonActor actor, bool inactive)

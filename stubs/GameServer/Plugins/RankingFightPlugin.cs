@@ -71,24 +71,32 @@ namespace GameServer
             {
                 return;
             }
+            for (int n = 0; n < 2; n++)
+            {
+                Seats.Add(new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(Random), Loaded = pins[n] == BotSeat.Pin });
+            }
+            room.IsOpen = false;
+            room.IsVisible = false;
+            room.SetProperties(SeatProperties(pins));
+        }
+
+        /// <summary>The room properties that seat the two pins as play1 and play2, with what the clients show of each player.</summary>
+        public static Hashtable SeatProperties(List<string> pins)
+        {
             Hashtable properties = new Hashtable();
             for (int n = 0; n < 2; n++)
             {
-                Seat seat = new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(Random), Loaded = pins[n] == BotSeat.Pin };
-                Seats.Add(seat);
-                User user = Store.Get(seat.Pin);
+                User user = Store.Get(pins[n]);
                 string suffix = (n + 1).ToString();
-                properties[seat.Pin] = seat.Index;
-                properties[seat.Index] = seat.Pin;
+                properties[pins[n]] = "play" + suffix;
+                properties["play" + suffix] = pins[n];
                 properties["headImage" + suffix] = user == null ? "1" : user.headImg.ToString();
-                properties["nickName" + suffix] = user == null ? seat.Pin : user.nickName;
+                properties["nickName" + suffix] = user == null ? pins[n] : user.nickName;
                 properties["integral" + suffix] = user == null ? 0 : user.integral;
                 properties["skinId" + suffix] = 10000 + (user == null ? 1 : user.skinCode);
                 properties["lianSheng" + suffix] = user == null ? 0 : user.liansheng;
             }
-            room.IsOpen = false;
-            room.IsVisible = false;
-            room.SetProperties(properties);
+            return properties;
         }
 
         public void OnLeave(PhotonRoom room, PhotonActor actor, bool inactive)
