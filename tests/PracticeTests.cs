@@ -56,8 +56,9 @@ public class PracticeTests
         p.Send("click Canvas/Main/ConfirmPanel/Bg/okBtn");
         server.WaitForLine("{isPractice=True} plugin RankingFightPlugin");
         RobotPlays(p);
-        // The robot leaves its board to fill: the player wins, with no score in practice.
-        string over = p.WaitShow(Over, 150, "win", "score0", "no_additional");
+        // The robot leaves its board to fill: the player wins, with no score in practice. The fill takes about 90 s, longer
+        // when the pieces dealt to the robot clear its blocks.
+        string over = p.WaitShow(Over, 240, "win", "score0", "no_additional");
         Assert.DoesNotContain("liansheng", over);
         server.WaitForLine("won by pinp1");
         Assert.Contains("integral \"0\"", PlayToTheEnd(p, 5, "leaveBtn"));
