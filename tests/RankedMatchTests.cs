@@ -154,15 +154,19 @@ public class RankedMatchTests : IDisposable
     public void ClearsShowAComboAndSendClocksThatTurnIntoBlocks()
     {
         StartMatch();
-        // Alice fills her board row by row until a group clears and the attack reaches Bob.
+        // Alice fills her board row by row until a group clears and the attack reaches Bob. The attack must be this shot's:
+        // an earlier one's clocks may have turned into blocks already.
+        int attacks = 0;
         foreach (string seat in AllSeats())
         {
             Tap(alice, "play1", seat);
             Thread.Sleep(1200);
-            if (server.Output.Contains("attack on play2") && !alice.Show("Canvas/Game/Game/2D/Combo").Contains("Num \"\""))
+            int now = server.Lines.Count(l => l.Contains("attack on play2"));
+            if (now > attacks && !alice.Show("Canvas/Game/Game/2D/Combo").Contains("Num \"\""))
             {
                 break;
             }
+            attacks = now;
         }
         Assert.DoesNotContain("Num \"\"", alice.Show("Canvas/Game/Game/2D/Combo"));
         bob.WaitShow(Board3D + "/play2", 5, "play2_clock_");
