@@ -81,12 +81,6 @@ public class FriendMatchTests : IDisposable
         return taken;
     }
 
-    static IEnumerable<string> Near(string seat)
-    {
-        char r = seat[0], c = seat[1];
-        return new[] { (char)(r - 1) + "" + c, (char)(r + 1) + "" + c, r + "" + (char)(c - 1), r + "" + (char)(c + 1) };
-    }
-
     static void WaitGone(PlayerProc player, string path, double seconds)
     {
         var until = DateTime.Now.AddSeconds(seconds);
@@ -123,16 +117,17 @@ public class FriendMatchTests : IDisposable
             p.WaitShow("Canvas/Ready(Clone)", 20, "vs_blue <UI/Main/Head/4>", "text \"Alice\"", "vs_red <UI/Main/Head/5>", "text \"Bob\"");
         }
         bob.WaitShow(Board, 20, "Pack2");
-        // Bob fills his board, each piece away from its colour so that little clears.
+        // Bob fills his board, blocks away from their colour and bombs away from blocks, so that little clears.
         var until = DateTime.Now.AddSeconds(150);
         while (!bob.Show("Canvas/Game").Contains("GameOver"))
         {
             Assert.True(DateTime.Now < until, "no game over");
             var taken = Taken(bob);
             string pack = bob.Show(Board + "/Pack2/Pack");
-            string color = new[] { "red", "yellow", "blue", "green" }.FirstOrDefault(c => pack.Contains("_" + c)) ?? "none";
+            string color = new[] { "red", "yellow", "blue", "green" }.FirstOrDefault(c => pack.Contains("_" + c));
             string free = "ABCDEF".SelectMany(r => "12345678".Select(c => r.ToString() + c)).Where(k => !taken.ContainsKey(k))
-                .OrderBy(k => Near(k).Count(n => taken.TryGetValue(n, out var v) && v.EndsWith("_" + color))).FirstOrDefault();
+                .OrderBy(k => RankedMatchTests.Neighbours(k, color == null).Count(n => taken.TryGetValue(n, out var v) && (color == null || v.EndsWith("_" + color))))
+                .FirstOrDefault();
             if (free != null)
             {
                 bob.Send("click " + Board + "/play2/" + free + "/BaseSeat(Clone)/BaseSeat");

@@ -220,7 +220,8 @@ public class RankedMatchTests : IDisposable
         bob.WaitShow("Canvas/Main/LobbyInfoPanel/headImg", 15, "integral \"0\"");
     }
 
-    static IEnumerable<string> Neighbours(string seat, bool square)
+    /// <summary>The seats beside a seat, or with square the eight around it (a bomb's reach); off-board names included.</summary>
+    internal static IEnumerable<string> Neighbours(string seat, bool square)
     {
         for (int row = -1; row <= 1; row++)
         {
