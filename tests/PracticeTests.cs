@@ -20,13 +20,7 @@ public class PracticeTests
         var env = new Dictionary<string, string>();
         if (propsClock != null) env["PROPS_CLOCK_SECONDS"] = propsClock;
         var server = new ServerProc(data, env);
-        string dir = Paths.NewFolder("player");
-        File.WriteAllText(Path.Combine(dir, "device-id.txt"), "device-p1");
-        var player = new PlayerProc(server, dir);
-        player.WaitShow("Canvas/Main", 30, "touristLoginBtn");
-        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
-        Flows.WaitLobby(player);
-        return (server, player);
+        return (server, Flows.Login(server, "p1"));
     }
 
     /// <summary>The intro names the robot as the rival, then the robot's pieces land on its board.</summary>

@@ -227,19 +227,24 @@ namespace GameServer
         /// <summary>The blocks of the 3x3 square around the seat.</summary>
         List<int> Square(int index)
         {
-            List<int> square = new List<int>();
-            for (int row = index / Columns - 1; row <= index / Columns + 1; row++)
+            return Around(index).Where(IsBlock).ToList();
+        }
+
+        /// <summary>The seats of the 3x3 square around the seat (the seat itself among them) that lie on the board.</summary>
+        public static IEnumerable<int> Around(int index)
+        {
+            int row = index / Columns;
+            int column = index % Columns;
+            for (int r = row - 1; r <= row + 1; r++)
             {
-                for (int column = index % Columns - 1; column <= index % Columns + 1; column++)
+                for (int c = column - 1; c <= column + 1; c++)
                 {
-                    int i = row * Columns + column;
-                    if (row >= 0 && row < Rows && column >= 0 && column < Columns && IsBlock(i))
+                    if (r >= 0 && r < Rows && c >= 0 && c < Columns)
                     {
-                        square.Add(i);
+                        yield return r * Columns + c;
                     }
                 }
             }
-            return square;
         }
 
         static IEnumerable<int> Neighbours(int index)

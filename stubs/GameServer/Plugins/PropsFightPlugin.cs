@@ -262,7 +262,7 @@ namespace GameServer
                 return;
             }
             robot.Chaos--;
-            List<int> free = Around(index).Where(i => i != index && robot.Board.IsEmpty(i)).DefaultIfEmpty(index).ToList();
+            List<int> free = FightBoard.Around(index).Where(i => i != index && robot.Board.IsEmpty(i)).DefaultIfEmpty(index).ToList();
             int landing = free[random.Next(free.Count)];
             ShootAt(robot, FightBoard.Key(index), FightBoard.Key(landing), landing);
         }
@@ -457,7 +457,7 @@ namespace GameServer
                     }
                     // The blocks around the seat take the colour of the block on it (the rival's: random colours).
                     int color = IsBlock(board, index) ? board.Board.Cell(index).ColorType : random.Next(1, 5);
-                    List<int> changed = Around(index).Where(i => i != index && IsBlock(board, i)).ToList();
+                    List<int> changed = FightBoard.Around(index).Where(i => i != index && IsBlock(board, i)).ToList();
                     foreach (int i in changed)
                     {
                         board.Board.Cell(i).ColorType = code == ChaosSelf ? color : random.Next(1, 5);
@@ -481,7 +481,7 @@ namespace GameServer
         void Aggregate(Seat seat, int index)
         {
             FightCell target = seat.Board.Cell(index);
-            List<int> merged = Around(index).Where(i => i != index && IsBlock(seat, i) && seat.Board.Cell(i).ColorType == target.ColorType).ToList();
+            List<int> merged = FightBoard.Around(index).Where(i => i != index && IsBlock(seat, i) && seat.Board.Cell(i).ColorType == target.ColorType).ToList();
             int count = 0;
             if (merged.Count > 0)
             {
@@ -656,23 +656,6 @@ namespace GameServer
         static IEnumerable<int> Row(int row)
         {
             return Enumerable.Range(row * FightBoard.Columns, FightBoard.Columns);
-        }
-
-        /// <summary>The seat and the up to 8 seats around it.</summary>
-        static IEnumerable<int> Around(int index)
-        {
-            int row = index / FightBoard.Columns;
-            int column = index % FightBoard.Columns;
-            for (int r = row - 1; r <= row + 1; r++)
-            {
-                for (int c = column - 1; c <= column + 1; c++)
-                {
-                    if (r >= 0 && r < FightBoard.Rows && c >= 0 && c < FightBoard.Columns)
-                    {
-                        yield return r * FightBoard.Columns + c;
-                    }
-                }
-            }
         }
 
         static Dictionary<string, object> Piece(FightPiece piece, FightPiece pack)
