@@ -77,6 +77,12 @@ public class FriendTests
         Assert.Contains("Rank \"13\"", Row(screen, "MyInfo"));
         Assert.DoesNotContain("NickName \"Alice\"", a.Show(all));
 
+        // An upward or a short drag at the top of the fresh list asks for nothing; a drag to the end asks for page 2.
+        a.Send("drag " + all + " 0 -300");
+        a.Send("drag " + all + " 0 100");
+        a.Send("wait 1");
+        a.Show();
+        Assert.DoesNotContain(server.Lines, l => l.Contains("rank/list") && l.Contains("pageNum=2"));
         a.Send("drag " + all + " 0 1000");
         screen = a.WaitShow(all, 10, "NickName \"Alice\"");
         Assert.Contains("Rank \"13\"", Row(screen, "13"));

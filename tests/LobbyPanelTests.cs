@@ -19,9 +19,10 @@ public class LobbyPanelTests
 
         // Profile card, copy id, then another avatar: changeHead, the lobby head, and chat type 8 to each friend pin.
         p.Send("click " + Lobby + "/headImg/headBg");
-        p.WaitShow("Canvas/Main/UserInfoPanel", 10, "name \"Alice\"", "integral \"0\"", "id \"ID:");
+        var card = p.WaitShow("Canvas/Main/UserInfoPanel", 10, "name \"Alice\"", "integral \"0\"", "id \"ID:");
         p.Send("click Canvas/Main/UserInfoPanel/Content/copy");
         p.WaitShow("Canvas/Main/TipPanel", 5, "复制成功");
+        p.WaitForLine("CopyTextToClipboard(" + card.Split("id \"ID:")[1].Split('"')[0] + ")", 5);
         p.Send("click Canvas/Main/UserInfoPanel/Content/head");
         p.Send("click Canvas/Main/HeadEditPanel/Bg/Grid/3");
         p.WaitShow(Lobby + "/headImg", 10, "headImg <UI/Main/Head/3>");

@@ -96,7 +96,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void LeftReceiptIsSentAfterLoginAndKept()
+    public void LeftReceiptsAreSentAfterLoginKeptWhileUnpaidAndDeletedOncePaid()
     {
         using var server = new ServerProc();
         string dir;
@@ -106,15 +106,28 @@ public class LoginTests
             first.Quit();
             dir = first.DataDir;
         }
-        // A purchase whose check never finished, saved as PayReceiptPersisUtil.SaveReceipt does: named by its id.
+        // Purchases whose check never finished, saved as PayReceiptPersisUtil.SaveReceipt does: named by their ids.
         string receipts = Path.Combine(dir, "persistent", "ReceiptFile");
         Directory.CreateDirectory(receipts);
         File.WriteAllText(Path.Combine(receipts, "T-2001"), "{\"TransactionID\":\"T-2001\",\"Pin\":null}");
+        File.WriteAllText(Path.Combine(receipts, "T-2002"), "{\"TransactionID\":\"T-2002\",\"Pin\":null}");
+        server.Post("test/payVerified", "transactionId", "T-2002");
+        int infos = server.Lines.Count(l => l.Contains("user/getUserInfo"));
 
         using var player = new PlayerProc(server, dir);
         player.WaitForLine("pay result:{\"success\":false}");
+        player.WaitForLine("pay result:{\"success\":true}");
+        player.Show();
         string pin = File.ReadAllText(Path.Combine(server.DataDir, "users.json")).Split("\"pin\": \"")[1].Split('"')[0];
         Assert.Contains(server.Lines, l => l.Contains("/pay/verify {\"TransactionID\":\"T-2001\",\"Pin\":\"" + pin + "\"}"));
         Assert.True(File.Exists(Path.Combine(receipts, "T-2001")));
+        Assert.False(File.Exists(Path.Combine(receipts, "T-2002")));
+        // The paid one refreshes the header: the user's data is asked for once more than the lobby's own request.
+        var until = System.DateTime.Now.AddSeconds(10);
+        while (server.Lines.Count(l => l.Contains("user/getUserInfo")) < infos + 2)
+        {
+            Assert.True(System.DateTime.Now < until, "no header refresh after the paid check:\n" + server.Tail());
+            System.Threading.Thread.Sleep(100);
+        }
     }
 }

@@ -39,13 +39,25 @@ public class PracticeTests
         return player.WaitShow("Canvas/Main", 10, "LobbyInfoPanel");
     }
 
+    /// <summary>Opens a mode panel, closes it with its close button, and opens it again.</summary>
+    static void CloseAndOpenAgain(PlayerProc player, string button, string panel)
+    {
+        player.Send("click " + button);
+        player.WaitShow("Canvas/Main/" + panel, 10, "CloseBtn");
+        player.Send("click Canvas/Main/" + panel + "/CloseBtn");
+        player.Send("wait 0.2");
+        Assert.DoesNotContain(panel, player.Show("Canvas/Main"));
+        player.Send("click " + button);
+        player.WaitShow("Canvas/Main/" + panel, 10, "CloseBtn");
+    }
+
     [Fact]
     public void RankedPracticePlaysTheRobotToGameOver()
     {
         var (server, player) = LoggedIn("6-2", "init-prop");
         using var s = server;
         using var p = player;
-        p.Send("click Canvas/Main/LobbyInfoPanel/ModelSelect/rank/rank_btn");
+        CloseAndOpenAgain(p, "Canvas/Main/LobbyInfoPanel/ModelSelect/rank/rank_btn", "JidouPanel");
         p.Send("click Canvas/Main/JidouPanel/Bg/ParticeBtn");
         p.Send("click Canvas/Main/ConfirmPanel/Bg/okBtn");
         server.WaitForLine("{isPractice=True} plugin RankingFightPlugin");
@@ -64,7 +76,7 @@ public class PracticeTests
         var (server, player) = LoggedIn("6-2", "init-prop", "15");
         using var s = server;
         using var p = player;
-        p.Send("click Canvas/Main/LobbyInfoPanel/ModelSelect/props/props_btn");
+        CloseAndOpenAgain(p, "Canvas/Main/LobbyInfoPanel/ModelSelect/props/props_btn", "PropPanel");
         p.WaitShow("Canvas/Main/PropPanel/Bg", 10, "ParticeBtn");
         p.Send("click Canvas/Main/PropPanel/Bg/ParticeBtn");
         p.Send("click Canvas/Main/ConfirmPanel/Bg/okBtn");

@@ -83,9 +83,10 @@ namespace GameServer
             Api(app, "/tutorial/getProcessByPin", TutorialProcess);
             Api(app, "/tutorial/updateProcess", UpdateTutorial);
 
-            Api(app, "/pay/verify", f => new { success = Store.PayVerifyAnswer });
-            // For tests only (the game never calls it): records a match as a fight plugin does at game over.
+            Api(app, "/pay/verify", f => new { success = Store.PaidTransaction != null && f.Get("TransactionID") == Store.PaidTransaction });
+            // For tests only (the game never calls them): records a match as a fight plugin does at game over; names the paid transaction.
             Api(app, "/test/recordMatch", f => { Store.RecordMatch(f.Get("winnerPin"), f.Get("loserPin")); return new { result = true }; });
+            Api(app, "/test/payVerified", f => { Store.PaidTransaction = f.Get("transactionId"); return new { result = true }; });
         }
 
         // ---- plumbing ----
@@ -100,9 +101,16 @@ namespace GameServer
                 {
                     values[pair.Key] = pair.Value.ToString();
                 }
-                // The body is read as a url-encoded form whatever its Content-Type says.
+                // The body is read as a url-encoded form whatever its Content-Type says, or as a JSON object's fields (pay/verify).
                 string body = ctx.Items["body"] as string ?? "";
-                if (!body.TrimStart().StartsWith("{"))
+                if (body.TrimStart().StartsWith("{"))
+                {
+                    foreach (JsonProperty field in JsonDocument.Parse(body).RootElement.EnumerateObject())
+                    {
+                        values[field.Name] = field.Value.ToString();
+                    }
+                }
+                else
                 {
                     foreach (var pair in QueryHelpers.ParseQuery(body))
                     {

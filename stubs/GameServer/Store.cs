@@ -78,8 +78,8 @@ namespace GameServer
         public const int WinIntegral = 10;
         public const int RankPageSize = 10;
 
-        // What pay/verify answers; only test code sets it.
-        public static bool PayVerifyAnswer = false;
+        // The one transaction that pay/verify answers paid; only a test's own call (/test/payVerified) sets it.
+        public static string PaidTransaction;
 
         public static readonly object Gate = new object();
 
@@ -104,9 +104,9 @@ namespace GameServer
             new Skill { id = 8, name = "移步换影（自己）", desc = "打乱自己的方块", active = true, coolDown = 15, expend = 3 },
             new Skill { id = 9, name = "移步换影（对方）", desc = "打乱对手的方块", active = true, coolDown = 20, expend = 2 },
             new Skill { id = 51, name = "以牙还牙", desc = "被攻击时自动反击", active = false, coolDown = 0, expend = 1 },
-            new Skill { id = 52, name = "垂死反击", desc = "棋盘将满时自动护盾", active = false, coolDown = 0, expend = 1 },
+            new Skill { id = 52, name = "被动护盾", desc = "被攻击时自动护盾，挡下这次攻击的闹钟", active = false, coolDown = 0, expend = 1 },
             new Skill { id = 53, name = "幻影干扰", desc = "被攻击时干扰对手", active = false, coolDown = 0, expend = 1 },
-            new Skill { id = 54, name = "幻影消除", desc = "被攻击时消除一行", active = false, coolDown = 0, expend = 1 },
+            new Skill { id = 54, name = "幻影消除", desc = "棋盘只剩12格或更少时消除最满的一行", active = false, coolDown = 0, expend = 1 },
             new Skill { id = 55, name = "神秘复苏", desc = "失败前复苏一次", active = false, coolDown = 0, expend = 1 },
         };
 

@@ -366,6 +366,12 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get => m_Normalized.x; set => normalizedPosition = new Vector2(value, m_Normalized.y); }
         public float verticalNormalizedPosition { get => m_Normalized.y; set => normalizedPosition = new Vector2(m_Normalized.x, value); }
         public void StopMovement() { velocity = Vector2.zero; }
+        // As in Unity, the scrollbars show the position every frame, from the first one on.
+        protected virtual void LateUpdate()
+        {
+            if (horizontalScrollbar != null) horizontalScrollbar.value = m_Normalized.x;
+            if (verticalScrollbar != null) verticalScrollbar.value = m_Normalized.y;
+        }
         public virtual void Rebuild(CanvasUpdate executing) { }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }

@@ -107,6 +107,14 @@ namespace GameServer
             return piece;
         }
 
+        /// <summary>Takes back a shot that has not landed: its seat is freed and its piece is packed again.</summary>
+        public void TakeBack(int index, FightPiece piece)
+        {
+            cells[index] = null;
+            Next = Current;
+            Current = piece;
+        }
+
         /// <summary>
         /// What the piece shot at index does once it lands. A block clears its same-colour group when the group has 3 or more
         /// blocks; a ball sets off the same-colour group that touches it (its own seat is freed); a bomb clears the blocks of

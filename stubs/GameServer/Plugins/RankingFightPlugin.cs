@@ -43,6 +43,10 @@ namespace GameServer
             public int Shots;
             /// <summary>The robot's shots (BotSeat) when this is its seat.</summary>
             public IDisposable Robot;
+            /// <summary>The server's auto shot while it flies: its seat, its piece and its landing.</summary>
+            public int AutoIndex;
+            public FightPiece AutoPiece;
+            public IDisposable AutoLanding;
         }
 
         protected readonly Random Random = new Random();
@@ -153,6 +157,10 @@ namespace GameServer
                 {
                     JsonElement move = JsonDocument.Parse((string)data).RootElement;
                     int index = FightBoard.IndexOf(move[0].GetString());
+                    if (!Over && seat.AutoPiece != null && seat.AutoPiece.Id == move[1].GetInt32())
+                    {
+                        TakeBackAutoShot(seat);
+                    }
                     if (!Over && seat.Board.IsEmpty(index))
                     {
                         Shoot(seat, index, ShootFangKuai);
@@ -160,7 +168,7 @@ namespace GameServer
                     break;
                 }
                 case AutoShootNextFangKuai:
-                    // The client was still throwing its own shot: the auto shot stays on the board; only the countdown restarts.
+                    // The client was still throwing its own shot, whose click took the auto shot back: the countdown restarts.
                     StartCountDown(seat);
                     break;
                 case PauseGame:
@@ -205,11 +213,42 @@ namespace GameServer
             info["countDownTime"] = CountDownMs / 1000.0;
             info["countDownStage"] = 1;
             Send(code, seat, info);
-            Room.SetTimer(() => Land(seat, index, piece), FlightMs);
+            IDisposable landing = Room.SetTimer(() => Land(seat, index, piece), FlightMs);
+            if (code == AutoShootFangKuai)
+            {
+                seat.AutoIndex = index;
+                seat.AutoPiece = piece;
+                seat.AutoLanding = landing;
+            }
+        }
+
+        /// <summary>
+        /// The player shot the piece that the auto shot took before the auto shot reached them (GameFightScript.shootFangKuaiAuto
+        /// does not play it): their own shot stands, so the auto shot is taken off the board and its piece is packed again. The
+        /// rival, whose screen played the auto shot, gets both boards again once it has landed there.
+        /// </summary>
+        void TakeBackAutoShot(Seat seat)
+        {
+            PhotonServer.Log("auto shot " + seat.Index + " " + FightBoard.Key(seat.AutoIndex) + " taken back in room " + Room.Name);
+            seat.AutoLanding.Dispose();
+            seat.Board.TakeBack(seat.AutoIndex, seat.AutoPiece);
+            seat.AutoPiece = null;
+            Seat rival = Other(seat);
+            Room.SetTimer(() =>
+            {
+                if (!Over && rival.Pin != BotSeat.Pin)
+                {
+                    Refresh(rival);
+                }
+            }, FlightMs);
         }
 
         void Land(Seat seat, int index, FightPiece piece)
         {
+            if (seat.AutoPiece == piece)
+            {
+                seat.AutoPiece = null;
+            }
             if (Over)
             {
                 return;
