@@ -20,10 +20,10 @@ public static class Player
     {
         // First, so that its log window holds the lines from the start on.
         new GameObject("DebugManager").AddComponent<DebugManager>();
-        var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)) { tag = "MainCanvas" };
+        var canvas = new GameObject("Canvas", typeof(Canvas)) { tag = "MainCanvas" };
+        // ReadyScript places the versus doors by the canvas size.
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
         var main = Child(canvas, "Main");
-        ((RectTransform)main.transform).sizeDelta = new Vector2(720, 1280);
         Child(main, "UpdateTipText").AddComponent<Text>();
         Child(main, "FillBg").AddComponent<Image>();
         var fill = Child(main.transform.Find("FillBg").gameObject, "Fill").AddComponent<Image>();

@@ -2,21 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial's dark mask with a hole. SetTarget points the hole at the object the step
-/// highlights; the hole follows that object while it moves.
+/// highlights.
 /// </summary>
 public class HollowOutMask : MonoBehaviour {
 
     public RectTransform target;
 
-    /// <summary>
-    /// World position and size of the hole.
-    /// </summary>
-    public Vector3 holeCenter;
-    public Vector2 holeSize;
-
     public void SetTarget(RectTransform target) {
         this.target = target;
-        refreshHole();
     }
 
     /// <summary>
@@ -31,17 +24,5 @@ public class HollowOutMask : MonoBehaviour {
             path = t.name + "/" + path;
         }
         return "hole=" + path;
-    }
-
-    void LateUpdate() {
-        refreshHole();
-    }
-
-    private void refreshHole() {
-        if (target == null) {
-            return;
-        }
-        holeCenter = target.position;
-        holeSize = target.sizeDelta;
     }
 }

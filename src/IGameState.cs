@@ -13,11 +13,6 @@ public interface IGameState {
     GameStateType GetStateType();
 
     /// <summary>
-    /// Marks the state that Update returns next; Free means stay.
-    /// </summary>
-    void SetStateTo(GameStateType gsType);
-
-    /// <summary>
     /// Returns Free to stay in this state, or the state to switch to.
     /// </summary>
     GameStateType Update(float fDeltaTime);

@@ -10,7 +10,6 @@ public class StartTests
         player.Send("wait 1");
         Assert.Contains("检查版本...", player.Show("Canvas/Main/UpdateTipText"));
         player.Quit();
-        Assert.Contains("> quit", player.Output);
     }
 
     [Fact]

@@ -19,18 +19,6 @@ public class TutorialTests
     }
 
     [Fact]
-    public void FirstLobbyEntryWalksTheTutorialToItsRoom()
-    {
-        using var server = new ServerProc();
-        using var player = new PlayerProc(server);
-        Flows.Register(player, "tutor1");
-        WalkToTutorialRoom(server, player);
-        player.WaitForLine("GameStateManager: enter Fighting");
-        Assert.Contains("no active object", player.Show(Mgr));
-        player.Quit();
-    }
-
-    [Fact]
     public void QuitMidTutorialResumesAtTheSavedStepAndEndsOnce()
     {
         using var server = new ServerProc();

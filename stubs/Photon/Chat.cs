@@ -8,16 +8,11 @@ namespace ExitGames.Client.Photon
     public enum ConnectionProtocol
     {
         Udp,
-        Tcp,
     }
 
     public enum DebugLevel
     {
-        OFF,
         ERROR,
-        WARNING,
-        INFO,
-        ALL,
     }
 }
 
@@ -36,8 +31,6 @@ namespace ExitGames.Client.Photon.Chat
         public const int Offline = 0;
         public const int Invisible = 1;
         public const int Online = 2;
-        public const int Away = 3;
-        public const int DND = 4;
         public const int LFG = 5;
         public const int Playing = 6;
     }
@@ -62,10 +55,7 @@ namespace ExitGames.Client.Photon.Chat
         void OnDisconnected();
         void OnConnected();
         void OnChatStateChange(ChatState state);
-        void OnGetMessages(string channelName, string[] senders, object[] messages);
         void OnPrivateMessage(string sender, object message, string channelName);
-        void OnSubscribed(string[] channels, bool[] results);
-        void OnUnsubscribed(string[] channels);
         void OnStatusUpdate(string user, int status, bool gotMessage, object message);
     }
 

@@ -143,20 +143,6 @@ public static class PhotonNetwork
         return ConnectUsingSettings(null);
     }
 
-    public static void Disconnect()
-    {
-        if (socket == null)
-        {
-            return;
-        }
-        socket.Close();
-        socket = null;
-        socketUp = false;
-        LeftRoom();
-        connectionStateDetailed = ClientState.Disconnected;
-        Enqueue(() => SendMonoMessage("OnDisconnectedFromPhoton"));
-    }
-
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         if (!ReadyForOperation("CreateRoom"))

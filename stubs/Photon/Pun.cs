@@ -8,11 +8,6 @@ namespace Photon
 
 public interface IPunTurnManagerCallbacks
 {
-    void OnTurnBegins(int turn);
-    void OnTurnCompleted(int turn);
-    void OnPlayerMove(PhotonPlayer player, int turn, object move);
-    void OnPlayerFinished(PhotonPlayer player, int turn, object move);
-    void OnTurnTimeEnds(int turn);
 }
 
 public class PhotonStream

@@ -19,17 +19,11 @@ namespace UnityEngine
         static string Args(object[] args) => string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a?.ToString() ?? "null"));
 
         public void Call(string methodName, params object[] args) => Debug.Log("[device] " + className + "." + methodName + "(" + Args(args) + ")");
-        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default; }
         public void CallStatic(string methodName, params object[] args) => Debug.Log("[device] " + className + "." + methodName + "(" + Args(args) + ")");
         public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return default; }
-        public T Get<T>(string fieldName) { Debug.Log("[device] " + className + "." + fieldName); return Value<T>(className + "." + fieldName); }
-        public void Set<T>(string fieldName, T value) => Debug.Log("[device] " + className + "." + fieldName + " = " + value);
         public T GetStatic<T>(string fieldName) { Debug.Log("[device] " + className + "." + fieldName); return Value<T>(className + "." + fieldName); }
         // A Java object field (e.g. UnityPlayer.currentActivity) is a stand-in object named after the field, so calls on it are logged too.
         static T Value<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default;
-        public void SetStatic<T>(string fieldName, T value) => Debug.Log("[device] " + className + "." + fieldName + " = " + value);
-        public IntPtr GetRawObject() => IntPtr.Zero;
-        public IntPtr GetRawClass() => IntPtr.Zero;
         public void Dispose() { }
     }
 

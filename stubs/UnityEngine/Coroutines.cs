@@ -16,7 +16,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -26,35 +25,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -74,8 +47,6 @@ namespace UnityEngine
         static readonly List<Coroutine> running = new List<Coroutine>();
         static bool inEndOfFrame;
 
-        internal static void Clear() => running.Clear();
-
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
@@ -89,19 +60,6 @@ namespace UnityEngine
             running.Add(co);
             Advance(co);
             return co;
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine, string method)
-        {
-            if (co == null && routine == null && method == null) return;
-            foreach (var c in running.ToList())
-            {
-                if (c.owner != owner) continue;
-                if (co != null && c != co) continue;
-                if (routine != null && c.root != routine) continue;
-                if (method != null && !c.root.GetType().Name.StartsWith("<" + method + ">")) continue;
-                Finish(c);
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -154,7 +112,7 @@ namespace UnityEngine
         }
 
         /// <summary>Resumes coroutines whose wait is over. endOfFrame: only WaitForEndOfFrame ones; fixed: only WaitForFixedUpdate ones.</summary>
-        internal static void Tick(bool endOfFrame, bool fixedStep = false)
+        internal static void Tick(bool endOfFrame)
         {
             foreach (var co in running.ToList())
             {
@@ -162,12 +120,11 @@ namespace UnityEngine
                 if (!Object.IsAlive(co.owner) || !co.owner.go.activeInHierarchy) { Finish(co); continue; }
                 // A wait never ends in the frame (phase) it began, except waiting for another coroutine.
                 bool later = co.yieldFrame < Time.frameCount;
-                bool normal = !endOfFrame && !fixedStep;
+                bool normal = !endOfFrame;
                 bool ready;
                 switch (co.wait)
                 {
                     case WaitForEndOfFrame _: ready = endOfFrame && (later || !co.yieldedAtEnd); break;
-                    case WaitForFixedUpdate _: ready = fixedStep && later; break;
                     case WaitForSeconds _: ready = normal && later && Time.time >= co.resumeAt; break;
                     case CustomYieldInstruction c: ready = normal && later && !c.keepWaiting; break;
                     case AsyncOperation a: ready = normal && later && a.isDone; break;
@@ -187,16 +144,8 @@ namespace UnityEngine
         class Entry { public MonoBehaviour owner; public string method; public float at; public float repeat; }
         static readonly List<Entry> entries = new List<Entry>();
 
-        internal static void Clear() => entries.Clear();
-
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat) =>
-            entries.Add(new Entry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-
         internal static void Cancel(MonoBehaviour owner, string method) =>
             entries.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            entries.Any(e => e.owner == (object)owner && (method == null || e.method == method));
 
         internal static void Tick()
         {
@@ -217,14 +166,9 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad => time;
-        public static float fixedTime => time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
     }
 
     /// <summary>
@@ -249,7 +193,5 @@ namespace UnityEngine
                 catch (Exception ex) { Debug.LogException(ex); }
             }
         }
-
-        internal static void Clear() { while (queue.TryDequeue(out _)) { } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug, Application, PlayerPrefs, SystemInfo, Screen, Input and JsonUtility, backed by the GAME_DATA folder.
+// Stand-in for Unity's Debug, Application, PlayerPrefs, SystemInfo and JsonUtility, backed by the GAME_DATA folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,34 +14,21 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        OSXEditor = 0, LinuxPlayer = 13
     }
-
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Debug
     {
         /// <summary>Where log lines go; the player points it at the console.</summary>
         public static TextWriter Output = Console.Out;
-        public static bool isDebugBuild => true;
 
         public static void Log(object message) => Write(LogType.Log, message);
         public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
 
         static void Write(LogType type, object message, string stack = "")
         {
@@ -82,32 +69,12 @@ namespace UnityEngine
             try { h(condition, stack, type); }
             catch (Exception ex) { Console.Error.WriteLine("log handler failed: " + ex.Message); }
         }
-        internal static void ClearHandlers() { logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; focusChanged = null; }
         internal static void RaiseQuitting() => quitting?.Invoke();
         internal static void RaiseFocus(bool f) => focusChanged?.Invoke(f);
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isPlaying => true;
         public static bool isFocused { get; internal set; } = true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = 30;
         public static string persistentDataPath { get { var p = Path.Combine(EngineHost.DataFolder, "persistent"); Directory.CreateDirectory(p); return p; } }
-        public static string temporaryCachePath { get { var p = Path.Combine(EngineHost.DataFolder, "cache"); Directory.CreateDirectory(p); return p; } }
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string version => "1.0.4";
-        public static string identifier => "com.example.game";
-        public static string bundleIdentifier => identifier;
-        public static string productName => "Game";
-        public static string companyName => "Company";
-        public static string unityVersion => "2018.4.0f1";
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        public static void Quit() { EngineHost.quitRequested = true; }
-        public static void Quit(int exitCode) => Quit();
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
     public static class PlayerPrefs
@@ -133,24 +100,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void Forget() { values = null; }
-
         static void Set(string key, JsonNode v) { Values[key] = v; Save(); }
         public static void SetInt(string key, int value) => Set(key, JsonValue.Create(value));
-        public static void SetFloat(string key, float value) => Set(key, JsonValue.Create(value));
         public static void SetString(string key, string value) => Set(key, JsonValue.Create(value ?? ""));
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) =>
             Values.TryGetValue(key, out var v) && v is JsonValue jv && jv.TryGetValue(out int i) ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) =>
-            Values.TryGetValue(key, out var v) && v is JsonValue jv && jv.TryGetValue(out float f) ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) =>
             Values.TryGetValue(key, out var v) && v is JsonValue jv && jv.TryGetValue(out string s) ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             var obj = new JsonObject();
@@ -158,8 +117,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, obj.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
         }
     }
-
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public static class SystemInfo
     {
@@ -175,22 +132,6 @@ namespace UnityEngine
             }
         }
         public static string deviceModel => "Desktop Stand-in";
-        public static string deviceName => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 4096;
-        public static int processorCount => Environment.ProcessorCount;
-        public static string graphicsDeviceName => "None";
-    }
-
-    public static class Screen
-    {
-        public static int width { get; set; } = 720;
-        public static int height { get; set; } = 1280;
-        public static float dpi => 160f;
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     /// <summary>JSON of public (and [SerializeField]) fields, as Unity's JsonUtility does.</summary>

@@ -15,13 +15,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Assembly engineAssembly = typeof(Engine).Assembly;
 
-        internal static void Clear()
-        {
-            roots.Clear();
-            live.Clear();
-            pendingDestroy.Clear();
-        }
-
         // ---- tree ----
 
         internal static IEnumerable<GameObject> Subtree(GameObject go)
@@ -239,8 +232,6 @@ namespace UnityEngine
             methodCache[key] = m;
             return m;
         }
-
-        internal static bool HasMethod(Component c, string name) => FindMethod(c.GetType(), name, 0) != null;
 
         /// <summary>Calls a message method by reflection (any access level); exceptions are logged as Unity does.</summary>
         internal static object Call(Component c, string name, params object[] args)

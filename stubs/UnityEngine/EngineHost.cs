@@ -26,8 +26,6 @@ namespace UnityEngine
         /// <summary>True on the thread that runs the frames (or before the first frame).</summary>
         public static bool OnMainThread => mainThreadId == 0 || mainThreadId == Environment.CurrentManagedThreadId;
 
-        /// <summary>Errors and exceptions logged since the start (or the last Reset).</summary>
-        public static IReadOnlyList<string> Errors { get { lock (errors) return errors.ToList(); } }
         /// <summary>This player's folder (GAME_DATA, default data/player under the current directory): PlayerPrefs, persistent data, device id.</summary>
         public static string DataFolder
         {
@@ -40,9 +38,6 @@ namespace UnityEngine
                 return d;
             }
         }
-
-        /// <summary>True once Application.Quit or Quit() was called.</summary>
-        public static bool QuitRequested => quitRequested;
 
         /// <summary>Runs one frame of dt seconds.</summary>
         public static void Step(float dt = FrameTime)
@@ -62,7 +57,6 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Engine.Broadcast("FixedUpdate");
-                Coroutines.Tick(false, true);
             }
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             Engine.Broadcast("Update");
@@ -75,12 +69,6 @@ namespace UnityEngine
             GUI.pendingClicks.Clear();
             Coroutines.Tick(true);
             Engine.RunPendingDestroys();
-        }
-
-        /// <summary>Runs frames covering the given time.</summary>
-        public static void Run(float seconds, float dt = FrameTime)
-        {
-            for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);
         }
 
         /// <summary>Finds an object by path from its root ("Canvas/Main/Btn"); a name also matches "name(Clone)". Never grows placeholders.</summary>
@@ -191,29 +179,6 @@ namespace UnityEngine
             quitRequested = true;
         }
 
-        /// <summary>Clears the scene and the engine's state (time, coroutines, timers, caches) for a fresh start.</summary>
-        public static void Reset()
-        {
-            Engine.Clear();
-            Coroutines.Clear();
-            Invoker.Clear();
-            MainThread.Clear();
-            Resources.Clear();
-            PlayerPrefs.Forget();
-            Application.ClearHandlers();
-            GUI.drawn.Clear();
-            GUI.pendingClicks.Clear();
-            EventSystem.current = null;
-            lock (errors) errors.Clear();
-            quitRequested = false;
-            quitSent = false;
-            mainThreadId = 0;
-            fixedAccumulator = 0;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
-            Time.timeScale = 1;
-        }
-
         // ---- show ----
 
         /// <summary>The active tree under path (the whole scene when null), one object a line with its components' state.</summary>
@@ -289,8 +254,6 @@ namespace UnityEngine
                     return (t.isOn ? "[x]" : "[ ]") + (t.IsInteractable() ? "" : " (off)");
                 case Button bt:
                     return bt.IsInteractable() ? "[btn]" : "[btn off]";
-                case Slider s:
-                    return "slider=" + F(s.value);
                 case Scrollbar sc:
                     return "scrollbar=" + F(sc.value);
                 case ScrollRect sr:

@@ -9,19 +9,12 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
 
         /// <summary>The folder holding the prefab files; by default Resources/ next to the program.</summary>
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        internal static void Clear() => cache.Clear();
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -39,15 +32,10 @@ namespace UnityEngine
                 var go = (GameObject)Load(path, typeof(GameObject));
                 return go.GetComponent(type);
             }
-            return Cached(path, type, () => Blank(type, LastPart(path), path));
+            return Cached(path, type, () => Blank(type, LastPart(path)));
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { asset = Load(path, type), isDone = true };
-
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
             path = (path ?? "").Replace('\\', '/').Trim('/');
@@ -66,9 +54,6 @@ namespace UnityEngine
             return (Object[])arr;
         }
 
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
         static Object Cached(string path, Type type, Func<Object> make)
         {
             if (cache.TryGetValue((path, type), out var o) && Object.IsAlive(o)) return o;
@@ -80,16 +65,9 @@ namespace UnityEngine
 
         static string LastPart(string path) => path.Substring(path.LastIndexOf('/') + 1);
 
-        internal static Object Blank(Type type, string name, string path)
+        internal static Object Blank(Type type, string name)
         {
-            if (type == typeof(TextAsset))
-            {
-                var file = Directory.Exists(Root) ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root, name + ".*").FirstOrDefault() : null;
-                return new TextAsset(file != null && File.Exists(file) ? File.ReadAllText(file) : "") { name = name };
-            }
-            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
             if (type == typeof(Material)) return new Material((Shader)null) { name = name };
-            if (type == typeof(Sprite)) { var s = new Sprite { name = name }; s.texture.name = name; return s; }
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                 return null;
             var o = (Object)Activator.CreateInstance(type, true);

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentTr;
@@ -17,7 +15,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentTr; set => SetParent(value, true); }
         public int childCount => children.Count;
-        public Transform root { get { var t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
@@ -61,9 +58,7 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
 
-        public int GetSiblingIndex() => parentTr == null ? Engine.roots.IndexOf(go) : parentTr.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentTr == null) return;
@@ -73,8 +68,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in new List<Transform>(children)) c.SetParent(null); }
 
         public Vector3 position
         {
@@ -89,9 +82,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -104,20 +94,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(localRotation) * (v - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 d) => Translate(d, Space.Self);
-        public void Translate(Vector3 d, Space space) => position += space == Space.Self ? rotation * d : d;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(Vector3 euler, Space space)
-        {
-            var q = Quaternion.Euler(euler);
-            if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 p) { }
     }
 
     public class RectTransform : Transform
@@ -140,19 +116,6 @@ namespace UnityEngine
             set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) { }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-        public void ForceUpdateRectTransforms() { }
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
     }
 
     public class UnityException : Exception

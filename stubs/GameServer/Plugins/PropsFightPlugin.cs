@@ -8,20 +8,9 @@ using ExitGames.Client.Photon;
 
 namespace GameServer
 {
-    public class PropsFightPlugin : IRoomPlugin
+    public class PropsFightPlugin : FightPlugin<PropsFightPlugin.Seat>
     {
-        // The codes of GamePropsScript's event constants.
-        public const byte Start = 0;
-        public const byte Pack = 2;
-        public const byte ShootRequest = 3;
-        public const byte Shoot = 4;
-        public const byte ShootFinish = 5;
-        public const byte Attack = 6;
-        public const byte AttackFinish = 7;
-        public const byte GameOver = 8;
-        public const byte RefreshRequest = 12;
-        public const byte Refresh = 13;
-        public const byte Loaded = 14;
+        // The props fight's own codes of GamePropsScript's event constants.
         public const byte Landed = 15;
         public const byte TimeUp = 17;
         public const byte SkillUse = 101;
@@ -44,18 +33,14 @@ namespace GameServer
         public const int RemoveBelowFree = 12;
 
         /// <summary>Clocks put on a board by one attack, revealed when their timer ends.</summary>
-        class Clocks
+        public class Clocks
         {
             public List<int> Cells;
             public IDisposable Timer;
         }
 
-        class Seat
+        public class Seat : FightSeat
         {
-            public string Index;
-            public string Pin;
-            public FightBoard Board;
-            public bool Loaded;
             public bool Started;
             /// <summary>Uses left of each equipped skill.</summary>
             public Dictionary<int, int> Uses = new Dictionary<int, int>();
@@ -65,90 +50,38 @@ namespace GameServer
             public bool Critical;
             public List<Clocks> Clocks = new List<Clocks>();
             public Dictionary<int, int> Counts = new Dictionary<int, int>();
-            /// <summary>The robot's shots (BotSeat) when this is its seat, and how many of them chaos orientation still bends.</summary>
-            public IDisposable Robot;
+            /// <summary>How many of the robot's shots chaos orientation still bends.</summary>
             public int Chaos;
         }
 
-        readonly Random random = new Random();
-        readonly List<Seat> seats = new List<Seat>();
-        PhotonRoom room;
-        bool over;
         IDisposable doom;
 
-        public void OnCreate(PhotonRoom room)
+        protected override string Modle
         {
-            this.room = room;
-            if (true.Equals(room.Properties["isFriend"]))
-            {
-                // Two invited friends, as in RankingFightPlugin.OnCreate.
-                room.IsVisible = false;
-                room.SetProperties(new Hashtable { ["modle"] = "Props" });
-            }
+            get { return "Props"; }
         }
 
-        public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
+        /// <summary>Each equipped skill of the seat's user gets its uses.</summary>
+        protected override void Seated(Seat seat)
         {
-            this.room = room;
-            // Practice and tutorial rooms seat the player as play1 and the robot (BotSeat) as play2.
-            List<string> pins = BotSeat.Pins(room);
-            if (rejoin || seats.Count > 0 || pins.Count < 2)
+            User user = Store.Get(seat.Pin);
+            if (user != null)
             {
-                return;
-            }
-            for (int n = 0; n < 2; n++)
-            {
-                Seat seat = new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(random), Loaded = pins[n] == BotSeat.Pin };
-                seats.Add(seat);
-                User user = Store.Get(seat.Pin);
-                if (user != null)
+                foreach (int id in new[] { user.firstSkill, user.secondSkill, user.thirdSkill })
                 {
-                    foreach (int id in new[] { user.firstSkill, user.secondSkill, user.thirdSkill })
-                    {
-                        seat.Uses[id] = Store.Skills.First(s => s.id == id).expend;
-                    }
+                    seat.Uses[id] = Store.Skills.First(s => s.id == id).expend;
                 }
             }
-            room.IsOpen = false;
-            room.IsVisible = false;
-            room.SetProperties(RankingFightPlugin.SeatProperties(pins));
         }
 
-        public void OnLeave(PhotonRoom room, PhotonActor actor, bool inactive)
+        protected override void OnEvent(Seat seat, byte code, object data)
         {
-            if (seats.Count == 0)
-            {
-                room.IsOpen = false;
-                room.IsVisible = false;
-                return;
-            }
-            Seat seat = seats.FirstOrDefault(s => s.Pin == actor.UserId);
-            if (!inactive && seat != null && !over)
-            {
-                End(Other(seat), seat);
-            }
-        }
-
-        public bool OnEvent(PhotonRoom room, PhotonActor sender, byte code, object data)
-        {
-            Seat seat = seats.FirstOrDefault(s => s.Pin == sender.UserId);
-            if (seat == null)
-            {
-                return false;
-            }
             switch (code)
             {
-                case Loaded:
-                    seat.Loaded = true;
-                    if (seats.All(s => s.Loaded) && seats.All(s => !s.Started))
-                    {
-                        foreach (Seat s in seats)
-                        {
-                            Send(Pack, s, Piece(s.Board.Current, s.Board.Next));
-                        }
-                    }
+                case StartGame:
+                    Load(seat, Seats.All(s => !s.Started));
                     break;
-                case Start:
+                case InitComplete:
                     // The content tells whether the player carries resurgence (55); it fires when the board fills.
                     seat.Started = true;
                     if (true.Equals(data))
@@ -159,26 +92,26 @@ namespace GameServer
                     if (robot.Pin == BotSeat.Pin && !robot.Started)
                     {
                         robot.Started = true;
-                        robot.Robot = BotSeat.Play(room, robot.Board, index =>
+                        robot.Robot = BotSeat.Play(Room, robot.Board, index =>
                         {
-                            if (!over)
+                            if (!Over)
                             {
                                 RobotShot(robot, index);
                             }
                         });
                     }
-                    if (seats.All(s => s.Started))
+                    if (Seats.All(s => s.Started))
                     {
                         ShortenClock();
                     }
                     break;
-                case ShootRequest:
+                case ClickShootFangKuai:
                 {
                     JsonElement move = JsonDocument.Parse((string)data).RootElement;
                     string clicked = move[0].GetString();
                     string chaos = move.GetArrayLength() > 2 ? move[2].GetString() : "";
                     int index = FightBoard.IndexOf(string.IsNullOrEmpty(chaos) ? clicked : chaos);
-                    if (!over && seat.Board.IsEmpty(index))
+                    if (!Over && seat.Board.IsEmpty(index))
                     {
                         ShootAt(seat, clicked, chaos ?? "", index);
                     }
@@ -187,32 +120,31 @@ namespace GameServer
                 case Landed:
                 {
                     JsonElement landed = JsonDocument.Parse((string)data).RootElement;
-                    Seat shooter = seats.FirstOrDefault(s => s.Pin == landed[0].GetString());
+                    Seat shooter = Seats.FirstOrDefault(s => s.Pin == landed[0].GetString());
                     int index = FightBoard.IndexOf(landed[2].GetString());
-                    if (!over && shooter != null && index >= 0)
+                    if (!Over && shooter != null && index >= 0)
                     {
                         Land(shooter, index);
                     }
                     break;
                 }
-                case RefreshRequest:
-                    SendRefresh(seat);
+                case PauseGame:
+                    Refresh(seat);
                     break;
                 case TimeUp:
-                    if (doom == null && !over)
+                    if (doom == null && !Over)
                     {
-                        PhotonServer.Log("props room " + room.Name + ": time is up, doom phase");
-                        doom = room.SetTimer(DoomStep, 0, DoomMs);
+                        PhotonServer.Log("props room " + Room.Name + ": time is up, doom phase");
+                        doom = Room.SetTimer(DoomStep, 0, DoomMs);
                     }
                     break;
                 case SkillUse:
-                    if (!over)
+                    if (!Over)
                     {
                         UseSkill(seat, JsonDocument.Parse((string)data).RootElement);
                     }
                     break;
             }
-            return false;
         }
 
         /// <summary>
@@ -227,15 +159,10 @@ namespace GameServer
                 return;
             }
             // After the clients' own SetTurn, which follows their start event.
-            room.SetTimer(() => room.SetProperties(new Hashtable
+            Room.SetTimer(() => Room.SetProperties(new Hashtable
             {
                 ["TStart"] = PhotonServer.ServerTimestamp - (150 - seconds) * 1000,
             }), 500);
-        }
-
-        Seat Other(Seat seat)
-        {
-            return seats.First(s => s != seat);
         }
 
         void ShootAt(Seat seat, string clicked, string chaos, int index)
@@ -250,7 +177,7 @@ namespace GameServer
             info["packFangKuaiId"] = seat.Board.Current.Id;
             info["nextPackObjectType"] = seat.Board.Next.ObjectType;
             info["nextPackColorType"] = seat.Board.Next.ColorType;
-            Send(Shoot, seat, info);
+            Send(ShootFangKuai, seat, info);
         }
 
         /// <summary>The robot shoots at index; under chaos orientation the piece goes to a random empty neighbour, as on the clients.</summary>
@@ -263,7 +190,7 @@ namespace GameServer
             }
             robot.Chaos--;
             List<int> free = FightBoard.Around(index).Where(i => i != index && robot.Board.IsEmpty(i)).DefaultIfEmpty(index).ToList();
-            int landing = free[random.Next(free.Count)];
+            int landing = free[Random.Next(free.Count)];
             ShootAt(robot, FightBoard.Key(index), FightBoard.Key(landing), landing);
         }
 
@@ -275,27 +202,11 @@ namespace GameServer
             {
                 return;
             }
-            int objectType = shot.ObjectType;
-            FightBlast blast = seat.Board.Land(index);
+            FightBlast blast = Land(seat, index, shot.ObjectType, shot.ColorType);
             foreach (int i in blast.Cleared)
             {
                 seat.Counts.Remove(i);
             }
-            // A block that cleared its group is sent as a chain (yinBao) so that the clients blow up the group.
-            if (objectType == FightBoard.Block && blast.Cleared.Count > 0)
-            {
-                objectType = FightBoard.Ball;
-            }
-            Dictionary<string, object> info = new Dictionary<string, object>
-            {
-                ["objectType"] = objectType,
-                ["colorType"] = shot.ColorType,
-                ["fangKuaiIndex"] = FightBoard.Key(index),
-            };
-            string[] keys = blast.Cleared.Select(FightBoard.Key).ToArray();
-            info[objectType == FightBoard.Bomb ? "baoZhaIndexArray" : "yinBaoIndexArray"] = keys;
-            info[objectType == FightBoard.Bomb ? "baoZhaColorIndexArray" : "yinBaoColorIndexArray"] = blast.Colors.ToArray();
-            Send(ShootFinish, seat, info);
             int count = FightBoard.AttackSize(blast.Cleared.Count);
             if (count > 0)
             {
@@ -319,22 +230,14 @@ namespace GameServer
         /// <summary>Puts clocks on the target's board; they turn into blocks when they run out.</summary>
         List<int> AttackBoard(Seat target, int count, bool critical, bool passive, bool doomAttack)
         {
-            List<int> frozen = target.Board.Freeze(count, PhotonServer.ServerTimestamp);
+            List<int> frozen = Attack(target, count, critical, passive, doomAttack);
             if (frozen.Count == 0)
             {
                 return frozen;
             }
-            Send(Attack, target, new Dictionary<string, object>
-            {
-                ["isCriticalStrike"] = critical,
-                ["isPlaySuperSkill"] = !passive && !doomAttack && frozen.Count >= 4,
-                ["attackInfoList"] = frozen.Select(i => Cell(target, i)).ToList(),
-                ["isPassiveAttack"] = passive,
-                ["isDoomAttack"] = doomAttack,
-            });
             Clocks clocks = new Clocks { Cells = frozen };
             target.Clocks.Add(clocks);
-            clocks.Timer = room.SetTimer(() => Reveal(target, clocks, false), doomAttack ? DoomRevealMs : ClockMs);
+            clocks.Timer = Room.SetTimer(() => Reveal(target, clocks, false), doomAttack ? DoomRevealMs : ClockMs);
             return frozen;
         }
 
@@ -343,12 +246,12 @@ namespace GameServer
             clocks.Timer.Dispose();
             target.Clocks.Remove(clocks);
             List<int> cells = clocks.Cells.Where(i => target.Board.Cell(i) != null && target.Board.Cell(i).Frozen).ToList();
-            if (over || cells.Count == 0)
+            if (Over || cells.Count == 0)
             {
                 return;
             }
             target.Board.Reveal(cells);
-            Send(AttackFinish, target, new Dictionary<string, object>
+            Send(AttackFangKuaiFinish, target, new Dictionary<string, object>
             {
                 ["isClockInvalid"] = invalid,
                 ["attackInfoList"] = cells.Select(i => Cell(target, i)).ToList(),
@@ -362,7 +265,7 @@ namespace GameServer
             Seat rival = Other(seat);
             if (clocks.Count > 0 && seat.Armed.Contains(PassiveShield))
             {
-                room.SetTimer(() => Shield(seat, clocks), 1000);
+                Room.SetTimer(() => Shield(seat, clocks), 1000);
             }
             if (seat.Armed.Remove(PassiveAttack))
             {
@@ -371,7 +274,7 @@ namespace GameServer
             if (seat.Armed.Remove(PassiveDisturb))
             {
                 // Up to three of the rival's blocks change colour.
-                List<int> blocks = Blocks(rival).OrderBy(i => random.Next()).Take(3).ToList();
+                List<int> blocks = Blocks(rival).OrderBy(i => Random.Next()).Take(3).ToList();
                 foreach (int i in blocks)
                 {
                     FightCell cell = rival.Board.Cell(i);
@@ -386,7 +289,7 @@ namespace GameServer
             int code = request[0].GetInt32();
             string data = request.GetArrayLength() > 1 ? request[1].GetString() : "";
             int uses;
-            PhotonServer.Log("props room " + room.Name + ": " + seat.Index + " uses skill " + code + " " + data);
+            PhotonServer.Log("props room " + Room.Name + ": " + seat.Index + " uses skill " + code + " " + data);
             if (!seat.Uses.TryGetValue(code, out uses) || uses <= 0)
             {
                 return;
@@ -426,7 +329,7 @@ namespace GameServer
                     foreach (Clocks clocks in rival.Clocks.ToList())
                     {
                         clocks.Timer.Dispose();
-                        clocks.Timer = room.SetTimer(() => Reveal(rival, clocks, false), ClockMs * 2);
+                        clocks.Timer = Room.SetTimer(() => Reveal(rival, clocks, false), ClockMs * 2);
                         cells.AddRange(clocks.Cells.Where(i => rival.Board.Cell(i) != null && rival.Board.Cell(i).Frozen));
                     }
                     SendSkill(seat, code, new { isClockInvalid = false, attackInfoList = cells.Select(i => Cell(rival, i)).ToList() });
@@ -456,11 +359,11 @@ namespace GameServer
                         return;
                     }
                     // The blocks around the seat take the colour of the block on it (the rival's: random colours).
-                    int color = IsBlock(board, index) ? board.Board.Cell(index).ColorType : random.Next(1, 5);
+                    int color = IsBlock(board, index) ? board.Board.Cell(index).ColorType : Random.Next(1, 5);
                     List<int> changed = FightBoard.Around(index).Where(i => i != index && IsBlock(board, i)).ToList();
                     foreach (int i in changed)
                     {
-                        board.Board.Cell(i).ColorType = code == ChaosSelf ? color : random.Next(1, 5);
+                        board.Board.Cell(i).ColorType = code == ChaosSelf ? color : Random.Next(1, 5);
                     }
                     SendSkill(seat, code, new
                     {
@@ -519,7 +422,7 @@ namespace GameServer
         void Shield(Seat seat, List<int> clocks)
         {
             List<int> cells = clocks.Where(i => seat.Board.Cell(i) != null && seat.Board.Cell(i).Frozen).ToList();
-            if (over || cells.Count == 0 || !seat.Armed.Remove(PassiveShield))
+            if (Over || cells.Count == 0 || !seat.Armed.Remove(PassiveShield))
             {
                 return;
             }
@@ -533,11 +436,11 @@ namespace GameServer
         /// <summary>Doom phase: every board takes a few blocks until one is full.</summary>
         void DoomStep()
         {
-            if (over)
+            if (Over)
             {
                 return;
             }
-            foreach (Seat seat in seats)
+            foreach (Seat seat in Seats)
             {
                 AttackBoard(seat, DoomCells, false, false, true);
             }
@@ -550,21 +453,21 @@ namespace GameServer
         /// </summary>
         void CheckFull()
         {
-            if (over)
+            if (Over)
             {
                 return;
             }
-            foreach (Seat seat in seats)
+            foreach (Seat seat in Seats)
             {
                 if (seat.Board.IsFull && seat.Armed.Remove(PassiveResurgence))
                 {
                     List<int> cells = Enumerable.Range(0, FightBoard.Size).Where(i => !seat.Board.Cell(i).Frozen)
-                        .OrderBy(i => random.Next()).Take(FightBoard.Size / 2).ToList();
+                        .OrderBy(i => Random.Next()).Take(FightBoard.Size / 2).ToList();
                     ClearCells(seat, PassiveResurgence, cells);
                 }
                 CheckPassives(seat, "");
             }
-            List<Seat> full = seats.Where(s => s.Board.IsFull).ToList();
+            List<Seat> full = Seats.Where(s => s.Board.IsFull).ToList();
             if (full.Count == 2)
             {
                 End(null, null);
@@ -585,50 +488,20 @@ namespace GameServer
             SendSkill(seat, code, new { indexList = cells.Select(FightBoard.Key).ToList() });
         }
 
-        void End(Seat winner, Seat loser)
+        protected override void End(Seat winner, Seat loser)
         {
-            over = true;
             if (doom != null)
             {
                 doom.Dispose();
             }
-            foreach (Seat s in seats.Where(s => s.Robot != null))
-            {
-                s.Robot.Dispose();
-            }
-            object[] result = winner == null ? new object[] { 0, "" } : new object[] { 1, winner.Pin };
-            room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner == null ? "" : winner.Pin, ["data"] = Json(result) });
-            PhotonServer.Log("props match in room " + room.Name + (winner == null ? " drawn" : " won by " + winner.Pin));
-            if (winner != null && !true.Equals(room.Properties["isFriend"]) && !BotSeat.IsOnePlayerRoom(room))
-            {
-                Store.RecordMatch(winner.Pin, loser.Pin);
-            }
-        }
-
-        void SendRefresh(Seat seat)
-        {
-            Seat other = Other(seat);
-            Dictionary<string, string> data = new Dictionary<string, string>
-            {
-                ["myIndexFangKuaiInfo"] = Json(Board(seat)),
-                ["otherIndexFangKuaiInfo"] = Json(Board(other)),
-                ["myPackFangKuaiInfo"] = Json(Piece(seat.Board.Current, seat.Board.Next)),
-                ["otherPackFangKuaiInfo"] = Json(Piece(other.Board.Current, other.Board.Next)),
-            };
-            room.SendEvent(room.Actors.First(a => a.UserId == seat.Pin), Refresh,
-                new Dictionary<string, object> { ["userId"] = seat.Pin, ["data"] = Json(data) });
+            base.End(winner, loser);
         }
 
         /// <summary>Tells both players a skill's result: data [code, result JSON], sent as the seat that used it.</summary>
         void SendSkill(Seat seat, int code, object result)
         {
-            PhotonServer.Log("props room " + room.Name + ": skill " + code + " of " + seat.Index + " done");
+            PhotonServer.Log("props room " + Room.Name + ": skill " + code + " of " + seat.Index + " done");
             Send(Skill, seat, new object[] { code, result is string s ? s : Json(result) });
-        }
-
-        void Send(byte code, Seat seat, object data)
-        {
-            room.SendEventToAll(code, new Dictionary<string, object> { ["userId"] = seat.Pin, ["data"] = Json(data) });
         }
 
         bool IsBlock(Seat seat, int index)
@@ -658,40 +531,12 @@ namespace GameServer
             return Enumerable.Range(row * FightBoard.Columns, FightBoard.Columns);
         }
 
-        static Dictionary<string, object> Piece(FightPiece piece, FightPiece pack)
+        /// <summary>A taken seat with its block count (aggregation).</summary>
+        protected override Dictionary<string, object> Cell(Seat seat, int index)
         {
-            return new Dictionary<string, object>
-            {
-                ["id"] = piece.Id,
-                ["objectType"] = piece.ObjectType,
-                ["colorType"] = piece.ColorType,
-                ["packObjectType"] = pack.ObjectType,
-                ["packColorType"] = pack.ColorType,
-            };
-        }
-
-        Dictionary<string, object> Cell(Seat seat, int index)
-        {
-            FightCell cell = seat.Board.Cell(index);
-            return new Dictionary<string, object>
-            {
-                ["fangKuaiIndex"] = FightBoard.Key(index),
-                ["objectType"] = cell.ObjectType,
-                ["colorType"] = cell.ColorType,
-                ["isFreeze"] = cell.Frozen,
-                ["fsTime"] = cell.FrozenAt,
-                ["count"] = CountOf(seat, index),
-            };
-        }
-
-        List<Dictionary<string, object>> Board(Seat seat)
-        {
-            return Enumerable.Range(0, FightBoard.Size).Select(i => seat.Board.Cell(i) == null ? null : Cell(seat, i)).ToList();
-        }
-
-        static string Json(object value)
-        {
-            return JsonSerializer.Serialize(value);
+            Dictionary<string, object> cell = base.Cell(seat, index);
+            cell["count"] = CountOf(seat, index);
+            return cell;
         }
     }
 }

@@ -4,26 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using ExitGames.Client.Photon;
 
 namespace GameServer
 {
-    public class RankingFightPlugin : IRoomPlugin
+    public class RankingFightPlugin : FightPlugin<RankingFightPlugin.Seat>
     {
-        // The codes of ECommonEventCode (src/ECommonEventCode.cs).
-        public const byte InitComplete = 0;
-        public const byte PackFangKuai = 2;
-        public const byte ClickShootFangKuai = 3;
-        public const byte ShootFangKuai = 4;
-        public const byte ShootFinish = 5;
-        public const byte AttackFangKuai = 6;
-        public const byte AttackFangKuaiFinish = 7;
-        public const byte GameOver = 8;
+        // The ranked fight's own codes of ECommonEventCode (src/ECommonEventCode.cs).
         public const byte AutoShootFangKuai = 10;
         public const byte AutoShootNextFangKuai = 11;
-        public const byte PauseGame = 12;
-        public const byte RefreshFangKuaiInfo = 13;
-        public const byte StartGame = 14;
         public const byte HintShow = 100;
 
         /// <summary>The shot's flight on the clients (FangKuaiShootScript: one second), and a little more.</summary>
@@ -33,111 +21,27 @@ namespace GameServer
         /// <summary>The ranked shot countdown (FangKuaiCountDownScript's default); the server shoots when it runs out.</summary>
         public const int CountDownMs = 5000;
 
-        protected class Seat
+        public class Seat : FightSeat
         {
-            public string Index;
-            public string Pin;
-            public FightBoard Board;
-            public bool Loaded;
             public IDisposable CountDown;
             public int Shots;
-            /// <summary>The robot's shots (BotSeat) when this is its seat.</summary>
-            public IDisposable Robot;
             /// <summary>The server's auto shot while it flies: its seat, its piece and its landing.</summary>
             public int AutoIndex;
             public FightPiece AutoPiece;
             public IDisposable AutoLanding;
         }
 
-        protected readonly Random Random = new Random();
-        protected readonly List<Seat> Seats = new List<Seat>();
-        protected PhotonRoom Room;
-        protected bool Over;
-
-        public void OnCreate(PhotonRoom room)
+        protected override string Modle
         {
-            Room = room;
-            if (IsFriendRoom())
-            {
-                // Two invited friends: the invitee joins by name and random matching never finds the room; "modle" tells the
-                // invitee's client which fight to build.
-                room.IsVisible = false;
-                room.SetProperties(new Hashtable { ["modle"] = "Ranking" });
-            }
+            get { return "Ranking"; }
         }
 
-        public void OnJoin(PhotonRoom room, PhotonActor actor, bool rejoin)
+        protected override void OnEvent(Seat seat, byte code, object data)
         {
-            Room = room;
-            // Practice and tutorial rooms seat the player as play1 and the robot (BotSeat) as play2.
-            List<string> pins = BotSeat.Pins(room);
-            if (rejoin || Seats.Count > 0 || pins.Count < 2)
-            {
-                return;
-            }
-            for (int n = 0; n < 2; n++)
-            {
-                Seats.Add(new Seat { Index = "play" + (n + 1), Pin = pins[n], Board = new FightBoard(Random), Loaded = pins[n] == BotSeat.Pin });
-            }
-            room.IsOpen = false;
-            room.IsVisible = false;
-            room.SetProperties(SeatProperties(pins));
-        }
-
-        /// <summary>The room properties that seat the two pins as play1 and play2, with what the clients show of each player.</summary>
-        public static Hashtable SeatProperties(List<string> pins)
-        {
-            Hashtable properties = new Hashtable();
-            for (int n = 0; n < 2; n++)
-            {
-                User user = Store.Get(pins[n]);
-                string suffix = (n + 1).ToString();
-                properties[pins[n]] = "play" + suffix;
-                properties["play" + suffix] = pins[n];
-                properties["headImage" + suffix] = user == null ? "1" : user.headImg.ToString();
-                properties["nickName" + suffix] = user == null ? pins[n] : user.nickName;
-                properties["integral" + suffix] = user == null ? 0 : user.integral;
-                properties["skinId" + suffix] = 10000 + (user == null ? 1 : user.skinCode);
-                properties["lianSheng" + suffix] = user == null ? 0 : user.liansheng;
-            }
-            return properties;
-        }
-
-        public void OnLeave(PhotonRoom room, PhotonActor actor, bool inactive)
-        {
-            if (Seats.Count == 0)
-            {
-                // Left while waiting for a rival (a cancelled match): nobody may be matched into this room any more.
-                room.IsOpen = false;
-                room.IsVisible = false;
-                return;
-            }
-            Seat seat = Seats.FirstOrDefault(s => s.Pin == actor.UserId);
-            if (!inactive && seat != null && !Over)
-            {
-                // Left the match for good: the rival wins.
-                End(Other(seat), seat);
-            }
-        }
-
-        public bool OnEvent(PhotonRoom room, PhotonActor sender, byte code, object data)
-        {
-            Seat seat = Seats.FirstOrDefault(s => s.Pin == sender.UserId);
-            if (seat == null)
-            {
-                return false;
-            }
             switch (code)
             {
                 case StartGame:
-                    seat.Loaded = true;
-                    if (Seats.All(s => s.Loaded) && Seats.All(s => s.Shots == 0))
-                    {
-                        foreach (Seat s in Seats)
-                        {
-                            Send(PackFangKuai, s, Piece(s.Board.Current, s.Board.Next));
-                        }
-                    }
+                    Load(seat, Seats.All(s => s.Shots == 0));
                     break;
                 case InitComplete:
                     StartCountDown(seat);
@@ -175,23 +79,6 @@ namespace GameServer
                     Refresh(seat);
                     break;
             }
-            return false;
-        }
-
-        /// <summary>A match between two friends from the friend list's invite: it does not count for the rank.</summary>
-        protected virtual bool IsFriendRoom()
-        {
-            return true.Equals(Room.Properties["isFriend"]);
-        }
-
-        protected bool IsOnePlayerRoom()
-        {
-            return BotSeat.IsOnePlayerRoom(Room);
-        }
-
-        protected Seat Other(Seat seat)
-        {
-            return Seats.First(s => s != seat);
         }
 
         /// <summary>Shoots the seat's packed piece at index, tells both players, and lands it when the flight is over.</summary>
@@ -253,19 +140,7 @@ namespace GameServer
             {
                 return;
             }
-            FightBlast blast = seat.Board.Land(index);
-            // A block that cleared its group is sent as a chain (yinBao) so that the clients blow up the group.
-            int objectType = piece.ObjectType == FightBoard.Block && blast.Cleared.Count > 0 ? FightBoard.Ball : piece.ObjectType;
-            Dictionary<string, object> info = new Dictionary<string, object>
-            {
-                ["objectType"] = objectType,
-                ["colorType"] = piece.ColorType,
-                ["fangKuaiIndex"] = FightBoard.Key(index),
-            };
-            string[] keys = blast.Cleared.Select(FightBoard.Key).ToArray();
-            info[objectType == FightBoard.Bomb ? "baoZhaIndexArray" : "yinBaoIndexArray"] = keys;
-            info[objectType == FightBoard.Bomb ? "baoZhaColorIndexArray" : "yinBaoColorIndexArray"] = blast.Colors.ToArray();
-            Send(ShootFinish, seat, info);
+            FightBlast blast = Land(seat, index, piece.ObjectType, piece.ColorType);
             Attack(Other(seat), FightBoard.AttackSize(blast.Cleared.Count));
             if (!CheckFull())
             {
@@ -280,21 +155,12 @@ namespace GameServer
             {
                 return;
             }
-            List<int> frozen = target.Board.Freeze(count, PhotonServer.ServerTimestamp);
+            List<int> frozen = Attack(target, count, false, false, false);
             if (frozen.Count == 0)
             {
                 return;
             }
             PhotonServer.Log("attack on " + target.Index + " with " + frozen.Count + " clocks in room " + Room.Name);
-            List<Dictionary<string, object>> list = frozen.Select(i => Cell(target.Board, i)).ToList();
-            Send(AttackFangKuai, target, new Dictionary<string, object>
-            {
-                ["isCriticalStrike"] = false,
-                ["isPlaySuperSkill"] = frozen.Count >= 4,
-                ["attackInfoList"] = list,
-                ["isPassiveAttack"] = false,
-                ["isDoomAttack"] = false,
-            });
             Room.SetTimer(() =>
             {
                 if (Over)
@@ -302,7 +168,7 @@ namespace GameServer
                     return;
                 }
                 target.Board.Reveal(frozen);
-                Send(AttackFangKuaiFinish, target, frozen.Select(i => Cell(target.Board, i)).ToList());
+                Send(AttackFangKuaiFinish, target, frozen.Select(i => Cell(target, i)).ToList());
                 CheckFull();
             }, ClockMs);
         }
@@ -338,21 +204,6 @@ namespace GameServer
             }, CountDownMs);
         }
 
-        void Refresh(Seat seat)
-        {
-            Seat other = Other(seat);
-            PhotonServer.Log("refresh for " + seat.Pin + " in room " + Room.Name);
-            Dictionary<string, string> data = new Dictionary<string, string>
-            {
-                ["myIndexFangKuaiInfo"] = Json(Board(seat.Board)),
-                ["otherIndexFangKuaiInfo"] = Json(Board(other.Board)),
-                ["myPackFangKuaiInfo"] = Json(Piece(seat.Board.Current, seat.Board.Next)),
-                ["otherPackFangKuaiInfo"] = Json(Piece(other.Board.Current, other.Board.Next)),
-            };
-            Room.SendEvent(Room.Actors.First(a => a.UserId == seat.Pin), RefreshFangKuaiInfo,
-                new Dictionary<string, object> { ["userId"] = seat.Pin, ["data"] = Json(data) });
-        }
-
         /// <summary>A full board loses; true when the match ended.</summary>
         bool CheckFull()
         {
@@ -364,65 +215,14 @@ namespace GameServer
             return Over;
         }
 
-        protected void End(Seat winner, Seat loser)
+        protected override void End(Seat winner, Seat loser)
         {
-            Over = true;
             foreach (Seat s in Seats.Where(s => s.CountDown != null))
             {
                 s.CountDown.Dispose();
                 s.CountDown = null;
             }
-            foreach (Seat s in Seats.Where(s => s.Robot != null))
-            {
-                s.Robot.Dispose();
-            }
-            Room.SendEventToAll(GameOver, new Dictionary<string, object> { ["userId"] = winner.Pin, ["data"] = Json(new object[] { 1, winner.Pin }) });
-            PhotonServer.Log("match in room " + Room.Name + " won by " + winner.Pin);
-            if (!IsFriendRoom() && !IsOnePlayerRoom())
-            {
-                Store.RecordMatch(winner.Pin, loser.Pin);
-            }
-        }
-
-        /// <summary>Sends an event about the seat's board to both players.</summary>
-        protected void Send(byte code, Seat seat, object data)
-        {
-            Room.SendEventToAll(code, new Dictionary<string, object> { ["userId"] = seat.Pin, ["data"] = Json(data) });
-        }
-
-        protected static Dictionary<string, object> Piece(FightPiece piece, FightPiece pack)
-        {
-            return new Dictionary<string, object>
-            {
-                ["id"] = piece.Id,
-                ["objectType"] = piece.ObjectType,
-                ["colorType"] = piece.ColorType,
-                ["packObjectType"] = pack.ObjectType,
-                ["packColorType"] = pack.ColorType,
-            };
-        }
-
-        static Dictionary<string, object> Cell(FightBoard board, int index)
-        {
-            FightCell cell = board.Cell(index);
-            return new Dictionary<string, object>
-            {
-                ["fangKuaiIndex"] = FightBoard.Key(index),
-                ["objectType"] = cell.ObjectType,
-                ["colorType"] = cell.ColorType,
-                ["isFreeze"] = cell.Frozen,
-                ["fsTime"] = cell.FrozenAt,
-            };
-        }
-
-        static List<Dictionary<string, object>> Board(FightBoard board)
-        {
-            return Enumerable.Range(0, FightBoard.Size).Select(i => board.Cell(i) == null ? null : Cell(board, i)).ToList();
-        }
-
-        protected static string Json(object value)
-        {
-            return JsonSerializer.Serialize(value);
+            base.End(winner, loser);
         }
     }
 }
