@@ -122,13 +122,22 @@ public class PropsTests
         using var ps = server;
         using var pa = a;
         using var pb = b;
-        // The passives arm after the opening cooldown; then b attacks a, and a answers by itself.
+        // The passives arm after the opening cooldown; then b attacks a, and a answers by itself. Each effect shows for 2 s,
+        // so b's board is watched all along.
         SkillReady(a, 1);
-        PlaceUntil(b, "play2", 30, () => a.Show(Game + "/3D/play1").Contains("play1_clock_"));
-        b.WaitShow(Game + "/3D/play2", 10, "passive_attack_2", "passive_disturb");
-        // a attacks b; b's passive shield takes the clocks off a second later.
-        PlaceUntil(a, "play1", 30, () => b.Show(Game + "/3D/play2").Contains("passive_shied"));
-        a.WaitShow(Game + "/3D/play2", 5, "passive_shied");
+        var seen = new HashSet<string>();
+        PlaceUntil(b, "play2", 30, () => Saw(b, seen).Contains("passive_attack_2") && seen.Contains("passive_disturb"));
+        // a attacks b; b's passive shield takes the clocks off a second later. It may have fired already, when b's own
+        // attack named seats where b's board held the clocks of a's passive attack.
+        PlaceUntil(a, "play1", 30, () => Saw(b, seen).Contains("passive_shied"));
+    }
+
+    /// <summary>Adds the passive skills' effects that p's screen shows on play2 now to seen.</summary>
+    static HashSet<string> Saw(PlayerProc p, HashSet<string> seen)
+    {
+        string screen = p.Show(Game + "/3D/play2");
+        seen.UnionWith(new[] { "passive_attack_2", "passive_disturb", "passive_shied" }.Where(screen.Contains));
+        return seen;
     }
 
     [Fact]
@@ -241,7 +250,10 @@ public class PropsTests
             string row = m.Success ? "ABCD"[Array.IndexOf(Colors, m.Groups[1].Value)].ToString() : "F";
             string seat = Enumerable.Range(1, 8).Select(c => row + c).FirstOrDefault(s => !Taken(screen, board, s));
             if (seat != null) p.Send("click " + Seat(board, seat));
-            Thread.Sleep(1400);
+            for (var next = DateTime.Now.AddMilliseconds(1400); DateTime.Now < next; Thread.Sleep(100))
+            {
+                if (done()) return;
+            }
         }
         Assert.Fail("the board never got there:\n" + p.Show(Game + "/3D/" + board));
     }
