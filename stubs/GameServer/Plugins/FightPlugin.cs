@@ -34,6 +34,9 @@ namespace GameServer
         public const byte RefreshFangKuaiInfo = 13;
         public const byte StartGame = 14;
 
+        /// <summary>How long an attack's clocks run before they turn into blocks (the clients replay 6600 ms).</summary>
+        public const int ClockMs = 6600;
+
         protected readonly Random Random = new Random();
         protected readonly List<TSeat> Seats = new List<TSeat>();
         protected PhotonRoom Room;

@@ -22,8 +22,6 @@ namespace GameServer
             ChaosIndex = 7, ChaosSelf = 8, ChaosOther = 9,
             PassiveAttack = 51, PassiveShield = 52, PassiveDisturb = 53, PassiveRemove = 54, PassiveResurgence = 55;
 
-        /// <summary>An attack's clocks run this long before they turn into blocks (the clients' clock clip).</summary>
-        public const int ClockMs = 6600;
         /// <summary>A doom attack's blocks show this long after its effect.</summary>
         public const int DoomRevealMs = 1000;
         /// <summary>During the doom phase each board takes DoomCells blocks every DoomMs.</summary>

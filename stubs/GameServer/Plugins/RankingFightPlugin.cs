@@ -16,8 +16,6 @@ namespace GameServer
 
         /// <summary>The shot's flight on the clients (FangKuaiShootScript: one second), and a little more.</summary>
         public const int FlightMs = 1200;
-        /// <summary>How long an attack's clocks run before they turn into blocks (the clients replay 6600 ms).</summary>
-        public const int ClockMs = 6600;
         /// <summary>The ranked shot countdown (FangKuaiCountDownScript's default); the server shoots when it runs out.</summary>
         public const int CountDownMs = 5000;
 
