@@ -90,6 +90,11 @@ public class CheckVersionState : IGameState
 
                             beginDownLoad = true;
                         }
+                        else
+                        {
+                            // No token: Update checks the version again.
+                            isDone = false;
+                        }
                     });
                 }
                 else
@@ -97,6 +102,11 @@ public class CheckVersionState : IGameState
                     text.text = "检查完成!";
                     SetStateTo(GameStateType.GameEnter);
                 }
+            }
+            else
+            {
+                // No answer: Update asks again.
+                isDone = false;
             }
         });
     }
@@ -125,7 +135,8 @@ public class CheckVersionState : IGameState
     public GameStateType Update(float fDeltaTime)
     {
 
-        if (!isDone)
+        // A check that failed is asked again a second after the last one began.
+        if (!isDone && DateTime.Now.Subtract(start_time).TotalSeconds >= 1)
         {
             isDone = true;
             task();
@@ -157,7 +168,7 @@ public class CheckVersionState : IGameState
             }
             else
             {
-                string percent = (int)(downloadWWW.progress * 100) % 100 + "%";
+                string percent = (int)(downloadWWW.progress * 100) + "%";
                 text.text = "更新中.. " + percent + "  " + downloadWWW.bytesDownloaded / 1024 / 1024 + "MB ";
 
                 fill.fillAmount = downloadWWW.progress;

@@ -25,8 +25,7 @@ public class HttpDnsUtil {
 
     public string getIpByHost(string host) {
         System.DateTime beforDT = System.DateTime.Now;
-        string ip = httpDns.CallStatic<string>("getIpByHost"
-                , new AndroidJavaObject("java.lang.String", host), new AndroidJavaObject("java.lang.String", accountID));
+        string ip = httpDns.CallStatic<string>("getIpByHost", host, accountID);
         System.DateTime afterDT = System.DateTime.Now;
         if (ip != null && !"".Equals(ip.Trim())) {
             System.TimeSpan ts = afterDT.Subtract(beforDT);
@@ -34,8 +33,7 @@ public class HttpDnsUtil {
         } else {
             // 重新获取一次ip
             beforDT = System.DateTime.Now;
-            ip = httpDns.CallStatic<string>("getIpByHost"
-                    , new AndroidJavaObject("java.lang.String", host), new AndroidJavaObject("java.lang.String", accountID));
+            ip = httpDns.CallStatic<string>("getIpByHost", host, accountID);
             afterDT = System.DateTime.Now;
             if (ip != null && !"".Equals(ip.Trim())) {
                 System.TimeSpan ts1 = afterDT.Subtract(beforDT);

@@ -12,10 +12,10 @@ public class HttpHelper : Singleton<HttpHelper>
     public static string baseHost = "app.sample-service.example";
     public static string baseNoticeHost = "notice.sample-service.example";
     public static string baseDownLoadHost = "update.sample-service.example";
-    public string noticeHost = "http://" + baseNoticeHost + "/";
-    public string downLoadUrl = "http://" + baseDownLoadHost + "/";
+    public string noticeHost = "https://" + baseNoticeHost + "/";
+    public string downLoadUrl = "https://" + baseDownLoadHost + "/";
 
-    public string host = "http://app.sample-service.example/";
+    public string host = "https://app.sample-service.example/";
 
     public static bool TEST_MODE = false;
 
@@ -233,7 +233,7 @@ public class HttpHelper : Singleton<HttpHelper>
      */
     public void geAlltRankList(int pageNum, OnRequestFinishedDelegate callBack)
     {
-        HTTPRequest req = getRequest(host, "rank/list", HTTPMethods.Post, callBack);
+        HTTPRequest req = getRequest(host, "rank/allList", HTTPMethods.Post, callBack);
         req.AddField("pin", PlayerInfo.UserInfo.pin);
         req.AddField("pageNum", pageNum + "");
         req.Send();

@@ -8,7 +8,7 @@ public class IOSDeviceId {
 
     public static string getDeviceId() {
 
-        if (Application.platform != RuntimePlatform.OSXEditor) {
+        if (Application.platform == RuntimePlatform.IPhonePlayer) {
             return _GetVerdorid();
         }
         return null;

@@ -21,7 +21,7 @@ public class LoginState : IGameState
     GameObject logoPanel;
     /// <summary>
     /// Guards the device login button against repeat taps while a request is in flight. It is
-    /// cleared at the end of LoginResponse.
+    /// cleared at the end of LoginResponse, whatever the answer.
     /// </summary>
     bool isLoging = false;
     string loginAccount = null;
@@ -154,17 +154,15 @@ public class LoginState : IGameState
     {
         Debug.Log("LoginResponse success！~");
 
+        LoginMsgInfo loginInfo = null;
         if (response != null)
         {
             // Assumes the body parses into LoginMsgInfo. A null response skips straight to
             // clearing isLoging.
-            LoginMsgInfo loginInfo = LitJson.JsonMapper.ToObject<LoginMsgInfo>(response.DataAsText);
+            loginInfo = LitJson.JsonMapper.ToObject<LoginMsgInfo>(response.DataAsText);
             if (!loginInfo.success)
             {
                 TipHelper.msgTip(loginInfo.msg);
-                // Returning here skips the reset at the end, so isLoging stays true and further
-                // device login taps are ignored.
-                return;
             }
             else
             {
@@ -234,6 +232,12 @@ public class LoginState : IGameState
 
         }
         isLoging = false;
+        // A saved account that fails to log in, or gets no answer, falls back to the login panel.
+        if ((loginInfo == null || !loginInfo.success) && loginPanel == null)
+        {
+            loginPanel = GameMethod.creatMainPanel("Prefab/Login/LoginPanel");
+            EventTriggerListener.Get(loginPanel.transform.Find("touristLoginBtn").gameObject).onClick = TouristLogin;
+        }
     }
 
     /// <summary>
@@ -383,6 +387,7 @@ public class LoginState : IGameState
                         }
                         else
                         {
+                            dic.Remove("失败原因");
                             if (dic.ContainsKey("注册进度"))
                             {
                                 dic["注册进度"] = "注册成功"; //注册成功次数

@@ -11,8 +11,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Paged leaderboard of all players or friends, chosen by type. Pages are requested one at a time
-/// as the list is dragged toward its end. Page 1 is kept in RankInfoFirstPage.cache, so it shows at
-/// once next time and is then refreshed.
+/// as the list is dragged toward its end. Page 1 of all players is kept in RankInfoFirstPage.cache,
+/// so it shows at once next time and is then refreshed.
 /// </summary>
 public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
     
@@ -93,8 +93,8 @@ public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
     public IEnumerator init() {
         yield return new WaitForEndOfFrame();
         // The cached page is drawn first. Then addItem requests page 1 again, moving
-        // currentMaxPage from 0 to 1, and refreshChild updates the same rows by rank.
-        if(RankInfoFirstPage.cache != null) {
+        // currentMaxPage from 0 to 1 once it arrives, and refreshChild updates the same rows by rank.
+        if(RankInfoFirstPage.cache != null && type == RankType.ALL) {
             setSelfRank(RankInfoFirstPage.cache.rank);
             if (RankInfoFirstPage.cache.users.Count > 0) {
                 for (int i = 0; i < RankInfoFirstPage.cache.users.Count; i++) {
@@ -121,12 +121,11 @@ public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
         if (CurrentMaxPage < SumPage)
         {
             requestFinish = false;
-            // The page counter advances when the request is sent, not when it succeeds.
-            CurrentMaxPage++;
+            // The page counter advances when the page arrives, so a failed page is asked for again.
             if (type == RankType.ALL) {
-                HttpHelper.Instance.geAlltRankList(CurrentMaxPage, new OnRequestFinishedDelegate(requestCallBack));
+                HttpHelper.Instance.geAlltRankList(CurrentMaxPage + 1, new OnRequestFinishedDelegate(requestCallBack));
             } else if (type == RankType.FRIEND) {
-                HttpHelper.Instance.getFriendRankList(CurrentMaxPage, new OnRequestFinishedDelegate(requestCallBack));
+                HttpHelper.Instance.getFriendRankList(CurrentMaxPage + 1, new OnRequestFinishedDelegate(requestCallBack));
             }
         }
     }
@@ -137,20 +136,24 @@ public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
             var result = JsonMapper.ToObject<RankInfoResult>(response.DataAsText);
             if (result.result)
             { //获取数据成功
+                CurrentMaxPage = result.currentPage;
                 if (result.currentPage == 1)
                 {
-                    // Page 1 replaces the cache and sets the page total and the player's own rank.
-                    RankInfoFirstPage.cache = result;
+                    // Page 1 of all players replaces the cache; page 1 sets the page total and the
+                    // player's own rank.
+                    if (type == RankType.ALL) {
+                        RankInfoFirstPage.cache = result;
+                    }
                     sumPage = result.sumPage;
                     setSelfRank(result.rank);
                     if (result.users.Count > 0)
                     {
-                        for(int i = RankInfoFirstPage.cache.users.Count - 1; i >= 0; i--) {
+                        for(int i = result.users.Count - 1; i >= 0; i--) {
                             refreshChild(result.users[i], item, grid, i+1);
                         }
                         // Later pages number their rows on from here. With 20 rows on page 1, the
                         // next row is rank 21.
-                        currentItemCount = RankInfoFirstPage.cache.users.Count;
+                        currentItemCount = result.users.Count;
                     }
                 }
                 else

@@ -64,7 +64,7 @@ public class FriendTests
     }
 
     [Fact]
-    public void RankPanelListsByIntegralPagesOnEndDragAndFriendTabAsksTheSame()
+    public void RankPanelListsByIntegralPagesOnEndDragAndFriendTabListsFriends()
     {
         using var server = new ServerProc();
         for (int i = 1; i <= 12; i++)
@@ -82,21 +82,22 @@ public class FriendTests
         a.Send("drag " + all + " 0 100");
         a.Send("wait 1");
         a.Show();
-        Assert.DoesNotContain(server.Lines, l => l.Contains("rank/list") && l.Contains("pageNum=2"));
+        Assert.DoesNotContain(server.Lines, l => l.Contains("rank/allList") && l.Contains("pageNum=2"));
         a.Send("drag " + all + " 0 1000");
         screen = a.WaitShow(all, 10, "NickName \"Alice\"");
         Assert.Contains("Rank \"13\"", Row(screen, "13"));
         a.Send("drag " + all + " 0 1000");
         a.Send("wait 1");
         a.Show();
-        Assert.Contains(server.Lines, l => l.Contains("rank/list") && l.Contains("pageNum=2"));
+        Assert.Contains(server.Lines, l => l.Contains("rank/allList") && l.Contains("pageNum=2"));
         Assert.DoesNotContain(server.Lines, l => l.Contains("pageNum=3"));
 
-        int firstPages = server.Lines.Count(l => l.Contains("rank/list") && l.Contains("pageNum=1"));
+        // The friend tab asks for the friend ranking: Alice has no friends yet, so hers is its only row.
         a.Send("click Canvas/Main/RankPanel/Content/Tabs/Friend");
-        screen = a.WaitShow("Canvas/Main/RankPanel/Content", 10, "FriendRank", "NickName \"User1\"");
-        Assert.DoesNotContain("AllRank", screen);
-        Assert.True(server.Lines.Count(l => l.Contains("rank/list") && l.Contains("pageNum=1")) > firstPages);
+        server.WaitForLine("rank/list", 10);
+        screen = a.WaitShow("Canvas/Main/RankPanel/Content/FriendRank", 10, "NickName \"Alice\"");
+        Assert.DoesNotContain("NickName \"User", screen);
+        Assert.DoesNotContain("AllRank", a.Show("Canvas/Main/RankPanel/Content"));
     }
 
     [Fact]

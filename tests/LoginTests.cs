@@ -96,6 +96,46 @@ public class LoginTests
     }
 
     [Fact]
+    public void SavedAccountWithoutAnAnswerFallsBackToTheLoginPanel()
+    {
+        using var server = new ServerProc();
+        string dir;
+        using (var first = new PlayerProc(server))
+        {
+            Flows.Register(first, "Eve");
+            first.Quit();
+            dir = first.DataDir;
+        }
+        // A notice holds the start; the server goes down before the saved account's login is sent.
+        File.WriteAllText(Path.Combine(server.DataDir, "notices.json"), "[{\"title\":\"公告\",\"content\":\"维护\"}]");
+        using var player = new PlayerProc(server, dir);
+        player.WaitShow("Canvas/Main/NoticePanel", 20, "Title \"公告\"");
+        server.Dispose();
+        player.Send("click Canvas/Main/NoticePanel/Mask");
+        player.WaitShow("Canvas/Main", 20, "touristLoginBtn");
+        using var again = new Restarted(server);
+        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
+        Assert.Contains("Text \"Eve\"", Flows.WaitLobby(player));
+    }
+
+    [Fact]
+    public void RefusedDeviceLoginShowsWhyAndCanBeTriedAgain()
+    {
+        using var server = new ServerProc();
+        // A device without an id: the server refuses its login.
+        string dir = Paths.NewFolder("player");
+        File.WriteAllText(Path.Combine(dir, "device-id.txt"), "");
+        using var player = new PlayerProc(server, dir);
+        player.WaitShow("Canvas/Main", 30, "touristLoginBtn");
+        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
+        player.WaitShow("Canvas/Main", 10, "设备号为空");
+        player.Send("click Canvas/Main/LoginPanel/touristLoginBtn");
+        player.Send("wait 1");
+        player.Show();
+        Assert.Equal(2, server.Lines.Count(l => l.Contains("/user/login")));
+    }
+
+    [Fact]
     public void LeftReceiptsAreSentAfterLoginKeptWhileUnpaidAndDeletedOncePaid()
     {
         using var server = new ServerProc();

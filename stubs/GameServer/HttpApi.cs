@@ -69,7 +69,8 @@ namespace GameServer
             Api(app, "/user/weekTaskReward", f => Reward(f, "week"));
             Api(app, "/user/growthTaskReward", f => Reward(f, "growth"));
 
-            Api(app, "/rank/list", RankList);
+            Api(app, "/rank/allList", f => RankList(f, false));
+            Api(app, "/rank/list", f => RankList(f, true));
 
             Api(app, "/friend/list", FriendList);
             Api(app, "/friend/find", f => Info(Store.ByUserId(f.Get("userId"))));
@@ -445,12 +446,14 @@ namespace GameServer
 
         // ---- rank ----
 
-        private static object RankList(Form f)
+        // All players, or (rank/list) the player and their friends.
+        private static object RankList(Form f, bool friendsOnly)
         {
-            List<User> all = Store.Ranked();
+            string pin = f.Get("pin");
+            User me = Store.Get(pin);
+            List<User> all = Store.Ranked().Where(u => !friendsOnly || u == me || (me != null && me.friends.Contains(u.pin))).ToList();
             int page = Math.Max(1, f.Int("pageNum", 1));
             int sumPage = Math.Max(1, (all.Count + Store.RankPageSize - 1) / Store.RankPageSize);
-            string pin = f.Get("pin");
             int rank = all.FindIndex(u => u.pin == pin) + 1;
             List<object> users = all.Skip((page - 1) * Store.RankPageSize).Take(Store.RankPageSize).Select(Info).ToList();
             return new { result = true, currentPage = page, sumPage, rank, users };

@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, LinuxPlayer = 13
+        IPhonePlayer = 8, LinuxPlayer = 13
     }
 
     public static class Debug
