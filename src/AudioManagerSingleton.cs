@@ -270,8 +270,8 @@ public class AudioManagerSingleton : UnitySingleton<AudioManagerSingleton>
 
     public void StopSound(AudioClipName p_audioClipName)
     {
-        // stops an active sound
-        for (int i = 0; i < _audioSourceActivePoolParameters.Count; i++)
+        // stops an active sound; from the end, as each stop removes its entry
+        for (int i = _audioSourceActivePoolParameters.Count - 1; i >= 0; i--)
         {
             if (_audioSourceActivePoolParameters[i].audioName == p_audioClipName.ToString())
             {

@@ -22,9 +22,8 @@ public class ChooseEvent : MonoBehaviour,IPointerClickHandler
 
     public void onClickChange()
     {
-        // Clicking an already-shown entry does nothing. Assumes titleText is assigned even though
-        // null is checked later.
-        if (title == titleText.text)
+        // Clicking an already-shown entry does nothing.
+        if (titleText != null && title == titleText.text)
         {
             return;
         }

@@ -11,7 +11,7 @@ public class FangKuaiFightTimePropScript : MonoBehaviour
     private Text center;
     private Transform jianglin;
     private int totalTime = 0;         //总时间
-    private int nowTotalTime = 0;         //总时间
+    private int nowTotalTime = -1;         //总时间
 
 
     #endregion
@@ -32,8 +32,9 @@ public class FangKuaiFightTimePropScript : MonoBehaviour
         {
             // Remaining seconds of a 150-second match, taken from the shared server clock so both
             // players see the same value.
-            int st = 150 - (PhotonNetwork.ServerTimestamp - PhotonNetwork.room.GetTurnStart()) / 1000;
-            // Redraws only when the second changes; negative values after time is up are ignored.
+            // Time past the end counts as 0, so a skipped second still reaches zero.
+            int st = Mathf.Max(0, 150 - (PhotonNetwork.ServerTimestamp - PhotonNetwork.room.GetTurnStart()) / 1000);
+            // Redraws only when the second changes.
             if (nowTotalTime != st && st >= 0)
             {
                 nowTotalTime = st;

@@ -101,11 +101,6 @@ public class GameFightScript : GameScript
         // lookups return null until this coroutine ends.
         StartCoroutine(buildNormalAndSeat());
         gameBackgRoundSoundId = AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.game_background, AudioManagerSingleton.AudioType.MUSIC, true, 0.5f);
-
-        // Message handling is resumed only after the handler is attached and the scene set up, so
-        // no queued room event reaches a half-built screen. The startGame event is then raised.
-        PhotonNetwork.isMessageQueueRunning = true;
-        PhotonNetwork.RaiseEvent((byte)ECommonEventCode.startGame, true, false, null);
     }
 
     /// <summary>
@@ -488,6 +483,11 @@ public class GameFightScript : GameScript
             // Spreading instantiation over frames avoids one long stall on load.
             yield return new WaitForEndOfFrame();
         }
+        // Message handling is resumed only after the handler is attached, the scene set up and the
+        // seats built, so no queued room event reaches a half-built screen. The startGame event is
+        // then raised.
+        PhotonNetwork.isMessageQueueRunning = true;
+        PhotonNetwork.RaiseEvent((byte)ECommonEventCode.startGame, true, false, null);
     }
 
     /// <summary>
@@ -499,6 +499,8 @@ public class GameFightScript : GameScript
         PhotonNetwork.OnEventCall -= this.OnEventRaisedGame;
         delGameObjectPool();
         AudioManagerSingleton.instance.StopSound(gameBackgRoundSoundId);
+        // A screen left before its seats were built still lets the messages through again.
+        PhotonNetwork.isMessageQueueRunning = true;
     }
 
     public override void startGame()

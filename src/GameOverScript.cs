@@ -46,6 +46,7 @@ public class GameOverScript : MonoBehaviour {
         this.gameObject.SetActive(true);
         win.gameObject.SetActive(false);
         lose.gameObject.SetActive(false);
+        draw.gameObject.SetActive(false);
        
         this.pkResult = result;
 
@@ -157,9 +158,10 @@ public class GameOverScript : MonoBehaviour {
                     }
 
                 }
-                else if (this.pkResult < 0 && playLianSheng > 0)
+                else if (this.pkResult < 0 && playLianSheng % 3 > 0)
                 {
-                    subtractXingXing(playLianSheng - 1);
+                    // A loss takes off the stars lit above, e.g. the one star of a streak of 4.
+                    subtractXingXing(playLianSheng % 3 - 1);
                 }
 
 

@@ -251,12 +251,6 @@ public class GamePropsScript : GameScript
         this.gameOverScript = this.transform.parent.Find("GameOver").GetComponent<GameOverScript>();
         this.StartCoroutine(buildNormalAndSeat());
         this.gameBackgRoundSoundId = AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.game_background, AudioManagerSingleton.AudioType.MUSIC, true, 0.5f);
-        // The message queue is resumed only after the scene is set up, and then the opponent is
-        // told loading has finished. Resuming earlier could deliver game events before the boards
-        // and scripts exist.
-        PhotonNetwork.isMessageQueueRunning = true;
-        //进入房间成功，标记可以接收对方消息了
-        PhotonNetwork.RaiseEvent(eventLoadGameFinish, true, false, null);
     }
 
     // Update is called once per frame
@@ -644,6 +638,8 @@ public class GamePropsScript : GameScript
         UnitySingleton<ObjectPoolManager>.Instance.DelPool("play2_" + ECommonEffectName.shoot_effet.ToString());
 
         UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.smoke.ToString());
+        UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.shield_1.ToString());
+        UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.shield_2.ToString());
         UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.critical_strike_1.ToString());
         UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.critical_strike_2.ToString());
         UnitySingleton<ObjectPoolManager>.Instance.DelPool(EPropsEffectName.clock_invalid.ToString());
@@ -714,6 +710,12 @@ public class GamePropsScript : GameScript
             this.fangKuai2ScriptMap.Add(seat2.name, normal2.GetComponent<FangKuaiNormalScript>());
             yield return new WaitForEndOfFrame();
         }
+        // The message queue is resumed only after the scene is set up and both boards are built,
+        // and then the opponent is told loading has finished. Resuming earlier could deliver game
+        // events before the boards and scripts exist.
+        PhotonNetwork.isMessageQueueRunning = true;
+        //进入房间成功，标记可以接收对方消息了
+        PhotonNetwork.RaiseEvent(eventLoadGameFinish, true, false, null);
     }
 
     public void OnDestroy()
@@ -721,6 +723,8 @@ public class GamePropsScript : GameScript
         PhotonNetwork.OnEventCall -= this.OnEventRaisedGame;
         this.delGameObjectPool();
         AudioManagerSingleton.instance.StopSound(this.gameBackgRoundSoundId);
+        // A screen left before its seats were built still lets the messages through again.
+        PhotonNetwork.isMessageQueueRunning = true;
     }
 
     public override void startGame()
@@ -1180,9 +1184,9 @@ public class GamePropsScript : GameScript
                 }
             }
         }
-        // Regular attack hits are passed after one second to the passive shield skill, joined as
-        // "A1-B2-...". Passive attacks never trigger it.
-        if (!attackInfoResult.isPassiveAttack)
+        // Regular attack hits on my own board are passed after one second to the passive shield
+        // skill, joined as "A1-B2-...". Passive attacks never trigger it.
+        if (!attackInfoResult.isPassiveAttack && eventPlayIndex == playIndex)
         {
             this.StartCoroutine(passiveSkillUserCoroutine(indexList));
         }
@@ -2210,8 +2214,7 @@ public class GamePropsScript : GameScript
         if (playIndex == "play1")
         {
             // Both a missing seat and a map that is not built yet give null. The maps are filled
-            // one seat per frame in buildNormalAndSeat, so events that arrive early can reach
-            // seats that are not there yet.
+            // one seat per frame in buildNormalAndSeat, and room events wait until they are done.
             if (this.fangKuai1ScriptMap != null && !this.fangKuai1ScriptMap.TryGetValue(usedIndex, out fangkuaiGameObject))
             {
                 return null;

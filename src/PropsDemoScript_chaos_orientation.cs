@@ -34,8 +34,7 @@ public class PropsDemoScript_chaos_orientation : MonoBehaviour
     {
         yield return new WaitForSeconds(0.8f);
 
-        // chaos_orientation on center is never switched off in clear, so after the first cycle it
-        // stays active.
+        // chaos_orientation on center is switched off in clear, so it plays again each cycle.
         center.Find("chaos_orientation").gameObject.SetActive(true);
 
         Transform C4;
@@ -60,6 +59,8 @@ public class PropsDemoScript_chaos_orientation : MonoBehaviour
     }
 
     void clear() {
+        center.Find("chaos_orientation").gameObject.SetActive(false);
+
         Transform C4;
         positionMap.TryGetValue("C4", out C4);
         C4.Find("chaos_orientation_line").gameObject.SetActive(false);

@@ -85,14 +85,14 @@ public static class RoomExtensions
         cacheFangKuai.Add(attackCount);
 
         Hashtable update_roomCacheHash = new Hashtable();
-        update_roomCacheHash[$"{playIndex}-CacheAttack"] = JsonUtility.ToJson(cacheFangKuai);
+        update_roomCacheHash[$"{playIndex}-CacheAttack"] = LitJson.JsonMapper.ToJson(cacheFangKuai);
         PhotonNetwork.room.SetCustomProperties(update_roomCacheHash);
     }
     public static List<int> GetCacheAttackFangKuai(this Room room, string playIndex) {
         string key = $"{playIndex}-CacheAttack";
         object attackCacheObj;
         if (PhotonNetwork.room.CustomProperties.TryGetValue(key, out attackCacheObj)) {
-            return JsonUtility.FromJson<List<int>>(attackCacheObj.ToString());
+            return LitJson.JsonMapper.ToObject<List<int>>(attackCacheObj.ToString());
         } else {
             // Null means no queue is stored yet; addCacheAttackFangKuai treats that as an empty
             // list.

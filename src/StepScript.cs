@@ -38,7 +38,7 @@ public class StepScript : MonoBehaviour {
     IEnumerator startWait() {
         // Lookups under GameMethod.CanvasMain wait until the end of the first frame.
         yield return new WaitForEndOfFrame();
-        if (hollowPath != null && !string.Empty.Equals(hollowPath.Trim())) {
+        if (hollowPath != null && !string.Empty.Equals(hollowPath.Trim()) && GameMethod.CanvasMain.Find(hollowPath) != null) {
             hollowOutMask.SetTarget(GameMethod.CanvasMain.Find(hollowPath).GetComponent<RectTransform>());
         }
         if (clickPath) {
@@ -172,6 +172,7 @@ public class StepScript : MonoBehaviour {
     private Transform getNewThanCurrent() {
         // When stored progress is ahead, returns the step it names. "3-2" is looked up as "3/2"
         // under stepParent, then climbs to the nearest ancestor whose highlight target exists.
+        // A missing step, or reaching a node that is not a step, gives null.
         string current = TutorialsInfo.getStep();
         if (current == null || string.Empty.Equals(current)) {
             return null;
@@ -180,11 +181,12 @@ public class StepScript : MonoBehaviour {
             Transform scriptTr = stepParent.Find(current.Replace('-', '/'));
             bool over = false;
             while (!over) {
-                if (scriptTr.GetComponent<StepScript>() != null) {
-                    while (GameMethod.CanvasMain.Find(scriptTr.GetComponent<StepScript>().hollowPath) == null) {
+                if (scriptTr != null && scriptTr.GetComponent<StepScript>() != null) {
+                    if (GameMethod.CanvasMain.Find(scriptTr.GetComponent<StepScript>().hollowPath) == null) {
                         scriptTr = scriptTr.parent;
+                    } else {
+                        return scriptTr;
                     }
-                    return scriptTr;
                 } else {
                     over = true;
                 }

@@ -35,12 +35,13 @@ public class TutorialsMgr : MonoBehaviour {
         }
 
         // "3-2" becomes the path "3/2". Climbs to the nearest ancestor whose highlight target
-        // exists on CanvasMain. Reaching a node that is not a step falls back to step 1.
+        // exists on CanvasMain. A missing step, or reaching a node that is not a step, falls back
+        // to step 1.
         Transform scriptTr = stepParent.Find(key.Replace('-', '/'));
         bool over = false;
         Transform resultTr = null;
         while (!over) {
-            if(scriptTr.GetComponent<StepScript>() != null) {
+            if(scriptTr != null && scriptTr.GetComponent<StepScript>() != null) {
                 if (GameMethod.CanvasMain.Find(scriptTr.GetComponent<StepScript>().hollowPath) != null) {
                     resultTr = scriptTr;
                     over = true;

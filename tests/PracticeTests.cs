@@ -11,7 +11,7 @@ public class PracticeTests
     const string Mgr = "Canvas/Main/TutorialsMgr";
 
     /// <summary>A server whose data holds one user with these tutorial fields, and that user logged in to the lobby.</summary>
-    static (ServerProc, PlayerProc) LoggedIn(string step, string status, string propsClock = null)
+    internal static (ServerProc, PlayerProc) LoggedIn(string step, string status, string propsClock = null)
     {
         string data = Paths.NewFolder("server");
         File.WriteAllText(Path.Combine(data, "users.json"), "[{\"pin\":\"pinp1\",\"userId\":\"100002\",\"nickName\":\"Pat\",\"headImg\":2,"

@@ -127,8 +127,10 @@ public class PropsTests
         SkillReady(a, 1);
         var seen = new HashSet<string>();
         PlaceUntil(b, "play2", 30, () => Saw(b, seen).Contains("passive_attack_2") && seen.Contains("passive_disturb"));
-        // a attacks b; b's passive shield takes the clocks off a second later. It may have fired already, when b's own
-        // attack named seats where b's board held the clocks of a's passive attack.
+        // b's own attacks and a's passive attack leave b's passive shield unused.
+        Thread.Sleep(1500);
+        Assert.DoesNotContain(server.Lines, l => l.Contains("play2 uses skill 52"));
+        // a attacks b; b's passive shield takes the clocks off a second later.
         PlaceUntil(a, "play1", 30, () => Saw(b, seen).Contains("passive_shied"));
     }
 

@@ -17,7 +17,8 @@ public class RankedMatchTests : IDisposable
 
     public RankedMatchTests()
     {
-        server = Flows.Server(Flows.User("a1", "Alice", 2), Flows.User("b2", "Bob", 3));
+        // Bob comes with a win streak of 4, one star lit.
+        server = Flows.Server(Flows.User("a1", "Alice", 2), Flows.User("b2", "Bob", 3).Replace("\"skinCode\"", "\"liansheng\":4,\"skinCode\""));
         alice = Flows.Login(server, "a1");
         bob = Flows.Login(server, "b2");
     }
@@ -212,6 +213,8 @@ public class RankedMatchTests : IDisposable
         var win = alice.WaitShow("Canvas/Game/GameOver", 10, "win", "liansheng", "Star 01");
         Assert.DoesNotContain("lose", win);
         bob.WaitShow("Canvas/Game/GameOver", 10, "lose");
+        // Bob's loss takes his lit star off, and only that one.
+        Assert.DoesNotContain("Star 02 (scale 0)", bob.WaitShow("Canvas/Game/GameOver/liansheng", 10, "Star 01 (scale 0)"));
         var offer = alice.WaitShow("Canvas/Game/GameOver", 10, "_additional");
         alice.Send(offer.Contains("yes_additional") ? "click Canvas/Game/GameOver/yes_additional/adBtn" : "click Canvas/Game/GameOver/no_additional/leaveBtn");
         bob.Send(bob.WaitShow("Canvas/Game/GameOver", 10, "_additional").Contains("yes_additional")
@@ -276,16 +279,5 @@ public class RankedMatchTests : IDisposable
         alice.WaitShow("Canvas/Game/Connect", 20, "context2");
         alice.Send("click Canvas/Game/Connect/back");
         Flows.WaitLobby(alice);
-    }
-
-    /// <summary>The server stand-in started again on the same ports and data.</summary>
-    class Restarted : Proc
-    {
-        public Restarted(ServerProc old)
-        {
-            Start(Paths.Built("GameServer.dll"), "--port " + old.HttpPort + " --photon-port " + old.PhotonPort + " --data \"" + old.DataDir + "\"",
-                new Dictionary<string, string>());
-            WaitForLine("[Server] HTTP on");
-        }
     }
 }

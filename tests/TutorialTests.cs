@@ -19,6 +19,15 @@ public class TutorialTests
     }
 
     [Fact]
+    public void AStoredStepThatIsNotThereStartsTheTutorialAtStepOne()
+    {
+        var (server, player) = PracticeTests.LoggedIn("4", "");
+        using var s = server;
+        using var p = player;
+        p.WaitShow(Mgr, 10, "Mask hole=" + RankBtn, "Steps\n    1");
+    }
+
+    [Fact]
     public void QuitMidTutorialResumesAtTheSavedStepAndEndsOnce()
     {
         using var server = new ServerProc();

@@ -123,6 +123,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public static float Log(float f) => (float)Math.Log(f);
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
     }
 
