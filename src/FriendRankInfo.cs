@@ -548,7 +548,11 @@ public static class FriendRankInfo
 					approveDic[userInfo.pin]=new FriendValue(userInfo.userId, userInfo.nickName, userInfo.headImg, userInfo.integral, 0);
 				}
 
-				addApplyItem(userInfo.pin);
+				// A pin whose request row is already shown gets no second row.
+				if (IntegralGrid.Find("Apply-" + userInfo.pin) == null)
+				{
+					addApplyItem(userInfo.pin);
+				}
 
 				
 				newFriendTip();
@@ -1106,9 +1110,8 @@ public static class FriendRankInfo
 		if(IntegralItems.Count>0){
 			foreach (KeyValuePair<string, Transform> keyValuePair in IntegralItems)
 			{
-				// The player's own row is recognised by its displayed nick name matching the
-				// player's, and is left untouched.
-				if (keyValuePair.Value != null && !keyValuePair.Value.Find("NickName").GetComponent<Text>().text.Equals(PlayerInfo.UserInfo.nickName))
+				// The player's own row is recognised by its pin, and is left untouched.
+				if (keyValuePair.Value != null && !keyValuePair.Key.Equals(PlayerInfo.UserInfo.pin))
 				{
 					keyValuePair.Value.Find("Remove").gameObject.SetActive(show);
 				}
@@ -1117,7 +1120,7 @@ public static class FriendRankInfo
 		if(OnlineItems.Count>0){
 			foreach (KeyValuePair<string, Transform> keyValuePair in OnlineItems)
 			{
-				if (keyValuePair.Value != null && !keyValuePair.Value.Find("NickName").GetComponent<Text>().text.Equals(PlayerInfo.UserInfo.nickName))
+				if (keyValuePair.Value != null && !keyValuePair.Key.Equals(PlayerInfo.UserInfo.pin))
 				{
 					keyValuePair.Value.Find("Remove").gameObject.SetActive(show);
 				}

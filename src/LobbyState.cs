@@ -107,6 +107,8 @@ public class LobbyState:IGameState
             HttpHelper.Instance.getTips((request, response) =>
             {
             
+                if (response == null)
+                    return;
                 TipsInfoResult result1 = JsonMapper.ToObject<TipsInfoResult>(response.DataAsText);
 
                 string[] TipsComm = result1.common.Split('-');
@@ -684,9 +686,9 @@ public class LobbyState:IGameState
             }
 
         }
-        // This runs every frame regardless of the branch above, so a dropped chat connection is
-        // retried each frame until its state leaves Disconnected.
-        if (GameMethod.getChatServerScript.chatClient.State == ChatState.Disconnected)
+        // This runs every frame regardless of the branch above, so a missing or dropped chat
+        // connection is retried each frame until its state leaves Disconnected.
+        if (GameMethod.getChatServerScript.chatClient == null || GameMethod.getChatServerScript.chatClient.State == ChatState.Disconnected)
         {
             GameMethod.getChatServerScript.Connect();
         }
@@ -801,10 +803,10 @@ public class LobbyState:IGameState
 
         // modelType 1 picks a random ranked tip and 2 a random props tip. Random.Range with an int
         // upper bound excludes the upper value, so the index stays within the list. Any other
-        // modelType leaves the previous hint text.
-        if (modelType == 1)
+        // modelType, or tips that have not arrived, leaves the previous hint text.
+        if (modelType == 1 && jindouTipsList != null)
             cancelBtn.Find("hint").GetComponent<Text>().text = "小提示:" + jindouTipsList[UnityEngine.Random.Range(0, jindouTipsList.Count)];
-        else if (modelType == 2)
+        else if (modelType == 2 && propsTipsList != null)
             cancelBtn.Find("hint").GetComponent<Text>().text = "小提示:" + propsTipsList[UnityEngine.Random.Range(0, propsTipsList.Count)];
 
         Transform head = GameMethod.CanvasMain.Find("LobbyInfoPanel/headImg");
@@ -1047,7 +1049,8 @@ public class LobbyState:IGameState
                         {
                             PlayerInfo.UserInfo.headImg = int.Parse(str);
                             lobbyInfoPanel.Find("headImg").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Head/" + str);
-                            GameMethod.CanvasMain.Find("UserInfoPanel").Find("Content").Find("head").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Head/" + str);
+                            if (GameMethod.CanvasMain.Find("UserInfoPanel") != null)
+                                GameMethod.CanvasMain.Find("UserInfoPanel").Find("Content").Find("head").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Head/" + str);
 
                             //新换头像，通知好友
                             string[] pins = FriendRankInfo.getPinsFriend();
@@ -1209,6 +1212,12 @@ public class LobbyState:IGameState
             else
             {
 
+                // A clone starts as a copy of the first item, which may be unowned: the buy badge,
+                // discount and grey go.
+                skin.Find("buy").gameObject.SetActive(false);
+                skin.Find("discount").gameObject.SetActive(false);
+                skin.Find("look").GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+                skin.Find("skinBg").GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
 
                 skin.Find("Bg").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Bag/have_bg");
 

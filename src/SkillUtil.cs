@@ -363,11 +363,13 @@ public class SkillUtil
                 firstSkill.GetComponent<Image>().enabled = false;
                 // The slot icon is hidden while the chosen image flies in. The icon's sprite is
                 // then taken from the chosen image before that image is destroyed.
+                // The callback keeps this image, as a new selection may take chooseSkill meanwhile.
+                Transform flying = chooseSkill;
                 chooseSkill.DOLocalMove(Vector3.zero, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     firstSkill.GetComponent<Image>().enabled = true;
-                    firstSkill.GetComponent<Image>().sprite = chooseSkill.GetComponent<Image>().sprite;
-                    Object.Destroy(chooseSkill.gameObject);
+                    firstSkill.GetComponent<Image>().sprite = flying.GetComponent<Image>().sprite;
+                    Object.Destroy(flying.gameObject);
                 });
                 chooseSkill.GetComponent<RectTransform>().sizeDelta =
                     firstSkill.GetComponent<RectTransform>().sizeDelta;
@@ -393,11 +395,12 @@ public class SkillUtil
             {
                 chooseSkill.parent = secondSkill.parent;
                 secondSkill.GetComponent<Image>().enabled = false;
+                Transform flying = chooseSkill;
                 chooseSkill.DOLocalMove(Vector3.zero, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     secondSkill.GetComponent<Image>().enabled = true;
-                    secondSkill.GetComponent<Image>().sprite = chooseSkill.GetComponent<Image>().sprite;
-                    Object.Destroy(chooseSkill.gameObject);
+                    secondSkill.GetComponent<Image>().sprite = flying.GetComponent<Image>().sprite;
+                    Object.Destroy(flying.gameObject);
                 });
                 chooseSkill.GetComponent<RectTransform>().sizeDelta =
                     secondSkill.GetComponent<RectTransform>().sizeDelta;
@@ -421,11 +424,12 @@ public class SkillUtil
             {
                 chooseSkill.parent = thirdSkill.parent;
                 thirdSkill.GetComponent<Image>().enabled = false;
+                Transform flying = chooseSkill;
                 chooseSkill.DOLocalMove(Vector3.zero, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     thirdSkill.GetComponent<Image>().enabled = true;
-                    thirdSkill.GetComponent<Image>().sprite = chooseSkill.GetComponent<Image>().sprite;
-                    Object.Destroy(chooseSkill.gameObject);
+                    thirdSkill.GetComponent<Image>().sprite = flying.GetComponent<Image>().sprite;
+                    Object.Destroy(flying.gameObject);
                 });
                 chooseSkill.GetComponent<RectTransform>().sizeDelta =
                     thirdSkill.GetComponent<RectTransform>().sizeDelta;
@@ -606,6 +610,10 @@ public class SkillUtil
         firstBgSkill.DOKill(true);
         secondBgSkill.DOKill(true);
         thirdBgSkill.DOKill(true);
+        // The colour pulse runs on the Image, not on the transform.
+        firstBgSkill.GetComponent<Image>().DOKill(true);
+        secondBgSkill.GetComponent<Image>().DOKill(true);
+        thirdBgSkill.GetComponent<Image>().DOKill(true);
         firstBgSkill.GetComponent<Image>().enabled = false;
         secondBgSkill.GetComponent<Image>().enabled = false;
         thirdBgSkill.GetComponent<Image>().enabled = false;

@@ -11,6 +11,19 @@ public class LobbyPanelTests
     static int Count(Proc p, string text) => p.Lines.Count(l => l.Contains(text));
 
     [Fact]
+    public void BagShowsOwnedSkinsAfterAnUnownedFirstOneAsOwnedAndEquipsThem()
+    {
+        using var server = Flows.Server(Flows.User("s1", "Sky", 2).Replace("\"skinCode\":1,\"skins\":[1]", "\"skinCode\":2,\"skins\":[2,3]"));
+        using var p = Flows.Login(server, "s1");
+        p.Send("click " + Lobby + "/BtnPanel/BagBtn");
+        var skin = p.WaitShow("Canvas/Main/BagPanel/Image/Grid/3", 10, "look <UI/Main/Bag/skinImg/3/look>");
+        Assert.DoesNotContain("buy", skin);
+        Assert.DoesNotContain("grey", skin);
+        p.Send("click Canvas/Main/BagPanel/Image/Grid/3");
+        p.WaitShow(Lobby + "/ImageEffect", 10, "skinImg/3/look_big");
+    }
+
+    [Fact]
     public void ProfileAvatarBagShopShareAndAd()
     {
         using var server = new ServerProc();
