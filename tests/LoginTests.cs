@@ -77,17 +77,20 @@ public class LoginTests
         player.WaitShow("Canvas/Main/PropPanel", 10, "UI/Main/Skill/smoke", "UI/Main/Skill/shield", "UI/Main/Skill/passive_attack");
     }
 
+    /// <summary>The data folder of a player who registered as name and quit.</summary>
+    static string RegisteredDevice(ServerProc server, string name)
+    {
+        using var first = new PlayerProc(server);
+        Flows.Register(first, name);
+        first.Quit();
+        return first.DataDir;
+    }
+
     [Fact]
     public void SavedAccountLogsInWithoutTheLoginPanel()
     {
         using var server = new ServerProc();
-        string dir;
-        using (var first = new PlayerProc(server))
-        {
-            Flows.Register(first, "Ada");
-            first.Quit();
-            dir = first.DataDir;
-        }
+        string dir = RegisteredDevice(server, "Ada");
         using var player = new PlayerProc(server, dir);
         var lobby = Flows.WaitLobby(player);
         Assert.Contains("Text \"Ada\"", lobby);
@@ -99,13 +102,7 @@ public class LoginTests
     public void SavedAccountWithoutAnAnswerFallsBackToTheLoginPanel()
     {
         using var server = new ServerProc();
-        string dir;
-        using (var first = new PlayerProc(server))
-        {
-            Flows.Register(first, "Eve");
-            first.Quit();
-            dir = first.DataDir;
-        }
+        string dir = RegisteredDevice(server, "Eve");
         // A notice holds the start; the server goes down before the saved account's login is sent.
         File.WriteAllText(Path.Combine(server.DataDir, "notices.json"), "[{\"title\":\"公告\",\"content\":\"维护\"}]");
         using var player = new PlayerProc(server, dir);
@@ -139,13 +136,7 @@ public class LoginTests
     public void LeftReceiptsAreSentAfterLoginKeptWhileUnpaidAndDeletedOncePaid()
     {
         using var server = new ServerProc();
-        string dir;
-        using (var first = new PlayerProc(server))
-        {
-            Flows.Register(first, "Rex");
-            first.Quit();
-            dir = first.DataDir;
-        }
+        string dir = RegisteredDevice(server, "Rex");
         // Purchases whose check never finished, saved as PayReceiptPersisUtil.SaveReceipt does: named by their ids.
         string receipts = Path.Combine(dir, "persistent", "ReceiptFile");
         Directory.CreateDirectory(receipts);
