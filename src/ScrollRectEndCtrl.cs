@@ -148,7 +148,7 @@ public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
                     setSelfRank(result.rank);
                     if (result.users.Count > 0)
                     {
-                        for(int i = result.users.Count - 1; i >= 0; i--) {
+                        for(int i = 0; i < result.users.Count; i++) {
                             refreshChild(result.users[i], item, grid, i+1);
                         }
                         // Later pages number their rows on from here. With 20 rows on page 1, the

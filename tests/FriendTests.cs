@@ -67,10 +67,12 @@ public class FriendTests
     public void RankPanelListsByIntegralPagesOnEndDragAndFriendTabListsFriends()
     {
         using var server = new ServerProc();
+        string reply = "";
         for (int i = 1; i <= 12; i++)
-            server.Post("user/register", "deviceId", "rank-dev-" + i, "nickName", "User" + i, "headImg", "1", "country", "1");
+            reply = server.Post("user/register", "deviceId", "rank-dev-" + i, "nickName", "User" + i, "headImg", "1", "country", "1");
         using var a = new PlayerProc(server);
         Flows.Register(a, "Alice");
+        string alicePin = SelfPin(a);
         a.Send("click Canvas/Main/LobbyInfoPanel/BtnPanel/RankBtn");
         string all = "Canvas/Main/RankPanel/Content/AllRank/ScrollRect";
         var screen = a.WaitShow("Canvas/Main/RankPanel", 10, "Rank \"13\"", "NickName \"User10\"");
@@ -92,11 +94,17 @@ public class FriendTests
         Assert.Contains(server.Lines, l => l.Contains("rank/allList") && l.Contains("pageNum=2"));
         Assert.DoesNotContain(server.Lines, l => l.Contains("pageNum=3"));
 
-        // The friend tab asks for the friend ranking: Alice has no friends yet, so hers is its only row.
+        // The friend tab asks for the friend ranking: Alice and her friend User12, who has won a match, rank 1 first.
+        string friendPin = Regex.Match(reply, "\"pin\":\"(\\w+)\"").Groups[1].Value;
+        server.Post("friend/apply", "pin", alicePin, "applyFriendPin", friendPin);
+        server.Post("friend/approve", "pin", friendPin, "applyFriendPin", alicePin, "approve", "1");
+        server.Post("test/recordMatch", "winnerPin", friendPin, "loserPin", alicePin);
         a.Send("click Canvas/Main/RankPanel/Content/Tabs/Friend");
         server.WaitForLine("rank/list", 10);
-        screen = a.WaitShow("Canvas/Main/RankPanel/Content/FriendRank", 10, "NickName \"Alice\"");
-        Assert.DoesNotContain("NickName \"User", screen);
+        screen = a.WaitShow("Canvas/Main/RankPanel/Content/FriendRank", 10, "NickName \"Alice\"", "NickName \"User12\"");
+        Assert.DoesNotContain("NickName \"User1\"", screen);
+        Assert.Contains("Integral \"10\"", Row(screen, "1"));
+        Assert.True(screen.IndexOf("Rank \"1\"") < screen.IndexOf("Rank \"2\""));
         Assert.DoesNotContain("AllRank", a.Show("Canvas/Main/RankPanel/Content"));
     }
 
