@@ -165,7 +165,7 @@ public class HttpHelper : Singleton<HttpHelper>
         req.Send();
     }
 
-    public void nickName(string nickName, OnRequestFinishedDelegate callBack)
+    public void updateNickName(string nickName, OnRequestFinishedDelegate callBack)
     {
         HTTPRequest req = getRequest(host, "user/updateNickName", HTTPMethods.Post, callBack);
         req.AddField("pin", PlayerInfo.UserInfo.pin);
@@ -202,7 +202,7 @@ public class HttpHelper : Singleton<HttpHelper>
     }
 
     //背包换头像
-    public void changHead(string head, OnRequestFinishedDelegate callBack)
+    public void changeHead(string head, OnRequestFinishedDelegate callBack)
     {
         HTTPRequest req = getRequest(host, "user/changeHead", HTTPMethods.Post, callBack);
         req.AddField("headNum", head);
@@ -231,7 +231,7 @@ public class HttpHelper : Singleton<HttpHelper>
     /**
      * 所有玩家列表
      */
-    public void geAlltRankList(int pageNum, OnRequestFinishedDelegate callBack)
+    public void getAllRankList(int pageNum, OnRequestFinishedDelegate callBack)
     {
         HTTPRequest req = getRequest(host, "rank/allList", HTTPMethods.Post, callBack);
         req.AddField("pin", PlayerInfo.UserInfo.pin);

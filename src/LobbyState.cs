@@ -1039,7 +1039,7 @@ public class LobbyState:IGameState
                 //hide old choose
                 obj.transform.Find("Bg/Grid/" + PlayerInfo.UserInfo.headImg + "/Choose").gameObject.SetActive(false);
                 //request
-                HttpHelper.Instance.changHead(str, (request, response) =>
+                HttpHelper.Instance.changeHead(str, (request, response) =>
                 {
                     if (response != null)
                     {

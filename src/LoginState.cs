@@ -226,7 +226,7 @@ public class LoginState : IGameState
                     HttpHelper.Instance.getTutorialProcess();
 
                     // Fetches the first rank page. requestCallBack caches it in RankInfoFirstPage.
-                    HttpHelper.Instance.geAlltRankList(1, requestCallBack);
+                    HttpHelper.Instance.getAllRankList(1, requestCallBack);
                 }
             }
 
@@ -436,7 +436,7 @@ public class LoginState : IGameState
                                }
                            });
                             HttpHelper.Instance.getTutorialProcess();
-                            HttpHelper.Instance.geAlltRankList(1, requestCallBack);
+                            HttpHelper.Instance.getAllRankList(1, requestCallBack);
                         }
                     }
                 }

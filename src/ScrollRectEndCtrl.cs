@@ -123,7 +123,7 @@ public class ScrollRectEndCtrl : MonoBehaviour, IEndDragHandler{
             requestFinish = false;
             // The page counter advances when the page arrives, so a failed page is asked for again.
             if (type == RankType.ALL) {
-                HttpHelper.Instance.geAlltRankList(CurrentMaxPage + 1, new OnRequestFinishedDelegate(requestCallBack));
+                HttpHelper.Instance.getAllRankList(CurrentMaxPage + 1, new OnRequestFinishedDelegate(requestCallBack));
             } else if (type == RankType.FRIEND) {
                 HttpHelper.Instance.getFriendRankList(CurrentMaxPage + 1, new OnRequestFinishedDelegate(requestCallBack));
             }
