@@ -24,16 +24,16 @@ public class HttpHelper : Singleton<HttpHelper>
         return downLoadUrl;
     }
 
-    public void requestUrl(string url, OnRequestFinishedDelegate calback)
+    public void requestUrl(string url, OnRequestFinishedDelegate callBack)
     {
-        HTTPRequest req = new HTTPRequest(new Uri(url), HTTPMethods.Get, calback);
+        HTTPRequest req = new HTTPRequest(new Uri(url), HTTPMethods.Get, callBack);
         req.SetHeader("Content-Type", "application/json; charset=UTF-8");
         req.Send();
     }
 
-    public void requestUrl(string url, string host, OnRequestFinishedDelegate calback)
+    public void requestUrl(string url, string host, OnRequestFinishedDelegate callBack)
     {
-        HTTPRequest req = new HTTPRequest(new Uri(url), HTTPMethods.Get, calback);
+        HTTPRequest req = new HTTPRequest(new Uri(url), HTTPMethods.Get, callBack);
         req.SetHeader("Content-Type", "application/json; charset=UTF-8");
         req.SetHeader("Host",host);
         req.Send();
@@ -70,17 +70,16 @@ public class HttpHelper : Singleton<HttpHelper>
         else
         {
             // domain 和 解析之后的ip
-            Uri temp = new Uri(host);
-            string domain = temp.Host;
+            Uri hostUri = new Uri(host);
+            string domain = hostUri.Host;
             string ip = HttpDnsUtil.GetInstance().getIpByHost(domain);
 
-            string newUrl = host + uri;
+            string url = host + uri;
             // 如果httpDns没连接上的话
             if (ip != null && !"".Equals(ip)) {
-                newUrl = host.Replace(domain,ip) + uri;
+                url = host.Replace(domain,ip) + uri;
             }
 
-            string url = newUrl;
             if (callBack == null)
             {
                 req = new HTTPRequest(new Uri(url), method);
@@ -255,11 +254,11 @@ public class HttpHelper : Singleton<HttpHelper>
         req.Send();
     }
 
-    public void requestFriendDelete(string applyPin, OnRequestFinishedDelegate callBack)
+    public void requestFriendDelete(string deletePin, OnRequestFinishedDelegate callBack)
     {
         HTTPRequest req = getRequest(host, "friend/delete", HTTPMethods.Post, callBack);
         req.AddField("pin", PlayerInfo.UserInfo.pin);
-        req.AddField("deletePin", applyPin);
+        req.AddField("deletePin", deletePin);
         req.Send();
     }
 
