@@ -678,7 +678,7 @@ public static class FriendRankInfo
             // The pin comes back from the row name, which refreshUserInfo sets to "Friend-"+pin.
             string currentPin = inst.name.Replace("Friend-", string.Empty);
 			string currentNickName=friendIntegralDic[currentPin].NickName;
-            TipHelper.alterTip("确定要删除好友<i>" + currentNickName + "</i>吗？", (go) =>
+            TipHelper.alertTip("确定要删除好友<i>" + currentNickName + "</i>吗？", (go) =>
             {
                 tapAudio();
                 Singleton<HttpHelper>.Instance.requestFriendDelete(currentPin, (HTTPRequest request, HTTPResponse response) =>
@@ -756,7 +756,7 @@ public static class FriendRankInfo
 			tapAudio();
 			string currentPin = inst.name.Replace("Friend-", string.Empty);
 			string currentNickName = friendOnlineDic[currentPin].NickName;
-			TipHelper.alterTip("确定要删除好友<i>" + currentNickName + "</i>吗？", (go) =>
+			TipHelper.alertTip("确定要删除好友<i>" + currentNickName + "</i>吗？", (go) =>
 			{
 	            tapAudio();
 	            Singleton<HttpHelper>.Instance.requestFriendDelete(currentPin, (HTTPRequest request, HTTPResponse response) =>

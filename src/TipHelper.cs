@@ -79,7 +79,7 @@ public static class TipHelper
 		});
 	}
 
-	public static void alterTip(string msg, EventTriggerListener.VoidDelegate confirmCallBack){
+	public static void alertTip(string msg, EventTriggerListener.VoidDelegate confirmCallBack){
 		GameObject tipPanel = GameMethod.creatMainPanel ("Prefab/Common/AlertPanel");
 		tipPanel.transform.Find ("Content/Bg/Text").GetComponent<Text> ().text = msg;
 
