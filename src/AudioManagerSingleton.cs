@@ -116,7 +116,7 @@ public class AudioManagerSingleton : UnitySingleton<AudioManagerSingleton>
         {
             return null;
         }
-        gameObject = new GameObject("AudioManagerSingleton", typeof(AudioManagerSingleton)) as GameObject;
+        gameObject = new GameObject("AudioManagerSingleton", typeof(AudioManagerSingleton));
         return gameObject.GetComponent<AudioManagerSingleton>();
     }
 	
@@ -233,7 +233,7 @@ public class AudioManagerSingleton : UnitySingleton<AudioManagerSingleton>
 			_audioSourceInactivePool[0].clip = audioClips[p_audioClipName.ToString()];
 			_audioSourceInactivePool[0].loop = p_loop;
 			
-			if ((int)p_audioType == (int)AudioType.SFX)
+			if (p_audioType == AudioType.SFX)
             {
                 _audioSourceInactivePool[0].volume = ((float)newInfo.volume / _volumeIntegerBase) * audioVolume;
             }

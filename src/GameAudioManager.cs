@@ -126,7 +126,7 @@ public class GameAudioManager : UnitySingleton<GameAudioManager>
             _audioSourceInactivePool[0].clip = audioClips[playIndex + "_" + p_audioClipName.ToString()];
             _audioSourceInactivePool[0].loop = p_loop;
 
-            if ((int)p_audioType == (int)AudioType.SFX)
+            if (p_audioType == AudioType.SFX)
             {
                 _audioSourceInactivePool[0].volume = ((float)newInfo.volume / _volumeIntegerBase) * audioVolume;
             }
