@@ -50,7 +50,7 @@ public class GamePropAudioManager : UnitySingleton<GamePropAudioManager>
     public float musicVolume = 1f;
 
     /// <summary>
-    /// Index i in this list, _audioSourceActivePool and _audioSourceActivePoolParameters always
+    /// Free sources. Index i in _audioSourceActivePool and _audioSourceActivePoolParameters always
     /// refer to the same playing sound, so every add or remove must touch both active lists
     /// together.
     /// </summary>
@@ -101,19 +101,19 @@ public class GamePropAudioManager : UnitySingleton<GamePropAudioManager>
         }
 
         audioClips = new Dictionary<string, AudioClip>();
-        AudioClip[] tmp = Resources.LoadAll<AudioClip>("Game/Audio/Props");    
+        AudioClip[] loadedClips = Resources.LoadAll<AudioClip>("Game/Audio/Props");    
         //从专门的数据中读取
-        for (int j = 0; j < tmp.Length; j++)
+        for (int j = 0; j < loadedClips.Length; j++)
         {
-            string name = tmp[j].name;
+            string name = loadedClips[j].name;
             // When two loaded clips share a name, the one loaded later replaces the earlier one.
             if (audioClips.ContainsKey(name))
             {
-                audioClips[name] = tmp[j];
+                audioClips[name] = loadedClips[j];
             }
             else
             {
-                audioClips.Add(name, tmp[j]);
+                audioClips.Add(name, loadedClips[j]);
             }
         }
 
@@ -128,37 +128,37 @@ public class GamePropAudioManager : UnitySingleton<GamePropAudioManager>
         //获取对应ID
         if (_audioSourceInactivePool.Count > 0)
         {
-            AudioSourceInfo p_parameters =new AudioSourceInfo();
-            int p_id = _soundIDcounter;
+            AudioSourceInfo newInfo =new AudioSourceInfo();
+            int id = _soundIDcounter;
             _soundIDcounter++;
-            p_parameters.id = p_id;
-            p_parameters.audioName = p_audioClipName.ToString();
-            p_parameters.type = (int)p_audioType;
+            newInfo.id = id;
+            newInfo.audioName = p_audioClipName.ToString();
+            newInfo.type = (int)p_audioType;
             if (p_loop == false)
-                p_parameters.loop = 0;
+                newInfo.loop = 0;
             else if (p_loop == true)
-                p_parameters.loop = 1;
+                newInfo.loop = 1;
             // With p_volume 0.8 and audioVolume 0.5, this stores 8000 and the source plays at 0.8
             // * 0.5 = 0.4.
-            p_parameters.volume = (int)(p_volume * _volumeIntegerBase);
+            newInfo.volume = (int)(p_volume * _volumeIntegerBase);
 
             _audioSourceInactivePool[0].clip = audioClips[p_audioClipName.ToString()];
             _audioSourceInactivePool[0].loop = p_loop;
             if (p_audioType == AudioType.SFX)
             {
-                _audioSourceInactivePool[0].volume = (((float)p_parameters.volume) / _volumeIntegerBase)*this.audioVolume;
+                _audioSourceInactivePool[0].volume = (((float)newInfo.volume) / _volumeIntegerBase)*this.audioVolume;
             }
             else if (p_audioType == AudioType.MUSIC)
             {
-                _audioSourceInactivePool[0].volume = (((float)p_parameters.volume) / _volumeIntegerBase) * this.musicVolume;
+                _audioSourceInactivePool[0].volume = (((float)newInfo.volume) / _volumeIntegerBase) * this.musicVolume;
             }
             // AddToActiveList moves inactive[0], so it must follow the setup of that same source
             // with no pool change in between.
             _audioSourceInactivePool[0].Play();
 
 
-            AddToActiveList(p_parameters);
-            return (p_id);
+            AddToActiveList(newInfo);
+            return id;
 
         }
         else
