@@ -44,7 +44,7 @@ public class CheckVersionState : IGameState
         beginDownLoad = false;
     }
 
-    private void task()
+    private void requestVersion()
     {
         string url = Singleton<HttpHelper>.Instance.getVersionUrl();
 
@@ -55,9 +55,6 @@ public class CheckVersionState : IGameState
             start_time = System.DateTime.Now;
             string ip = HttpDnsUtil.GetInstance().getIpByHost(host);
 
-            DateTime now = DateTime.Now;
-
-            TimeSpan ts = now.Subtract(start_time);
             if (ip != null && !string.Empty.Equals(ip))
             {
                 url=url.Replace(host, ip);
@@ -67,11 +64,9 @@ public class CheckVersionState : IGameState
         Singleton<HttpHelper>.Instance.requestUrl(url + "version.json?v=" + System.DateTime.Now.ToString("yyyyMMddHHmmss"), host , (request, response) =>
         {
             if (response != null) {
-                DateTime now3 = DateTime.Now;
+                TimeSpan elapsed = DateTime.Now.Subtract(start_time);
 
-                TimeSpan ts3 = now3.Subtract(start_time);
-
-                Debug.Log("响应时间:版本查询:" + ts3.TotalMilliseconds + "url:" + url);
+                Debug.Log("响应时间:版本查询:" + elapsed.TotalMilliseconds + "url:" + url);
 
                 VersionMsg versionMsg = JsonMapper.ToObject<VersionMsg>(response.DataAsText);
 
@@ -139,7 +134,7 @@ public class CheckVersionState : IGameState
         if (!isDone && DateTime.Now.Subtract(start_time).TotalSeconds >= 1)
         {
             isDone = true;
-            task();
+            requestVersion();
         }
 
 
