@@ -57,10 +57,10 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
     public void OnConnected()
     {
         //连接后将好友列表的pin加入好友
-        string[] strs = FriendRankInfo.getPinsFriend();
-        if (strs != null)
+        string[] friendPins = FriendRankInfo.getPinsFriend();
+        if (friendPins != null)
         {
-            chatClient.AddFriends(strs);
+            chatClient.AddFriends(friendPins);
         }
         chatClient.SetOnlineStatus(ExitGames.Client.Photon.Chat.ChatUserStatus.Online);
 
@@ -162,8 +162,7 @@ public class ChatServerScript : MonoBehaviour, ExitGames.Client.Photon.Chat.ICha
                 if (sender != PlayerInfo.UserInfo.pin)
                 {
                     FriendRankInfo.removeFriend(sender);
-                    string[] strs = { sender };
-                    chatClient.RemoveFriends(strs);
+                    chatClient.RemoveFriends(new string[] { sender });
                 }
                 break;
             case ChatMessageType.agree_friend:
