@@ -48,7 +48,7 @@ public class UnityAdsButton : MonoBehaviour
     void Update()
     {
         //如果按钮可用，广告加载成功，广告可显示
-        if (m_Button && support && m_Button)
+        if (m_Button && support)
             m_Button.interactable = UnityAdsHelper.IsReady(placementId);
     }
 
