@@ -311,46 +311,46 @@ public class GamePropsScript : GameScript
                     {
                         return;
                     }
-                    string otherPlayIndex = string.Empty;
-                    // The name says "other", but this holds the sender's seat. If the sender's
+                    string eventPlayIndex = string.Empty;
+                    // This holds the sender's seat. If the sender's
                     // userId matches mine it is my playIndex; otherwise it is the opponent's.
                     // Every handler below uses it as "the board the event happened on".
                     if (userIdTmp.ToString() == this.userId)
                     {
-                        otherPlayIndex = this.playIndex;
+                        eventPlayIndex = this.playIndex;
                     }
                     else
                     {
-                        otherPlayIndex = this.otherIndex;
+                        eventPlayIndex = this.otherIndex;
                     }
                     switch (eventCode)
                     {
                         case eventPack:
-                            this.packFangKuai(otherPlayIndex, data.ToString());
+                            this.packFangKuai(eventPlayIndex, data.ToString());
                             break;
                         case eventShoot:
-                            this.shootFangKuai(otherPlayIndex, data.ToString());
+                            this.shootFangKuai(eventPlayIndex, data.ToString());
                             break;
                         case eventShootFinish:
-                            this.shootFinish(otherPlayIndex, data.ToString());
+                            this.shootFinish(eventPlayIndex, data.ToString());
                             break;
                         case eventAttack:
-                            this.attackFangKuai(otherPlayIndex, data.ToString());
+                            this.attackFangKuai(eventPlayIndex, data.ToString());
                             break;
                         case eventAttackFinish:
-                            this.attackFangKuaiFinish(otherPlayIndex, data.ToString());
+                            this.attackFangKuaiFinish(eventPlayIndex, data.ToString());
                             break;
                         case eventGameOver:
-                            this.gameOver(otherPlayIndex, data.ToString());
+                            this.gameOver(eventPlayIndex, data.ToString());
                             break;
                         case eventRefresh:
-                            this.refreshFangKuaiInfo(otherPlayIndex, data.ToString());
+                            this.refreshFangKuaiInfo(eventPlayIndex, data.ToString());
                             break;
                         case eventSkill:
-                            this.skillFinish(otherPlayIndex, data.ToString());
+                            this.skillFinish(eventPlayIndex, data.ToString());
                             break;
                         case eventSkillShield:
-                            this.shieldSuccess(otherPlayIndex, data.ToString());
+                            this.shieldSuccess(eventPlayIndex, data.ToString());
                             break;
                     }
                     break;
