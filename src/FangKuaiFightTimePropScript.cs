@@ -74,7 +74,7 @@ public class FangKuaiFightTimePropScript : MonoBehaviour
             AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.game_step, AudioManagerSingleton.AudioType.SFX, false, 1f);
         }
         // Event code 17 tells the room the doom phase has begun; receivers must use the same code.
-        PhotonNetwork.RaiseEvent(17, true, false, null);
+        PhotonNetwork.RaiseEvent((byte)EEventPropsCode.GameTimeFinish_cts, true, false, null);
 
     }
 

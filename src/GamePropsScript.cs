@@ -406,7 +406,7 @@ public class GamePropsScript : GameScript
         int returnCode = int.Parse(codeAndMsg[0].ToString());
         // Only this return code leads to the revision error screen. Other failures are ignored
         // here.
-        if (returnCode == 32758)
+        if (returnCode == ErrorCode.GameDoesNotExist)
         {
             Transform connectTransform = GameMethod.CanvasGame.parent.Find("Connect");
             connectTransform.GetComponent<GameConnectScript>().show((int)GameConnectScript.EStatus.gameRevisionError);
@@ -732,7 +732,7 @@ public class GamePropsScript : GameScript
         bool isSuccess = false;
         foreach (GameSkillInfo skillInfo in this.skillInfoArray)
         {
-            if (skillInfo.skillCode == 55)
+            if (skillInfo.skillCode == EPropsType.PassiveResurgence)
             {
                 isSuccess = true;
             }
@@ -1936,7 +1936,7 @@ public class GamePropsScript : GameScript
                 }
                 FangKuaiNormalScript resultFangKuaiGameObject = this.getNormalFangKuaiScript(eventPlayIndex, result.fangKuaiIndex);
                 // The merged block is always drawn as object type 1 with the count shown on it.
-                resultFangKuaiGameObject.showFangKuaiCount(1, result.color, result.count);
+                resultFangKuaiGameObject.showFangKuaiCount(EFangKuaiObjectType.FangKuai, result.color, result.count);
                 if (result.color == 1)
                 {
                     this.playPropsEffet(EPropsEffectName.aggregation_red.ToString(), resultFangKuaiGameObject.positionParent, true);
