@@ -261,21 +261,21 @@ public class GamePropsScript : GameScript
             foreach (GameSkillInfo skillInfo in this.skillInfoArray)
             {
                 // Passive skills with no cooldown running are requested again on every frame while
-                // the game is running. Their own cooldown, once started by passiveSkillUser, is
+                // the game is running. Their own cooldown, once started by passiveSkillUse, is
                 // what spaces the requests out.
                 if (!skillInfo.isActive && !skillInfo.isCdGoing)
                 {
                     if (skillInfo.skillCode == EPropsType.PassiveDisturb)
                     {
-                        this.passiveSkillUser(EPropsType.PassiveDisturb, string.Empty);
+                        this.passiveSkillUse(EPropsType.PassiveDisturb, string.Empty);
                     }
                     else if (skillInfo.skillCode == EPropsType.PassiveRemove)
                     {
-                        this.passiveSkillUser(EPropsType.PassiveRemove, string.Empty);
+                        this.passiveSkillUse(EPropsType.PassiveRemove, string.Empty);
                     }
                     else if (skillInfo.skillCode == EPropsType.PassiveAttack)
                     {
-                        this.passiveSkillUser(EPropsType.PassiveAttack, string.Empty);
+                        this.passiveSkillUse(EPropsType.PassiveAttack, string.Empty);
                     }
                 }
             }
@@ -729,17 +729,17 @@ public class GamePropsScript : GameScript
 
     public override void startGame()
     {
-        bool isSuccess = false;
+        bool hasResurgence = false;
         foreach (GameSkillInfo skillInfo in this.skillInfoArray)
         {
             if (skillInfo.skillCode == EPropsType.PassiveResurgence)
             {
-                isSuccess = true;
+                hasResurgence = true;
             }
             this.publicCd(skillInfo);
         }
         this.setGameState(EGameRoomState.start);
-        PhotonNetwork.RaiseEvent(eventStart, isSuccess, false, null);
+        PhotonNetwork.RaiseEvent(eventStart, hasResurgence, false, null);
         // The public cooldowns start before the state turns to start, so Update cannot fire a
         // passive skill before its opening lock is set.
         PhotonNetwork.room.SetTurn(1, true);
@@ -1188,7 +1188,7 @@ public class GamePropsScript : GameScript
         // skill, joined as "A1-B2-...". Passive attacks never trigger it.
         if (!attackInfoResult.isPassiveAttack && eventPlayIndex == playIndex)
         {
-            this.StartCoroutine(passiveSkillUserCoroutine(indexList));
+            this.StartCoroutine(passiveSkillUseCoroutine(indexList));
         }
     }
 
@@ -1196,10 +1196,10 @@ public class GamePropsScript : GameScript
     /// The one-second wait lets the attack animations start before the shield request goes to the
     /// server. The list can be empty when every hit was a passive or doom attack.
     /// </summary>
-    public IEnumerator passiveSkillUserCoroutine(List<string> indexList)
+    public IEnumerator passiveSkillUseCoroutine(List<string> indexList)
     {
         yield return new WaitForSeconds(1f);
-        this.passiveSkillUser(EPropsType.PassiveShied, string.Join("-", indexList.ToArray()));
+        this.passiveSkillUse(EPropsType.PassiveShied, string.Join("-", indexList.ToArray()));
     }
 
 
@@ -1663,7 +1663,7 @@ public class GamePropsScript : GameScript
     /// This is the shared path for passive skills. It only runs if the code is in one of my three
     /// slots and has uses left, and it goes through the first matching slot only.
     /// </summary>
-    public void passiveSkillUser(int skillCode, string data)
+    public void passiveSkillUse(int skillCode, string data)
     {
         for (int i = 0; i < 3; i++)
         {
