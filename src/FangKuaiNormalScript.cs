@@ -66,15 +66,14 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
      */
     public void PlayerAttack(bool isPlaySound, int objectType, int colorType, float speed)
     {
-        Transform transform;
         //对玩家的伤害
         if (playIndex == "play1")
         {
-            transform = gameScript.playSkinEffet("play2_" + ECommonEffectName.chuansongmen_red.ToString(), positionParent);
+            gameScript.playSkinEffet("play2_" + ECommonEffectName.chuansongmen_red.ToString(), positionParent);
         }
         else
         {
-            transform = gameScript.playSkinEffet("play1_" + ECommonEffectName.chuansongmen_blue.ToString(), positionParent);
+            gameScript.playSkinEffet("play1_" + ECommonEffectName.chuansongmen_blue.ToString(), positionParent);
         }
         if(isPlaySound && this.playIndex == gameScript.playIndex)
         {
@@ -100,15 +99,14 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
      */
     public void PlayerPassiveAttack(bool isPlaySound, int objectType, int colorType, float speed)
     {
-        Transform transform;
         //对玩家的伤害
         if (playIndex == "play1")
         {
-            transform = gameScript.playSkinEffet(EPropsEffectName.passive_attack_1.ToString(), positionParent);
+            gameScript.playSkinEffet(EPropsEffectName.passive_attack_1.ToString(), positionParent);
         }
         else
         {
-            transform = gameScript.playSkinEffet(EPropsEffectName.passive_attack_2.ToString(), positionParent);
+            gameScript.playSkinEffet(EPropsEffectName.passive_attack_2.ToString(), positionParent);
         }
         if (isPlaySound && this.playIndex == gameScript.playIndex)
         {
@@ -133,15 +131,14 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
      */
     public void PlayerDoomAttack(bool isPlaySound, int objectType, int colorType, float speed)
     {
-        Transform transform;
         //对玩家的伤害
         if (playIndex == "play1")
         {
-            transform = gameScript.playSkinEffet(EPropsEffectName.doom_attack.ToString(), positionParent);
+            gameScript.playSkinEffet(EPropsEffectName.doom_attack.ToString(), positionParent);
         }
         else
         {
-            transform = gameScript.playSkinEffet(EPropsEffectName.doom_attack.ToString(), positionParent);
+            gameScript.playSkinEffet(EPropsEffectName.doom_attack.ToString(), positionParent);
         }
         if (isPlaySound && this.playIndex == gameScript.playIndex)
         {

@@ -831,7 +831,7 @@ public class GameFightScript : GameScript
         }
         foreach (FangKuaiInfo fangkuaiInfo in baseSeatIndexList1)
         {
-            FangKuaiNormalScript baseTransform = getNormalFangKuaiScript(eventPlayIndex,fangkuaiInfo.FangKuaiIndex).GetComponent<FangKuaiNormalScript>();
+            FangKuaiNormalScript baseTransform = getNormalFangKuaiScript(eventPlayIndex,fangkuaiInfo.FangKuaiIndex);
             if (attackInfo.isPlaySuperSkill)
             {
                 baseTransform.PlayerAttack(yinyingAudio, fangkuaiInfo.ObjectType, fangkuaiInfo.ColorType, 0.793f);
@@ -1126,7 +1126,6 @@ public class GameFightScript : GameScript
     /// </summary>
     public void hintShow(string eventPlayIndex, string jsonStr)
     {
-        string position=jsonStr;
         if (this.tutorialHint == null) {
             this.tutorialHint = GameObject.Instantiate<GameObject>((GameObject)Resources.Load("Game/Prefab/TutorialHint"));
             this.tutorialHint.transform.SetParent(this.transform.parent);
@@ -1135,7 +1134,7 @@ public class GameFightScript : GameScript
             this.tutorialHint.transform.Find("hand").DOLocalMoveY(-113, 0.2f).SetLoops(-1, LoopType.Yoyo);
         }
         tutorialHint.SetActive(true);
-        FangKuaiNormalScript script = getNormalFangKuaiScript("play1", position);
+        FangKuaiNormalScript script = getNormalFangKuaiScript("play1", jsonStr);
         tutorialHint.transform.position = script.gameObject.transform.position;
     }
     #endregion
@@ -1143,20 +1142,19 @@ public class GameFightScript : GameScript
     //阴（爆）方块点击或技能攻击
     public  FangKuaiNormalScript getNormalFangKuaiScript(string playIndex, string fangkuaiIndexStr)
     {
-        string getFangKuai = fangkuaiIndexStr;
         FangKuaiNormalScript baseSeatScript = null;
         if (playIndex == "play1")
         {
             // If the map is null the lookup is skipped and null is returned. An unknown key also
             // gives null, so callers that use the result directly throw on either.
-            if (fangKuai1ScriptMap != null && !fangKuai1ScriptMap.TryGetValue(getFangKuai, out baseSeatScript))
+            if (fangKuai1ScriptMap != null && !fangKuai1ScriptMap.TryGetValue(fangkuaiIndexStr, out baseSeatScript))
             {
                 return null;
             }
         }
         else
         {
-            if (fangKuai2ScriptMap != null && !fangKuai2ScriptMap.TryGetValue(getFangKuai, out baseSeatScript))
+            if (fangKuai2ScriptMap != null && !fangKuai2ScriptMap.TryGetValue(fangkuaiIndexStr, out baseSeatScript))
             {
                 return null;
             }

@@ -2209,20 +2209,19 @@ public class GamePropsScript : GameScript
 
     public FangKuaiNormalScript getNormalFangKuaiScript(string playIndex, string fangkuaiIndexStr)
     {
-        string usedIndex = fangkuaiIndexStr;
         FangKuaiNormalScript fangkuaiGameObject = null;
         if (playIndex == "play1")
         {
             // Both a missing seat and a map that is not built yet give null. The maps are filled
             // one seat per frame in buildNormalAndSeat, and room events wait until they are done.
-            if (this.fangKuai1ScriptMap != null && !this.fangKuai1ScriptMap.TryGetValue(usedIndex, out fangkuaiGameObject))
+            if (this.fangKuai1ScriptMap != null && !this.fangKuai1ScriptMap.TryGetValue(fangkuaiIndexStr, out fangkuaiGameObject))
             {
                 return null;
             }
         }
         else
         {
-            if (this.fangKuai2ScriptMap != null && !this.fangKuai2ScriptMap.TryGetValue(usedIndex, out fangkuaiGameObject))
+            if (this.fangKuai2ScriptMap != null && !this.fangKuai2ScriptMap.TryGetValue(fangkuaiIndexStr, out fangkuaiGameObject))
             {
                 return null;
             }
