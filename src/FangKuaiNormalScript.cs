@@ -258,7 +258,7 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
                 gameScript.destoryEffet(fangKuaiGameObject);
                 fangKuaiGameObject = null;
             }
-            gameScript.playSkinEffet(getQiuBaoZhaoEffectName(colorType), positionParent);
+            gameScript.playSkinEffet(getQiuBaoZhaEffectName(colorType), positionParent);
             if (playIndex == gameScript.playIndex)
             {
                 AudioManagerSingleton.instance.PlaySound(AudioManagerSingleton.AudioClipName.game_qiu_bao, AudioManagerSingleton.AudioType.SFX, false, 0.6f);
@@ -389,9 +389,9 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
 
         //生成方块，显示一个动画
         fangKuaiGameObject = gameScript.getObjectFromPool(playIndex + "_" + getAggregationFangKuaiEffectName(colorType), positionParent);
-        Transform Text = fangKuaiGameObject.Find("Text");
+        Transform textTransform = fangKuaiGameObject.Find("Text");
         //Text的numText
-        Text.GetComponent<Text>().text = count + string.Empty;
+        textTransform.GetComponent<Text>().text = count + string.Empty;
 
     }
 
@@ -458,7 +458,7 @@ public class FangKuaiNormalScript : Photon.MonoBehaviour
     }
 
     //返回球爆炸名字
-    private string getQiuBaoZhaoEffectName(int colorType)
+    private string getQiuBaoZhaEffectName(int colorType)
     {
         if (colorType == 1)
         {

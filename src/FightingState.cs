@@ -27,26 +27,26 @@ public class FightingState : IGameState
 
         // setGameModel must be called with one of the seven models listed below before Enter,
         // since no prefab is made for any other value.
-        GameObject gameModel = null;
+        GameObject game = null;
 
         if (this.gameModel == EGameModel.Ranking || this.gameModel == EGameModel.RankingPractice || this.gameModel == EGameModel.RankingFriend||
             this.gameModel == EGameModel.RankingTutorial)
         {
 
             
-            gameModel = Object.Instantiate((GameObject)Resources.Load("Game/Prefab/GameFight"), GameMethod.UguiCanvas);
+            game = Object.Instantiate((GameObject)Resources.Load("Game/Prefab/GameFight"), GameMethod.UguiCanvas);
         }
         else if (this.gameModel == EGameModel.Props || this.gameModel == EGameModel.PropsPractice || this.gameModel == EGameModel.PropsTutorial)
         {
 
 
-            gameModel = Object.Instantiate((GameObject)Resources.Load("Game/Prefab/GameProps"), GameMethod.UguiCanvas);
+            game = Object.Instantiate((GameObject)Resources.Load("Game/Prefab/GameProps"), GameMethod.UguiCanvas);
         }
 
-        gameModel.name = "Game";
+        game.name = "Game";
 
-        gameConnectScript = gameModel.transform.Find("Connect").GetComponent<GameConnectScript>();
-        gameScript = gameModel.transform.Find("Game").GetComponent<GameScript>();
+        gameConnectScript = game.transform.Find("Connect").GetComponent<GameConnectScript>();
+        gameScript = game.transform.Find("Game").GetComponent<GameScript>();
 
         gameScript.gameModel = this.gameModel;
 

@@ -561,8 +561,8 @@ public class GameFightScript : GameScript
         {
             if (packScript1 == null)
             {
-                Transform pack1Parent1 = base.transform.Find("3D").Find("Pack1");
-                packScript1 = pack1Parent1.GetChild(0).GetComponent<FangKuaiPackScript>();
+                Transform packParent = base.transform.Find("3D").Find("Pack1");
+                packScript1 = packParent.GetChild(0).GetComponent<FangKuaiPackScript>();
                 packScript1.playIndex =  "play1";
             }
             packScript1.play(fangKuaiInfo.ObjectType,fangKuaiInfo.ColorType);
@@ -570,8 +570,8 @@ public class GameFightScript : GameScript
         else {
             if (packScript2 == null)
             {
-                Transform pack1Parent1 = base.transform.Find("3D").Find("Pack2");
-                packScript2 = pack1Parent1.GetChild(0).GetComponent<FangKuaiPackScript>();
+                Transform packParent = base.transform.Find("3D").Find("Pack2");
+                packScript2 = packParent.GetChild(0).GetComponent<FangKuaiPackScript>();
                 packScript2.playIndex =  "play2";
             }
             packScript2.play(fangKuaiInfo.ObjectType, fangKuaiInfo.ColorType);
@@ -762,12 +762,12 @@ public class GameFightScript : GameScript
     public override void countDownFinish(string playIndex)
     {
         // Tells the receiver whether the countdown that ran out was this client's own.
-        bool calculatePlayIndex = false;
+        bool isOwnCountDown = false;
         if (playIndex == this.playIndex)
         {
-            calculatePlayIndex = true;
+            isOwnCountDown = true;
         }
-        PhotonNetwork.RaiseEvent((byte)ECommonEventCode.calculateFangKuai, JsonMapper.ToJson(new object[] { calculatePlayIndex }), false, null);
+        PhotonNetwork.RaiseEvent((byte)ECommonEventCode.calculateFangKuai, JsonMapper.ToJson(new object[] { isOwnCountDown }), false, null);
 
     }
     //射击结束计算

@@ -115,7 +115,7 @@ public class ReadyScript : Photon.MonoBehaviour
 
             // The value under the player's own pin is the seat, and "play2" flips the banner
             // below.
-            string pin1 = PhotonNetwork.room.GetRoomInfo(PlayerInfo.UserInfo.pin).ToString();
+            string seat = PhotonNetwork.room.GetRoomInfo(PlayerInfo.UserInfo.pin).ToString();
 
             //blue
             string headImage1 = PhotonNetwork.room.GetRoomInfo("headImage1").ToString();
@@ -137,7 +137,7 @@ public class ReadyScript : Photon.MonoBehaviour
             vs_blue.Find("score").GetChild(0).GetComponent<Text>().text = integral1.ToString();
             vs_red.Find("score").GetChild(0).GetComponent<Text>().text = integral2.ToString();
 
-            if (pin1 == "play2")
+            if (seat == "play2")
             {
                 head.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
 
