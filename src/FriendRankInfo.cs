@@ -313,11 +313,11 @@ public static class FriendRankInfo
 				// online entries.
 				if (userInfo.pin.Equals(PlayerInfo.UserInfo.pin))
 				{
-					friendValue.OnlineStatus = 2;
+					friendValue.OnlineStatus = (int)FriendStatus.ONLINE;
 				}
 				else
 				{
-					friendValue.OnlineStatus = 0;
+					friendValue.OnlineStatus = (int)FriendStatus.OFFLINE;
 				}
 
 				if (!friendIntegralDic.ContainsKey(userInfo.pin))
@@ -471,7 +471,7 @@ public static class FriendRankInfo
 						}
 
 						ChatMessage chatMessage=new ChatMessage();
-                    	chatMessage.messageType=6;
+                    	chatMessage.messageType=ChatMessageType.agree_friend;
                     	bool result=GameMethod.getChatServerScript.chatClient.SendPrivateMessage(pin,JsonMapper.ToJson(chatMessage));
 
 						if(approveDic.ContainsKey(pin)){
@@ -695,7 +695,7 @@ public static class FriendRankInfo
 
 
 							ChatMessage chatMessage = new ChatMessage();
-							chatMessage.messageType = 5;
+							chatMessage.messageType = ChatMessageType.del_friend;
 							bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
 
 							GameMethod.getChatServerScript.chatClient.RemoveFriends(new string[] { currentPin });
@@ -770,7 +770,7 @@ public static class FriendRankInfo
 							removeFriend(currentPin);
 
 							ChatMessage chatMessage = new ChatMessage();
-							chatMessage.messageType = 5;
+							chatMessage.messageType = ChatMessageType.del_friend;
 							bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
 
 							GameMethod.getChatServerScript.chatClient.RemoveFriends(new string[] { currentPin });
@@ -1062,7 +1062,7 @@ public static class FriendRankInfo
 								if (friendApplyMsg.success)
 								{
 									ChatMessage chatMessage=new ChatMessage();
-                    				chatMessage.messageType=4;
+                    				chatMessage.messageType=ChatMessageType.add_friend;
                     				bool result=GameMethod.getChatServerScript.chatClient.SendPrivateMessage(userInfo.pin,JsonMapper.ToJson(chatMessage));
 								}
 								TipHelper.msgTip(friendApplyMsg.msg);

@@ -1063,7 +1063,7 @@ public class LobbyState:IGameState
                                 foreach (string str1 in pins)
                                 {
                                     ChatMessage contact = new ChatMessage();
-                                    contact.messageType = 8;
+                                    contact.messageType = ChatMessageType.update_head;
                                     Dictionary<string, object> content = new Dictionary<string, object>();
                                     content.Add("headImg", PlayerInfo.UserInfo.headImg);
                                     contact.messageContent = content;
@@ -1581,7 +1581,7 @@ public class LobbyState:IGameState
     public void matchConfirmForFriendOKClick(GameObject go)
     {
         ChatMessage contact = new ChatMessage();
-        contact.messageType = 2;
+        contact.messageType = ChatMessageType.invite_ok;
         bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(
             PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(contact), false);
         if (!result)
@@ -1627,7 +1627,7 @@ public class LobbyState:IGameState
     public void matchConfirmForFriendCancleClick(GameObject go)
     {
         ChatMessage contact = new ChatMessage();
-        contact.messageType = 3;
+        contact.messageType = ChatMessageType.invite_cancle;
         bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(
             PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(contact), false);
         if (!result)
