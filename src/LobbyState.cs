@@ -20,7 +20,7 @@ public class LobbyState:IGameState
     private GameStateType stateTo;
     private Transform lobbyInfoPanel;
 
-    private List<string> jindouTipsList;
+    private List<string> jidouTipsList;
     private List<string> propsTipsList;
     private Tweener matchConfirmCountDown;
     public LobbyState()
@@ -102,7 +102,7 @@ public class LobbyState:IGameState
         // Tips are fetched once per lobby state instance and are kept for later matches. Each
         // field is a '-' separated list, for example "a-b" becomes ["a", "b"]. Common tips are
         // appended to both the ranked and the props list.
-        if (jindouTipsList == null || propsTipsList == null)
+        if (jidouTipsList == null || propsTipsList == null)
         {
             HttpHelper.Instance.getTips((request, response) =>
             {
@@ -112,13 +112,13 @@ public class LobbyState:IGameState
                 TipsInfoResult result1 = JsonMapper.ToObject<TipsInfoResult>(response.DataAsText);
 
                 string[] TipsComm = result1.common.Split('-');
-                string[] TipsJindou = result1.jidou.Split('-');
+                string[] TipsJidou = result1.jidou.Split('-');
                 string[] TipsProps = result1.prop.Split('-');
 
-                jindouTipsList = new List<string>();
-                foreach (var v in TipsJindou)
+                jidouTipsList = new List<string>();
+                foreach (var v in TipsJidou)
                 {
-                    jindouTipsList.Add(v);
+                    jidouTipsList.Add(v);
                 }
                 propsTipsList = new List<string>();
                 foreach (var v in TipsProps)
@@ -127,7 +127,7 @@ public class LobbyState:IGameState
                 }
                 foreach (var v in TipsComm)
                 {
-                    jindouTipsList.Add(v);
+                    jidouTipsList.Add(v);
                     propsTipsList.Add(v);
                 }
         
@@ -648,10 +648,10 @@ public class LobbyState:IGameState
     {
         // Leaving the lobby closes its own panel, any open match confirm panel and all overlays.
         UnityEngine.Object.Destroy(lobbyInfoPanel.gameObject);
-        Transform mathConfirm = GameMethod.CanvasMain.Find("MatchConfirm");
-        if (mathConfirm != null)
+        Transform matchConfirm = GameMethod.CanvasMain.Find("MatchConfirm");
+        if (matchConfirm != null)
         {
-            UnityEngine.Object.Destroy(mathConfirm.gameObject);
+            UnityEngine.Object.Destroy(matchConfirm.gameObject);
         }
         DeleteOtherUI();
     }
@@ -804,8 +804,8 @@ public class LobbyState:IGameState
         // modelType 1 picks a random ranked tip and 2 a random props tip. Random.Range with an int
         // upper bound excludes the upper value, so the index stays within the list. Any other
         // modelType, or tips that have not arrived, leaves the previous hint text.
-        if (modelType == 1 && jindouTipsList != null)
-            cancelBtn.Find("hint").GetComponent<Text>().text = "小提示:" + jindouTipsList[UnityEngine.Random.Range(0, jindouTipsList.Count)];
+        if (modelType == 1 && jidouTipsList != null)
+            cancelBtn.Find("hint").GetComponent<Text>().text = "小提示:" + jidouTipsList[UnityEngine.Random.Range(0, jidouTipsList.Count)];
         else if (modelType == 2 && propsTipsList != null)
             cancelBtn.Find("hint").GetComponent<Text>().text = "小提示:" + propsTipsList[UnityEngine.Random.Range(0, propsTipsList.Count)];
 
@@ -819,8 +819,8 @@ public class LobbyState:IGameState
         setting.gameObject.SetActive(false);
         Transform fatigue = GameMethod.CanvasMain.Find("LobbyInfoPanel/fatigueBg");
         fatigue.gameObject.SetActive(false);
-        Transform lianhsheng = GameMethod.CanvasMain.Find("LobbyInfoPanel/liansheng");
-        lianhsheng.gameObject.SetActive(false);
+        Transform liansheng = GameMethod.CanvasMain.Find("LobbyInfoPanel/liansheng");
+        liansheng.gameObject.SetActive(false);
         //Transform task panel
         Transform taskBtn = GameMethod.CanvasMain.Find("LobbyInfoPanel/TaskBtn");
         taskBtn.gameObject.SetActive(false);
@@ -864,8 +864,8 @@ public class LobbyState:IGameState
             setting.gameObject.SetActive(true);
             Transform fatigue = GameMethod.CanvasMain.Find("LobbyInfoPanel/fatigueBg");
             fatigue.gameObject.SetActive(true);
-            Transform lianhsheng = GameMethod.CanvasMain.Find("LobbyInfoPanel/liansheng");
-            lianhsheng.gameObject.SetActive(true);
+            Transform liansheng = GameMethod.CanvasMain.Find("LobbyInfoPanel/liansheng");
+            liansheng.gameObject.SetActive(true);
             //Transform task panel
             Transform taskBtn = GameMethod.CanvasMain.Find("LobbyInfoPanel/TaskBtn");
             taskBtn.gameObject.SetActive(true);
@@ -1148,10 +1148,10 @@ public class LobbyState:IGameState
         go.transform.DOScale(new Vector3(1.1f, 1.1f), 0.13f).SetEase(Ease.OutElastic).From();
         SetMask();
         tapAudio();
-        GameObject bgPanel = GameMethod.creatMainPanel("Prefab/Bag/BagPanel", new Vector3(0, 0, -100), Vector3.zero);
-        bgPanel.transform.SetAsLastSibling();
-        bgPanel.transform.DOScale(new Vector3(1.1f, 1.1f), 0.2f).SetEase(Ease.OutQuad);
-        ScrollRect scroll = bgPanel.transform.Find("Image").GetComponent<ScrollRect>();
+        GameObject bagPanel = GameMethod.creatMainPanel("Prefab/Bag/BagPanel", new Vector3(0, 0, -100), Vector3.zero);
+        bagPanel.transform.SetAsLastSibling();
+        bagPanel.transform.DOScale(new Vector3(1.1f, 1.1f), 0.2f).SetEase(Ease.OutQuad);
+        ScrollRect scroll = bagPanel.transform.Find("Image").GetComponent<ScrollRect>();
         // Scrolling is turned on only when there are more than two skins.
         if (PlayerInfo.UserBagList.Count > 2)
         {
@@ -1161,7 +1161,7 @@ public class LobbyState:IGameState
         {
             scroll.enabled = false;
         }
-        Transform pSkinT = bgPanel.transform.Find("Image/Grid/Item");
+        Transform pSkinT = bagPanel.transform.Find("Image/Grid/Item");
         for (int i = 0; i < PlayerInfo.UserBagList.Count; i++)
         {
             UserBag bag = PlayerInfo.UserBagList[i];
@@ -1174,7 +1174,7 @@ public class LobbyState:IGameState
             }
             else
             {
-                skin = UnityEngine.Object.Instantiate(pSkinT, bgPanel.transform.Find("Image/Grid"));
+                skin = UnityEngine.Object.Instantiate(pSkinT, bagPanel.transform.Find("Image/Grid"));
             }
             skin.gameObject.SetActive(true);
             // The item's name holds the goodCode. setTakeSkin and takeSkin read it back from the
@@ -1675,13 +1675,13 @@ public class LobbyState:IGameState
     {
         go.transform.DOScale(new Vector3(0.85f, 0.85f), 0.2f).SetEase(Ease.OutElastic).From();
         tapAudio();
-        signInPanleOpen();
+        signInPanelOpen();
     }
 
     /// <summary>
     /// Builds the sign-in panel from the cached SignInInfo values.
     /// </summary>
-    public void signInPanleOpen()
+    public void signInPanelOpen()
     {
         GameObject signInPanel = GameMethod.creatMainPanel("Prefab/SignIn/SignInPanel", Vector3.zero, Vector3.one);
         signInPanel.transform.SetAsLastSibling();
@@ -1775,7 +1775,7 @@ public class LobbyState:IGameState
                 // The sign-in panel opens by itself only when a check-in is still possible today.
                 if (!SignInInfo.checkined && SignInInfo.checkinDays < 15)
                 {
-                    signInPanleOpen();
+                    signInPanelOpen();
                 }
 
 
