@@ -144,9 +144,9 @@ public class SkillUtil
                 options.EmptyRoomTtl = 10000;
                 options.IsVisible = false;
                 options.Plugins = new string[] {"PropsFightPlugin"};
-                Hashtable b1 = new Hashtable();
-                b1.Add("isPractice", true);
-                options.CustomRoomProperties = b1;
+                Hashtable roomProperties = new Hashtable();
+                roomProperties.Add("isPractice", true);
+                options.CustomRoomProperties = roomProperties;
                 PhotonNetwork.CreateRoom(null, options, null);
                 Object.Destroy(confirm.gameObject);
                 Close();
@@ -679,45 +679,45 @@ public class SkillUtil
         // Indexing HaveSkillDict throws KeyNotFoundException if newSkillId is not owned, so
         // callers must pass an owned skill id.
         UserSkillInfoItem newSkill = PlayerInfo.UserSkillInfo.HaveSkillDict[newSkillId];
-        int beidongCount = 0;
+        int activeCount = 0;
         if (skillPos == 1)
         {
             if (PlayerInfo.UserSkillInfo.SecondSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
             else if (PlayerInfo.UserSkillInfo.ThirdSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
         }
         else if (skillPos == 2)
         {
             if (PlayerInfo.UserSkillInfo.FirstSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
             else if (PlayerInfo.UserSkillInfo.ThirdSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
         }
         else if (skillPos == 3)
         {
             if (PlayerInfo.UserSkillInfo.FirstSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
             else if (PlayerInfo.UserSkillInfo.SecondSkill.active)
             {
-                beidongCount++;
+                activeCount++;
             }
         }
 
-        if (newSkill.active) beidongCount++;
+        if (newSkill.active) activeCount++;
         // A count of 0 means the other two slots and the new skill are all inactive, so the swap
         // is refused.
-        if (beidongCount == 0) return true;
+        if (activeCount == 0) return true;
 
         return false;
     }
