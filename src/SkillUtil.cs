@@ -6,6 +6,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using Assets.FangKuai.Scripts.game.Extensions;
 
 public class SkillUtil
 {
@@ -202,82 +203,82 @@ public class SkillUtil
                 detailPanel.Find("Bg/DescText").GetComponent<Text>().text = skillInfo.skillDesc;
                 Transform demoTransform = detailPanel.Find("Bg/Demo");
                 // Only the ids listed here get a demo. Any other id leaves Demo empty.
-                if (skillInfo.skillId == 1)
+                if (skillInfo.skillId == (int)EPropsCode.smoke)
                 {
                     GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/smoke"),
                         demoTransform);
                 }
-                else if (skillInfo.skillId == 2)
+                else if (skillInfo.skillId == (int)EPropsCode.shield)
                 {
                     GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/shield"),
                         demoTransform);
                 }
-                else if (skillInfo.skillId == 3)
+                else if (skillInfo.skillId == (int)EPropsCode.clock_reset)
                 {
                     GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_reset"),
                         demoTransform);
                 }
-                else if (skillInfo.skillId == 4)
+                else if (skillInfo.skillId == (int)EPropsCode.clock_invalid)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_invalid"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 5)
+                else if (skillInfo.skillId == (int)EPropsCode.critical_strike)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/critical_strike"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 6)
+                else if (skillInfo.skillId == (int)EPropsCode.aggregation)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/aggregation"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 7)
+                else if (skillInfo.skillId == (int)EPropsCode.chaos_orientation)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_orientation"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 8)
+                else if (skillInfo.skillId == (int)EPropsCode.chaos_fangkuai_self)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_self"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 9)
+                else if (skillInfo.skillId == (int)EPropsCode.chaos_fangkuai_other)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_other"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 51)
+                else if (skillInfo.skillId == (int)EPropsCode.passive_attack)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_attack"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 52)
+                else if (skillInfo.skillId == (int)EPropsCode.passive_shied)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_shied"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 53)
+                else if (skillInfo.skillId == (int)EPropsCode.passive_disturb)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_disturb"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 54)
+                else if (skillInfo.skillId == (int)EPropsCode.passive_remove)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_remove"),
                             demoTransform);
                 }
-                else if (skillInfo.skillId == 55)
+                else if (skillInfo.skillId == (int)EPropsCode.passive_resurgence)
                 {
                     GameObject demoSkill =
                         GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_resurgence"),
