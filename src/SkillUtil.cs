@@ -205,84 +205,73 @@ public class SkillUtil
                 // Only the ids listed here get a demo. Any other id leaves Demo empty.
                 if (skillInfo.skillId == (int)EPropsCode.smoke)
                 {
-                    GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/smoke"),
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/smoke"),
                         demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.shield)
                 {
-                    GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/shield"),
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/shield"),
                         demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.clock_reset)
                 {
-                    GameObject demoSkill = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_reset"),
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_reset"),
                         demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.clock_invalid)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_invalid"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/clock_invalid"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.critical_strike)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/critical_strike"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/critical_strike"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.aggregation)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/aggregation"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/aggregation"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.chaos_orientation)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_orientation"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_orientation"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.chaos_fangkuai_self)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_self"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_self"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.chaos_fangkuai_other)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_other"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/chaos_fangkuai_other"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.passive_attack)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_attack"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_attack"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.passive_shied)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_shied"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_shied"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.passive_disturb)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_disturb"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_disturb"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.passive_remove)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_remove"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_remove"),
+                        demoTransform);
                 }
                 else if (skillInfo.skillId == (int)EPropsCode.passive_resurgence)
                 {
-                    GameObject demoSkill =
-                        GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_resurgence"),
-                            demoTransform);
+                    GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Demo/passive_resurgence"),
+                        demoTransform);
                 }
 
                 // The chosen image is given the grid icon's size before changeSkillPrepare moves
