@@ -101,8 +101,7 @@ public static class FriendRankInfo
 		List<KeyValuePair<string, FriendValue>> myList = new List<KeyValuePair<string, FriendValue>>(dic);
 		myList.Sort((KeyValuePair<string, FriendValue> s1, KeyValuePair<string, FriendValue> s2) =>
 		{
-			int result = s2.Value.Integral.CompareTo(s1.Value.Integral);
-			return result;
+			return s2.Value.Integral.CompareTo(s1.Value.Integral);
 		}
 		);
 
@@ -472,7 +471,7 @@ public static class FriendRankInfo
 
 						ChatMessage chatMessage=new ChatMessage();
                     	chatMessage.messageType=ChatMessageType.agree_friend;
-                    	bool result=GameMethod.getChatServerScript.chatClient.SendPrivateMessage(pin,JsonMapper.ToJson(chatMessage));
+                    	GameMethod.getChatServerScript.chatClient.SendPrivateMessage(pin,JsonMapper.ToJson(chatMessage));
 
 						if(approveDic.ContainsKey(pin)){
 							approveDic.Remove(pin);
@@ -535,11 +534,6 @@ public static class FriendRankInfo
 			if (response != null)
 			{
 				UserInfo userInfo = JsonMapper.ToObject<UserInfo>(response.DataAsText);
-
-				FriendKey friendKey = new FriendKey(userInfo.pin, userInfo.integral);
-				friendKey.Status = 2;
-
-				FriendValue friendValue=new FriendValue(userInfo.userId, userInfo.nickName, userInfo.headImg, userInfo.integral, 0);
 
 				if (!approveDic.ContainsKey(userInfo.pin))
 				{
@@ -696,7 +690,7 @@ public static class FriendRankInfo
 
 							ChatMessage chatMessage = new ChatMessage();
 							chatMessage.messageType = ChatMessageType.del_friend;
-							bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
+							GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
 
 							GameMethod.getChatServerScript.chatClient.RemoveFriends(new string[] { currentPin });
 
@@ -771,7 +765,7 @@ public static class FriendRankInfo
 
 							ChatMessage chatMessage = new ChatMessage();
 							chatMessage.messageType = ChatMessageType.del_friend;
-							bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
+							GameMethod.getChatServerScript.chatClient.SendPrivateMessage(currentPin, JsonMapper.ToJson(chatMessage));
 
 							GameMethod.getChatServerScript.chatClient.RemoveFriends(new string[] { currentPin });
 
@@ -1063,7 +1057,7 @@ public static class FriendRankInfo
 								{
 									ChatMessage chatMessage=new ChatMessage();
                     				chatMessage.messageType=ChatMessageType.add_friend;
-                    				bool result=GameMethod.getChatServerScript.chatClient.SendPrivateMessage(userInfo.pin,JsonMapper.ToJson(chatMessage));
+                    				GameMethod.getChatServerScript.chatClient.SendPrivateMessage(userInfo.pin,JsonMapper.ToJson(chatMessage));
 								}
 								TipHelper.msgTip(friendApplyMsg.msg);
 								UnityEngine.Object.Destroy(infoPanel.gameObject);

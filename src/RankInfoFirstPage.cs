@@ -25,7 +25,7 @@ public static class RankInfoFirstPage {
         t.Find("Integral").GetComponent<Text>().text = PlayerInfo.UserInfo.integral + "";
         t.Find("Country").GetComponent<Image>().sprite = ResourceUtil.getSprite("UI/Main/Country/" + (PlayerInfo.UserInfo.country == 0 ? 1 : PlayerInfo.UserInfo.country));
         myRank= t.Find("Rank").GetComponent<Text>();
-        Singleton<HttpHelper>.Instance.getAllRankList(1, (OnRequestFinishedDelegate)requestCallBack);
+        Singleton<HttpHelper>.Instance.getAllRankList(1, requestCallBack);
     }
     
     public static void requestCallBack(HTTPRequest request, HTTPResponse response) {
