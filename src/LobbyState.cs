@@ -109,11 +109,11 @@ public class LobbyState:IGameState
             
                 if (response == null)
                     return;
-                TipsInfoResult result1 = JsonMapper.ToObject<TipsInfoResult>(response.DataAsText);
+                TipsInfoResult tipsResult = JsonMapper.ToObject<TipsInfoResult>(response.DataAsText);
 
-                string[] TipsComm = result1.common.Split('-');
-                string[] TipsJidou = result1.jidou.Split('-');
-                string[] TipsProps = result1.prop.Split('-');
+                string[] TipsComm = tipsResult.common.Split('-');
+                string[] TipsJidou = tipsResult.jidou.Split('-');
+                string[] TipsProps = tipsResult.prop.Split('-');
 
                 jidouTipsList = new List<string>();
                 foreach (var v in TipsJidou)
@@ -343,9 +343,9 @@ public class LobbyState:IGameState
                             {
                                 day.Find("Bg/GetReward").gameObject.SetActive(false);
                                 day.Find("Bg/Finished").gameObject.SetActive(true);
-                                DayTaskRewardResult result1 = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
+                                DayTaskRewardResult result = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
 
-                                if (result1.result)
+                                if (result.result)
                                 {
                                     DayTaskInfo.receive = true;
 
@@ -411,9 +411,9 @@ public class LobbyState:IGameState
                             {
                                 week.Find("Bg/GetReward").gameObject.SetActive(false);
                                 week.Find("Bg/Finished").gameObject.SetActive(true);
-                                DayTaskRewardResult result1 = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
+                                DayTaskRewardResult result = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
 
-                                if (result1.result)
+                                if (result.result)
                                 {
                                     DayTaskInfo.receive = true;
 
@@ -475,9 +475,9 @@ public class LobbyState:IGameState
                             {
                                 firstGrowth.Find("Bg/GetReward").gameObject.SetActive(false);
                                 firstGrowth.Find("Bg/Finished").gameObject.SetActive(true);
-                                DayTaskRewardResult result1 = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
+                                DayTaskRewardResult result = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
 
-                                if (result1.result)
+                                if (result.result)
                                 {
                                     DayTaskInfo.receive = true;
 
@@ -538,9 +538,9 @@ public class LobbyState:IGameState
                             {
                                 secondGrowth.Find("Bg/GetReward").gameObject.SetActive(false);
                                 secondGrowth.Find("Bg/Finished").gameObject.SetActive(true);
-                                DayTaskRewardResult result1 = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
+                                DayTaskRewardResult result = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
 
-                                if (result1.result)
+                                if (result.result)
                                 {
                                     DayTaskInfo.receive = true;
 
@@ -612,9 +612,9 @@ public class LobbyState:IGameState
                             {
                                 thirdGrowth.Find("Bg/GetReward").gameObject.SetActive(false);
                                 thirdGrowth.Find("Bg/Finished").gameObject.SetActive(true);
-                                DayTaskRewardResult result1 = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
+                                DayTaskRewardResult result = JsonMapper.ToObject<DayTaskRewardResult>(response.DataAsText);
 
-                                if (result1.result)
+                                if (result.result)
                                 {
                                     DayTaskInfo.receive = true;
 
@@ -878,9 +878,9 @@ public class LobbyState:IGameState
     /// </summary>
     public void rankBegin(GameObject go)
     {
-        Dictionary<string, string> index = new Dictionary<string, string>();
-        index.Add("模式", "激斗");
-        EventTrigger.trigger(EventTrigger.ModeEnter, index);
+        Dictionary<string, string> eventDict = new Dictionary<string, string>();
+        eventDict.Add("模式", "激斗");
+        EventTrigger.trigger(EventTrigger.ModeEnter, eventDict);
 
         Transform jidouPanel = GameMethod.CanvasMain.Find("JidouPanel");
         if (jidouPanel == null)
@@ -908,7 +908,7 @@ public class LobbyState:IGameState
 
             // This analytics event fires on every click, including when the join request was not
             // queued.
-            EventTrigger.trigger(EventTrigger.GameBegin, index);
+            EventTrigger.trigger(EventTrigger.GameBegin, eventDict);
         };
 
         //click 练习
@@ -952,9 +952,9 @@ public class LobbyState:IGameState
 
     public void propsBegin(GameObject go)
     {
-        Dictionary<string, string> index = new Dictionary<string, string>();
-        index.Add("模式", "道具");
-        EventTrigger.trigger(EventTrigger.ModeEnter, index);
+        Dictionary<string, string> eventDict = new Dictionary<string, string>();
+        eventDict.Add("模式", "道具");
+        EventTrigger.trigger(EventTrigger.ModeEnter, eventDict);
         SkillUtil.Open();
         // The props tutorial starts only the first time and only if no tutorial manager is already
         // open.
@@ -1060,16 +1060,16 @@ public class LobbyState:IGameState
 
                                 // Each friend gets a private chat message of type 8 carrying the
                                 // new headImg, so friends can update the shown head.
-                                foreach (string str1 in pins)
+                                foreach (string friendPin in pins)
                                 {
-                                    ChatMessage contact = new ChatMessage();
-                                    contact.messageType = ChatMessageType.update_head;
+                                    ChatMessage chatMessage = new ChatMessage();
+                                    chatMessage.messageType = ChatMessageType.update_head;
                                     Dictionary<string, object> content = new Dictionary<string, object>();
                                     content.Add("headImg", PlayerInfo.UserInfo.headImg);
-                                    contact.messageContent = content;
+                                    chatMessage.messageContent = content;
 
 
-                                    GameMethod.getChatServerScript.chatClient.SendPrivateMessage(str1, JsonMapper.ToJson(contact), false);
+                                    GameMethod.getChatServerScript.chatClient.SendPrivateMessage(friendPin, JsonMapper.ToJson(chatMessage), false);
                                 }
 
                             }
@@ -1580,10 +1580,10 @@ public class LobbyState:IGameState
     /// </summary>
     public void matchConfirmForFriendOKClick(GameObject go)
     {
-        ChatMessage contact = new ChatMessage();
-        contact.messageType = ChatMessageType.invite_ok;
+        ChatMessage chatMessage = new ChatMessage();
+        chatMessage.messageType = ChatMessageType.invite_ok;
         bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(
-            PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(contact), false);
+            PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(chatMessage), false);
         if (!result)
         {
             return;
@@ -1626,10 +1626,10 @@ public class LobbyState:IGameState
     /// </summary>
     public void matchConfirmForFriendCancleClick(GameObject go)
     {
-        ChatMessage contact = new ChatMessage();
-        contact.messageType = ChatMessageType.invite_cancle;
+        ChatMessage chatMessage = new ChatMessage();
+        chatMessage.messageType = ChatMessageType.invite_cancle;
         bool result = GameMethod.getChatServerScript.chatClient.SendPrivateMessage(
-            PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(contact), false);
+            PlayerPrefs.GetString("Invite_master"), JsonMapper.ToJson(chatMessage), false);
         if (!result)
         {
             return;
