@@ -577,8 +577,8 @@ public class LobbyState:IGameState
             // finishTimes is at or below beginIntegral the bar stays at 0.
             if (TaskInfo.growthTask.taskThird.finishTimes > TaskInfo.growthTask.taskThird.beginIntegral)
             {
-                float left = (float)(TaskInfo.growthTask.taskThird.finishTimes - TaskInfo.growthTask.taskThird.beginIntegral);
-                float right = (float)(TaskInfo.growthTask.taskThird.totalTimes - TaskInfo.growthTask.taskThird.beginIntegral);
+                float left = TaskInfo.growthTask.taskThird.finishTimes - TaskInfo.growthTask.taskThird.beginIntegral;
+                float right = TaskInfo.growthTask.taskThird.totalTimes - TaskInfo.growthTask.taskThird.beginIntegral;
                 process = left / right;
             }
 
@@ -1730,7 +1730,7 @@ public class LobbyState:IGameState
 
 
         // Progress is days out of 15, for example 7 / 15 ≈ 0.47.
-        sign.Find("progress").GetComponent<Image>().fillAmount = (float)count / (float)15;
+        sign.Find("progress").GetComponent<Image>().fillAmount = (float)count / 15;
         sign.Find("day_count").GetComponent<Text>().text = count + "";
 
         sign.Find("day_7").gameObject.SetActive(false);
