@@ -41,6 +41,6 @@ public class ChooseEvent : MonoBehaviour,IPointerClickHandler
             // the old demo coexists briefly.
             Destroy(demo.transform.GetChild(0).gameObject);
         }
-        GameObject gameObject = Instantiate(Resources.Load<GameObject>("Prefab/Demo/" + this.gameObject.name), demo.transform);
+        Instantiate(Resources.Load<GameObject>("Prefab/Demo/" + this.gameObject.name), demo.transform);
     }
 }

@@ -42,14 +42,14 @@ public class PropItemControl : MonoBehaviour
         {
             currentY = currentY + itemAbs - scrollViewHeight - Mathf.Abs(currentY);
             float currentX = transform.parent.GetComponent<RectTransform>().anchoredPosition.x;
-            ShortcutExtensions46.DOAnchorPos(transform.parent.GetComponent<RectTransform>(),
+            transform.parent.GetComponent<RectTransform>().DOAnchorPos(
                 new Vector2(currentX, currentY), 0.5f, false).SetEase(Ease.OutQuad);
         }
         else if (itemAbs - 450 < Mathf.Abs(currentY))
         {
             currentY = currentY - (Mathf.Abs(currentY) - (itemAbs - 450));
             float currentX = transform.parent.GetComponent<RectTransform>().anchoredPosition.x;
-            ShortcutExtensions46.DOAnchorPos(transform.parent.GetComponent<RectTransform>(),
+            transform.parent.GetComponent<RectTransform>().DOAnchorPos(
                 new Vector2(currentX, currentY), 0.5f, false).SetEase(Ease.OutQuad);
         }
 
