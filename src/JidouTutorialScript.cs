@@ -16,13 +16,13 @@ public class JidouTutorialScript : MonoBehaviour,ClickPathSpecialEvent
         // A PlayerTtl of -1 keeps an inactive player's slot indefinitely. EmptyRoomTtl keeps the
         // empty room for 10000 ms.
         roomOptions.PlayerTtl = -1;
-        roomOptions.EmptyRoomTtl = 10000; ;
+        roomOptions.EmptyRoomTtl = 10000;
         roomOptions.IsVisible = false;
         roomOptions.Plugins = new string[] { "RankingFightPlugin" };
-        ExitGames.Client.Photon.Hashtable input = new ExitGames.Client.Photon.Hashtable();
+        ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
         // The room plugin can tell a tutorial game apart from a real match by this property.
-        input.Add("isTutorial", true);
-        roomOptions.CustomRoomProperties = input;
+        roomProperties.Add("isTutorial", true);
+        roomOptions.CustomRoomProperties = roomProperties;
         // A null name lets the server generate a unique room name.
         PhotonNetwork.CreateRoom(null, roomOptions, null);
 

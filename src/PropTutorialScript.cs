@@ -16,12 +16,12 @@ public class PropTutorialScript : MonoBehaviour,ClickPathSpecialEvent
         // One player, with the room hidden from matchmaking, so nobody else can join the tutorial.
         roomOptions.MaxPlayers = 1;
         roomOptions.PlayerTtl = -1;
-        roomOptions.EmptyRoomTtl = 10000; ;
+        roomOptions.EmptyRoomTtl = 10000;
         roomOptions.IsVisible = false;
         roomOptions.Plugins = new string[] { "PropsFightPlugin" };
-        ExitGames.Client.Photon.Hashtable input = new ExitGames.Client.Photon.Hashtable();
-        input.Add("isTutorial", true);
-        roomOptions.CustomRoomProperties = input;
+        ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
+        roomProperties.Add("isTutorial", true);
+        roomOptions.CustomRoomProperties = roomProperties;
         PhotonNetwork.CreateRoom(null, roomOptions, null);
         SkillUtil.Close();
     }
