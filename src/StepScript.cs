@@ -95,12 +95,12 @@ public class StepScript : MonoBehaviour {
         if (isFirstLevel) {
             return null;
         }
-        Transform preparent = transform.parent;
-        string tempNextStr = preparent.GetComponent<StepScript>().currentStep + 1 + string.Empty;
-        if (preparent.parent.Find(tempNextStr) != null) {
-            return preparent.parent.Find(tempNextStr);
+        Transform parentTr = transform.parent;
+        string tempNextStr = parentTr.GetComponent<StepScript>().currentStep + 1 + string.Empty;
+        if (parentTr.parent.Find(tempNextStr) != null) {
+            return parentTr.parent.Find(tempNextStr);
         } else {
-            return preparent.GetComponent<StepScript>().returnParentNext();
+            return parentTr.GetComponent<StepScript>().returnParentNext();
         }
     }
 
