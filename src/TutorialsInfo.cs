@@ -127,11 +127,11 @@ public class TutorialsInfo
         }
         if (big == null)
         {
-            if (processArr.Length > begin.Length)
+            if (processArr.Length > beginArr.Length)
             {
                 big = "bigger";
             }
-            else if (processArr.Length < begin.Length)
+            else if (processArr.Length < beginArr.Length)
             {
                 big = "smaller";
             }
