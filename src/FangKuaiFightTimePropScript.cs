@@ -35,7 +35,7 @@ public class FangKuaiFightTimePropScript : MonoBehaviour
             // Time past the end counts as 0, so a skipped second still reaches zero.
             int st = Mathf.Max(0, 150 - (PhotonNetwork.ServerTimestamp - PhotonNetwork.room.GetTurnStart()) / 1000);
             // Redraws only when the second changes.
-            if (nowTotalTime != st && st >= 0)
+            if (nowTotalTime != st)
             {
                 nowTotalTime = st;
                 totalTime = st;
